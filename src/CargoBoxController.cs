@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component with no fields or methods; it adds no behaviour.
+/// </summary>
+public class CargoBoxController : MonoBehaviour {
+}

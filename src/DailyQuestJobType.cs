@@ -1,0 +1,23 @@
+public enum DailyQuestJobType
+{
+  WriteScript,
+  ShootMovie,
+  AddVfx,
+  AddPr,
+  MakeContractScript,
+  MakeContractHangar,
+  MakeContractVFX,
+  OrderDelivery,
+  OpenOffice,
+  CollectMoneyMap,
+  HireChar,
+  TrainChar,
+  FinishResearch,
+  CraftDecor,
+  CraftItem,
+  BuyItem,
+  SpeedUp,
+  EarnMm,
+  EarnDollar,
+  GetPrCard
+}

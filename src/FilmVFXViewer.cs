@@ -1,0 +1,2 @@
+public enum CinemaViewerMode { Common, Shake };
+public enum CinemaViewerPhraseType { Start, Good, Bad, Neutral };

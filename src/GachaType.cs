@@ -1,0 +1,4 @@
+/// <summary>
+/// Normal is the default value.
+/// </summary>
+public enum GachaType { Normal, Premium }

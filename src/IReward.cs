@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// GetContentHight is kept as named.
+/// </summary>
+public interface IReward
+{
+  void SetBonusItem(BunusInnerItem bonusItem);
+  int GetContentHight();
+}

@@ -1,0 +1,13 @@
+using System;
+
+/// <summary>
+/// Generic quest parameters, with unused slots left as the text "null".
+/// </summary>
+[Serializable]
+public class TypesQuests
+{
+	public string id = "null";
+	public string param1 = "null";
+	public string param2 = "null";
+	public string param3 = "null";
+}
