@@ -3,7 +3,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Constants;
+using static Constants;
 
 public class CraftDialog : PopUpBase 
 {

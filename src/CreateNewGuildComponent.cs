@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using Constants;
+using static Constants;
 using SimpleJSON;
 using UnityEngine;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-using Constants;
+using static Constants;
 
 /// <summary>
 /// A divider row showing a places band title and the reward for that band.

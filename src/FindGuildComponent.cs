@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Constants;
+using static Constants;
 using SimpleJSON;
 using UnityEngine;
 

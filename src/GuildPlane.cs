@@ -1,5 +1,5 @@
 using System;
-using Constants;
+using static Constants;
 using UnityEngine;
 
 /// <summary>

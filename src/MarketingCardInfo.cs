@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
-using Constants;
+using static Constants;
 
 /// <summary>
 /// A marketing card that adds a dollar and movie-magic revenue bonus to a film. The bonus is full

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
-using Data;
-using Helpers;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
 

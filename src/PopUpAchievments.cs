@@ -1,4 +1,3 @@
-using centurion.app;
 using UnityEngine;
 
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
-using Constants;
+using static Constants;
 using UnityEngine;
 
 /// <summary>

@@ -2,7 +2,6 @@ using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 
-using Setting = CraftDecorationPart.Settings;
 
 public class PopUpBuildersBusy : PopUpBase
 {

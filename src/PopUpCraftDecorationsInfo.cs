@@ -4,7 +4,6 @@ using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 
-using Setting = CraftDecorationPart.Settings;
 
 /// <summary>
 /// Класс попапа с информацией о декорациях.

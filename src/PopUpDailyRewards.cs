@@ -5,7 +5,6 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using Random = UnityEngine.Random;
 
-using Setting = CraftDecorationPart.Settings;
 
 public class PopUpDailyRewards : PopUpBase
 {

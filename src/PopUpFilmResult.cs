@@ -1,13 +1,11 @@
 using System.Collections;
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
-using Constants;
-using ModestTree;
+using static Constants;
 using UnityEngine;
 using UnityEngine.UI;
 using System;
 using System.Linq;
-using UiController;
 
 /// <summary>
 /// Result popup for a released film. ShowMenu computes the critic rating, movie magic, popcorn and

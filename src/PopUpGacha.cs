@@ -2,11 +2,9 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Game.scripts.CraftDecorations;
 using Assets.Game.scripts.GameInitialization;
 using CodeStage.AntiCheat.ObscuredTypes;
-using Constants;
-using DG.Tweening;
+using static Constants;
 using UnityEngine;
 
 /// <summary>

@@ -10,7 +10,6 @@ public enum CharAnimationType { idle, idleSpecial, walk };
 /// entries; compare by name, not by numeric value.
 /// </summary>
 public enum MovieHubStates { makingScript, finishScript, readytoCast, makingFilm, finishFilm, finishVfx, readyToRelease, makingVFX, finishingScript, finishingCast, finishingVFX, clear };
-public enum ObjectMarkers { none, marker1, marker2, marker3, marker4, marker5, marker6 };
 public enum CameraStates { normal, menu, learning, replaceBuilding };
 public enum BuildingType { office, postproduction, scriptWrittersOffice, hangar, trailer, pavillion, craftOffice, researchLab, academy, guildOffice };
 public enum EffectTypes { explosions, monsters, pc };

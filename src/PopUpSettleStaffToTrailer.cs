@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Common;
 using System;
 
 public class PopUpSettleStaffToTrailer : PopUpBase 

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
-using Constants;
+using static Constants;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Constants;
+using static Constants;
 using UnityEngine;
 
 /// <summary>

@@ -1,10 +1,7 @@
 using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
-using CraftDecorationsSystem;
 using UnityEngine;
 using System.Collections;
-using GenderTool.Script;
-using Helper = GenderTool.Script.Helper;
 
 /// <summary>
 /// One client character in the effects office, holding at most one contract offer and walking it

@@ -1,5 +1,5 @@
 using CodeStage.AntiCheat.ObscuredTypes;
-using Constants;
+using static Constants;
 using Prime31;
 using SimpleJSON;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using Assets.Game.scripts.Helpers;
 using UnityEngine;
 
 namespace Assets.Game.scripts.GameInitialization

@@ -1,0 +1,25 @@
+// Stand-in for the Unity engine's CustomYieldInstruction (UnityEngine): a coroutine yielding it waits
+// while keepWaiting is true (checked once a frame).
+using System.Collections;
+
+namespace UnityEngine
+{
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+
+        public object Current
+        {
+            get { return null; }
+        }
+
+        public bool MoveNext()
+        {
+            return keepWaiting;
+        }
+
+        public virtual void Reset()
+        {
+        }
+    }
+}

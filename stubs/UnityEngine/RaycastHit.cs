@@ -1,0 +1,16 @@
+// Stand-in for the Unity engine's RaycastHit (UnityEngine): what a ray hit; Physics never hits here,
+// so it stays empty.
+namespace UnityEngine
+{
+    public struct RaycastHit
+    {
+        public Collider collider { get; set; }
+        public Vector3 point { get; set; }
+        public float distance { get; set; }
+
+        public Transform transform
+        {
+            get { return collider != null ? collider.transform : null; }
+        }
+    }
+}
