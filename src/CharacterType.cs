@@ -11,4 +11,5 @@ public enum CharacterType
   scripter = 5,
   postProdWorker = 6,
   contracter = 7,
+  designer = 8,
 }

@@ -5,9 +5,9 @@ public static class CheckAvailability
 {
 	public static bool ToBuild(BuildingType type, int lvl)
 	{
-		if (type == BuildingType.MainOffice) {
+		if (type == BuildingType.office) {
 			BuildingParams tempBuildingParam = GlobalVars.Instance.buildingBalanceParams.FirstOrDefault (t => 
-			                                                                                             t.Type == BuildingType.MainOffice && t.Level == lvl);
+			                                                                                             t.Type == BuildingType.office && t.Level == lvl);
 			if (tempBuildingParam != null) {
 				// First throws if no studio level unlocks this main office level, even when a
 				// building param exists.

@@ -135,6 +135,47 @@ public static class Constants
         public static string MetricksSendPost = "/metrics/send?session=";
     }
 
+    /// <summary>
+    /// Messenger event names read under the name Keys; the same strings as TextCommandConstants.
+    /// </summary>
+    public static class Keys
+    {
+        public const string TapOnTargetKey = "Tap on target";
+        public const string MakeNoiseMessageKey = "Make a noise";
+    }
+
+    /// <summary>
+    /// Messenger event names read under the name MessageNames; the same strings as
+    /// TextCommandConstants.
+    /// </summary>
+    public static class MessageNames
+    {
+        public const string TapOnTarget = "Tap on target";
+        public const string MakeANoise = "Make a noise";
+    }
+
+    /// <summary>
+    /// Sound names sent with the "Make a noise" event; the same strings that other senders pass as
+    /// literals.
+    /// </summary>
+    public static class NoiseType
+    {
+        public const string acceptButton = "acceptButton";
+    }
+
+    public static class SoundNames
+    {
+        public const string AcceptButton = "acceptButton";
+    }
+
+    /// <summary>
+    /// Categories of the cinema mini-game texts, passed as an int to the text lookup.
+    /// </summary>
+    public enum CinemaTextsCategoriesConstants
+    {
+        MainText
+    }
+
     public static class SaleActions
     {
         /// <summary>

@@ -52,7 +52,7 @@ public class Contracter : MonoBehaviour
         }
         // Integer Random.Range excludes the upper bound, so this picks heads 0 to 3 and the array
         // needs at least four entries.
-        GameObject head = Instantiate(GlobalVars.Instance.characters[(int)CharacterType.civilian].genders[(int)SexType.male].heads[UnityEngine.Random.Range(0, 4)]); 
+        GameObject head = Instantiate(GlobalVars.Instance.characters[(int)CharacterType.contracter].genders[(int)SexType.male].heads[UnityEngine.Random.Range(0, 4)]); 
 
         head.transform.parent = transform;
         head.transform.localPosition = new Vector3(0, 0, -0.5f);
@@ -381,7 +381,7 @@ public class Contracter : MonoBehaviour
         // give 1, and 91 to 100 give 2.
         RarityLevel rarity = (RarityLevel)(rand <= currContract.commonChance ? 0 : rand <= currContract.commonChance + currContract.rareChance ? 1 : 2);
         int randPlace = Helper.Random.Next(1, 101);
-        Setting dropInOffice = randPlace <= 50 ? Setting.office : Setting.home;
+        Setting dropInOffice = randPlace <= 50 ? Setting.Adventure : Setting.War;
 
         // An item is chosen even when no drop was rolled, so ItemId and ItemPartType are always
         // filled.

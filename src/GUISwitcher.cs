@@ -27,7 +27,7 @@ public class GUISwitcher : MonoBehaviour
 			mainGUI.SetActive(false);
 			mainCamera.enabled = true;
 		}
-		else if (GlobalVars.Instance.cameraStates == CameraStates.main ||
+		else if (GlobalVars.Instance.cameraStates == CameraStates.normal ||
             GlobalVars.Instance.cameraStates == CameraStates.learning)
 		{
 			mainGUI.SetActive(true);

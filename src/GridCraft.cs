@@ -121,7 +121,7 @@ public class GridCraft : MonoBehaviour
 	/// GetFreePlace leaves pageIndex on the page where room was found. An object placed on a
 	/// different page from the one shown is hidden.
 	/// </summary>
-	public bool AddObjectToFirstFreePlace( GridObject obj, bool withMove )
+	public bool AddObjectToFirstFreePlace( GridObject obj, bool withMove = false )
 	{
 		int oldPageIndex = pageIndex;
 		Vector2 pos = GetFreePlace( obj );
@@ -201,7 +201,7 @@ public class GridCraft : MonoBehaviour
         return true;
     }
 
-    public void AddObject(GridObject obj, Vector2 place, bool withMove)
+    public void AddObject(GridObject obj, Vector2 place, bool withMove = false)
     {
         if (obj == null) return;
         Vector2 realPos = CellToWorld(place);

@@ -79,7 +79,7 @@ public class InGameNotificationManager : MonoBehaviour
     void ShowNotifications()
     {
         // Outside game state nothing new is shown, but the texts keep their previous state.
-        if (GlobalVars.Instance.cameraStates != CameraStates.game)
+        if (GlobalVars.Instance.cameraStates != CameraStates.normal)
             return;
 
         if (notifications.Count > 1)
@@ -128,7 +128,7 @@ public class InGameNotificationManager : MonoBehaviour
     {
         // While a notice is visible outside game state, entries are dropped every frame until the
         // queue is empty. The coroutine then hides the texts.
-        if (textMeshes[0].gameObject.activeInHierarchy && GlobalVars.Instance.cameraStates != CameraStates.game)
+        if (textMeshes[0].gameObject.activeInHierarchy && GlobalVars.Instance.cameraStates != CameraStates.normal)
         {
             RemoveNotifications();
         }

@@ -12,7 +12,7 @@ class LevelUpManager : MonoBehaviour
             !GlobalVars.Instance.popUpNewStudioLevel.gameObject.activeInHierarchy &&
             !GameUIManager.tutorialController.gameObject.activeInHierarchy &&
             GlobalVars.Instance.CurrentMenusList.Count == 0 &&
-            GlobalVars.Instance.cameraStates == GlobalVars.CameraState.View &&
+            GlobalVars.Instance.cameraStates == CameraStates.normal &&
             !GlobalVars.Instance.popUpRewardItem.gameObject.activeInHierarchy)
         {
             GlobalVars.Instance.popUpNewStudioLevel.ShowMenu(0);

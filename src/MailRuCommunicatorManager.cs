@@ -137,7 +137,7 @@ class MailRuCommunicatorManager : MonoBehaviour, ISocialNetworkConnector
         if (_needToSendNewUserInfoToAnalytics && _userMainInfoWasLoaded)
         {
             // Maps male to "2", female to "1", anything else to "0".
-            AnalyticsManager.Instance.NewUser(_playerSex == "male" ? "2" : (_playerSex == "female" ? "1" : "0"), _playerBirthday);
+            AnalyticsManager.Instance.NewUser(_playerSex == "male" ? "2" : (_playerSex == "female" ? "1" : "0"), _playerBirthday, 0);
             _needToSendNewUserInfoToAnalytics = false;
         }
 

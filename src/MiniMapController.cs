@@ -49,7 +49,7 @@ public class MiniMapController : MonoBehaviour
         {
             // Any collider hit on the checked layers counts as a minimap tap; which collider was
             // hit is not examined.
-            Collider check = Utils.CheckTapOnLayers();
+            GameObject check = Utils.CheckTapOnLayers();
             if (check != null)
             {
                 SetMainCameraPos();

@@ -71,7 +71,7 @@ public class NavigationMenu : MonoBehaviour
         {
 			DisableNavigation ();
         }
-        if (GlobalVars.Instance.cameraStates == CameraStates.game &&  _prevShowState)
+        if (GlobalVars.Instance.cameraStates == CameraStates.normal &&  _prevShowState)
             EnableNavigation();
 		if(GlobalVars.Instance.cameraStates == CameraStates.learning && GameUIManager.tutorialController.currentTutorialQuest!=null && GameUIManager.tutorialController.currentTutorialQuest.name=="Trigger MiniMap" &&  _prevShowState)
 			EnableNavigation();
@@ -128,7 +128,7 @@ public class NavigationMenu : MonoBehaviour
     {
 		// One-time trigger: the flag is set and saved, so the minimap tutorial quest starts at
 		// most once, once quest 3 is listed.
-		if(!GameUIManager.tutorialController.MiniMapTriggerShowed && GlobalVars.Instance.cameraStates==CameraStates.game &&
+		if(!GameUIManager.tutorialController.MiniMapTriggerShowed && GlobalVars.Instance.cameraStates==CameraStates.normal &&
            Camera.main!=null  && gameObject.activeInHierarchy && !GameUIManager.tutorialController.gameObject.activeInHierarchy &&
            GameUIManager.tutorialController.currentTutorial == Tutorials.TutorialCompleted)
 		{

@@ -246,7 +246,7 @@ public class PopUpFilmResult : PopUpBase
 
         PlayerChartPositionComponent.ForceUpdate();
 
-        GlobalVars.Instance.SocialNetworkConnector.SendStatisticsToSocNet("movieGrossDollar", _film.budgetTaken.GetEncrypted());
+        GlobalVars.Instance.SocialNetworkConnector.SendStatisticsToSocNet("movieGrossDollar", (int) (float) _film.budgetTaken);
         GlobalVars.Instance.SocialNetworkConnector.SendStatisticsToSocNet("moviesReleased", 1);
 
         // Cleared so that Update doesn't run the collect again on the next frame.

@@ -386,7 +386,7 @@ public class PopUpFinishFilm : PopUpBase
 				GlobalVars.Instance.characterToMovieExpQualityParams.First(
 					t => t.CharacterTier == member.CharacterTier);
             
-            if (hangar.script.FilmTier == FilmOrCharacterTier.Amateur)
+            if (hangar.script.FilmTier == FilmOrCharacterTier.Short)
             {
                 newExp = bonusTable.FirstFilmTierQuality;
             }

@@ -23,7 +23,7 @@ public class PopUpNoFreeSlotsMovieHub : PopUpBase
       this.gameObject.SetActive(false);
       // The tutorial can lock the movie hub; in that case the lock notice is shown instead.
       if (!GlobalVars.Instance.BlockMovieHubByTutorial)
-        GlobalVars.Instance.popUpMovieHub.ShowMenu((FactoryClass) null, false);
+        GlobalVars.Instance.popUpMovieHub.ShowMenu((FilmItem) null, false);
       else
         GlobalVars.Instance.popUpTutorError.ShowMenu(new CameraStates?(CameraStates.normal), false);
     }

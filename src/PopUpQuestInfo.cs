@@ -716,7 +716,7 @@ public class PopUpQuestInfo : PopUpBase
             return GoalsFilmPrefab;
         }
 
-        if (qJob.JobType == QuestJobType.Script)
+        if (qJob.JobType == QuestJobType.Scenario)
         {
             SecuredQuestJobDescriptionRequirementScenario req = qJob.JobDescriptionRequirement as SecuredQuestJobDescriptionRequirementScenario;
 
@@ -913,7 +913,7 @@ public class PopUpQuestInfo : PopUpBase
             }
         }
 
-        if (qJob.JobType == QuestJobType.Script)
+        if (qJob.JobType == QuestJobType.Scenario)
         {
             SecuredQuestJobDescriptionRequirementScenario req = qJob.JobDescriptionRequirement as SecuredQuestJobDescriptionRequirementScenario;
 
@@ -1017,7 +1017,7 @@ public class PopUpQuestInfo : PopUpBase
         {
             SecuredQuestJobDescriptionRequirementActionWithCharacter req = qJob.JobDescriptionRequirement as SecuredQuestJobDescriptionRequirementActionWithCharacter;
 
-            if (req.ActionType == ActionWithCharacterType.HireCharacter)
+            if (req.ActionType == ActionWithCharacterType.Hire)
             {
                 if (req.CharacterGenre == FilmGenres.None)
                 {
@@ -1050,7 +1050,7 @@ public class PopUpQuestInfo : PopUpBase
         {
             SecuredQuestJobDescriptionRequirementActionWithTown req = qJob.JobDescriptionRequirement as SecuredQuestJobDescriptionRequirementActionWithTown;
 
-            if (req.ActionType == ActionWithTownType.WatchTown)
+            if (req.ActionType == ActionWithTownType.Open)
             {
                 getTextFromFile.caption = "map_city_job_descr";
                 getTextFromFile.UpdateText();
@@ -1270,7 +1270,7 @@ public class PopUpQuestInfo : PopUpBase
             }
         }
 
-        if (qJob.JobType == QuestJobType.Script)
+        if (qJob.JobType == QuestJobType.Scenario)
         {
             if (GlobalVars.Instance.MainOfficeLevel < 2)
             {
@@ -1464,7 +1464,7 @@ public class PopUpQuestInfo : PopUpBase
         {
             SecuredQuestJobDescriptionRequirementActionWithCharacter req = qJob.JobDescriptionRequirement as SecuredQuestJobDescriptionRequirementActionWithCharacter;
 
-            if (req.ActionType == ActionWithCharacterType.HireCharacter)
+            if (req.ActionType == ActionWithCharacterType.Hire)
             {
                 GlobalVars.Instance.popUpShop.ShowMenuCrew();
             }

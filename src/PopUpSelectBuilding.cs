@@ -173,7 +173,7 @@ public class PopUpSelectBuilding : MonoBehaviour
         }
     }
 
-    public void SetParams(BuildingType inType, Scenario inScript, FilmItem inFilm)
+    public void SetParams(BuildingType inType, Scenario inScript, FilmItem inFilm = null)
     {
         // Keeps the camera in menu state while the pop-up is open.
         GlobalVars.Instance.cameraStates = CameraStates.menu;

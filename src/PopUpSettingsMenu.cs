@@ -121,7 +121,7 @@ public class PopUpSettingsMenu : PopUpBase {
             // Both branches end in a game reload.
             if (GplayCaption.caption == "settings_login_gpgs")
             {                                
-                GlobalVars.Instance.SocialNetworkConnector.SaveSocNetIdAndReloadGame();
+                GlobalVars.Instance.SocialNetworkConnector.SaveSocNetIdAndReloadGame(false);
             } else {
                 Prime31.PlayGameServices.signOut();
                 Utils.ReloadGame();

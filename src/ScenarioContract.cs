@@ -286,10 +286,10 @@ public class ScenarioContract : MonoBehaviour
 		int num4 = Helper.Random.Next(1, 101);
 		// Items only drop once the tutorial is done.
 		bool needDropItem = GameUIManager.tutorialController.currentTutorial == Tutorials.TutorialCompleted && num4 <= scenarioContractsParams.ChanceToDropAnyItem;
-		RarityLevel rarityLevel = ((num3 <= scenarioContractsParams.ChanceToDropCommonItem) ? RarityLevel.Common : ((num3 <= scenarioContractsParams.ChanceToDropCommonItem + scenarioContractsParams.ChanceToDropRareItem) ? RarityLevel.Rare : RarityLevel.Mega));
+		RarityLevel rarityLevel = ((num3 <= scenarioContractsParams.ChanceToDropCommonItem) ? RarityLevel.common : ((num3 <= scenarioContractsParams.ChanceToDropCommonItem + scenarioContractsParams.ChanceToDropRareItem) ? RarityLevel.rare : RarityLevel.unique));
 		int num5 = Helper.Random.Next(1, 101);
 		// Even split between the two settings.
-		CraftItemParams randomItemInfo = Utils.GetRandomItemInfo(rarityLevel, (num5 <= 50) ? Setting.Neutro : Setting.Occidental);
+		CraftItemParams randomItemInfo = Utils.GetRandomItemInfo(rarityLevel, (num5 <= 50) ? Setting.Historical : Setting.Modern);
 		// An item is always chosen, but it is only granted when NeedDropItem is true.
 		_scenarioContractsData = new ScenarioContractData
 		{

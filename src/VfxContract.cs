@@ -301,15 +301,15 @@ public class VfxContract : MonoBehaviour
 
             //define rarity
             var rarityLevel = repsVfxRarityChance <= balanceParams.ChanceToDropCommonItem
-                                  ? RarityLevel.Common
+                                  ? RarityLevel.common
                                   : repsVfxRarityChance <= (balanceParams.ChanceToDropCommonItem + balanceParams.ChanceToDropRareItem)
-                                        ? RarityLevel.Rare
-                                        : RarityLevel.Epic;
+                                        ? RarityLevel.rare
+                                        : RarityLevel.unique;
 
-            // Roll 1 to 100: 1-50 pick a People item, 51-100 an Office item, an even split.
+            // Roll 1 to 100: 1-50 pick a Space item, 51-100 a Fantasy item, an even split.
             var randomSettingPercentage = Helper.Random.Next(1,101);
             var craftItemParams = Utils.GetRandomItemInfo(rarityLevel,
-                                                          randomSettingPercentage <= 50 ? Setting.People : Setting.Office);
+                                                          randomSettingPercentage <= 50 ? Setting.Space : Setting.Fantasy);
 
             _vfxContractsData = new VfxContractData
                                     {

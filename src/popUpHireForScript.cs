@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Holds inspector data only; it has no behaviour.
+/// Holds inspector data; its one call comes when an office's script is finished.
 /// </summary>
 public class popUpHireForScript : MonoBehaviour
 {
@@ -14,6 +14,15 @@ public class popUpHireForScript : MonoBehaviour
 	public List<FilmGenres> genres;
 
 	SwipeItems swipe;
+
+	/// <summary>
+	/// The office's script is done, so there is no writer left to hire for it and no time to show.
+	/// </summary>
+	public void SetParamsForFinish(ScriptersOfficeStage office)
+	{
+		availableScripters.Clear();
+		time.text = string.Empty;
+	}
 
 	// Use this for initialization
 	void Start () {
