@@ -82,6 +82,8 @@ public class SaveManagerJSON : MonoBehaviour
 	{
         GlobalVars.Instance.popUpLoadScreen.ShowLoadScreen(active: false);
 
+        Assets.Game.scripts.Analitycs.LeanplumHelper.Instance.LoadLeanplumVariables();
+
         while (!Assets.Game.scripts.Analitycs.LeanplumHelper.Instance.IsInitiated)
         {
             yield return 0;

@@ -85,6 +85,11 @@ namespace UnityEngine
 
         // Adds a component as the engine does: the components it requires first, then the scene's
         // wiring of its empty fields, then Awake/OnEnable when the object is active.
+        public Component AddComponent(Type type)
+        {
+            return AddComponent(type, 0);
+        }
+
         internal Component AddComponent(Type type, int depth)
         {
             foreach (RequireComponentAttribute req in type.GetCustomAttributes(typeof(RequireComponentAttribute), true))

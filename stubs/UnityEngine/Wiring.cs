@@ -1,6 +1,6 @@
 // Part of the Unity engine stand-in (UnityEngine): hands a new component what the scene or its prefab
 // would have wired. Each empty serialized field gets: a blank GameObject (or its Transform); for one
-// of the game's own component types the one already in the scene, else a new one on a blank object;
+// of the game's own component types the one already in the scene, else a new one on a blank inactive object;
 // for an engine or tk2d component a blank object holding one; an empty array or list.
 using System;
 using System.Collections.Generic;
@@ -61,7 +61,13 @@ namespace UnityEngine
                     }
                 }
             }
-            return GameObject.MakePlaceholder(name).AddComponent(type, depth + 1);
+            GameObject holder = GameObject.MakePlaceholder(name);
+            if (IsGameType(type))
+            {
+                // The scene keeps its screens and other parts of the game hidden until they are shown.
+                holder.SetActive(false);
+            }
+            return holder.AddComponent(type, depth + 1);
         }
 
         // The game's own classes, as against the engine's and the 2D Toolkit's.
