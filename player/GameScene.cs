@@ -2,6 +2,7 @@
 // game. The engine stand-in wires each component's serialized fields as the scene would.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using Assets.Game.scripts.Analitycs;
 using UnityEngine;
@@ -34,17 +35,13 @@ namespace Player
             {
                 objects.Add(Child(scene, type.Name));
             }
-            var officeObject = Child(scene, "MainOffice");
             SettingsManager settings = Child(scene, "SettingsManager").AddComponent<SettingsManager>();
             settings.SocialNetworkType = SocNetType.Facebook;
             settings.IsDevServer = true;
             typeof(SettingsManager).GetField("_serverUrl", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(settings, serverUrl);
-            // The studio's main office, the building the scene starts with.
-            Construct office = officeObject.AddComponent<Construct>();
-            office.type = BuildingType.office;
-            office.buildingLvl = 1;
-            office.buildingLvls.Add(new GameObject("Level 1"));
-            officeObject.AddComponent<ItsMainOffice>();
+            // The studio's buildings at the start: the main office and the hangar of the first film.
+            Building(scene, "MainOffice", BuildingType.office).gameObject.AddComponent<ItsMainOffice>();
+            Building(scene, "Hangar", BuildingType.hangar).buildingLvls[0].AddComponent<FilmMaking>();
             for (int i = 1; i < SceneComponents.Length; i++)
             {
                 objects[i].AddComponent(SceneComponents[i]);
@@ -57,22 +54,47 @@ namespace Player
         // The prefabs whose parts the game reaches by index, as the prefab files hold them.
         private static void SetUpPrefabs(GlobalVars vars)
         {
-            var decorationInfo = new GameObject("DecorationInfo");
-            decorationInfo.SetActive(false);
-            var info = decorationInfo.AddComponent<DecorationInfo>();
-            info.craftParts = new CraftDecorationPart[4];
-            for (int i = 0; i < info.craftParts.Length; i++)
+            var decorationInfo = Prefab<DecorationInfo>("DecorationInfo");
+            decorationInfo.craftParts = Parts<CraftDecorationPart>(decorationInfo, "Part", 4);
+            for (int i = 0; i < decorationInfo.craftParts.Length; i++)
             {
-                info.craftParts[i] = Child(decorationInfo, "Part " + i).AddComponent<CraftDecorationPart>();
-                info.craftParts[i].typePart = (PartType)i;
-                info.craftParts[i].gameObject.AddComponent<BoxCollider>();
+                decorationInfo.craftParts[i].typePart = (PartType)i;
             }
-            vars.popUpCraftDecorationsInfo.DecorationInfo = decorationInfo;
+            decorationInfo.noItemsBackgroundList = Parts<Transform>(decorationInfo, "No items", 4).Select(t => t.gameObject).ToList();
+            vars.popUpCraftDecorationsInfo.DecorationInfo = decorationInfo.gameObject;
         }
 
+        // A prefab: a blank object, kept out of the scene, that answers for the parts the game asks it for.
+        private static T Prefab<T>(string name) where T : Component
+        {
+            var prefab = Resources.Load<GameObject>(name);
+            prefab.SetActive(false);
+            return prefab.GetComponent<T>();
+        }
+
+        private static T[] Parts<T>(Component owner, string name, int count) where T : Component
+        {
+            var parts = new T[count];
+            for (int i = 0; i < count; i++)
+            {
+                parts[i] = owner.transform.FindChild(name + " " + i).GetComponent<T>();
+            }
+            return parts;
+        }
+
+        private static Construct Building(GameObject scene, string name, BuildingType type)
+        {
+            Construct building = Child(scene, name).AddComponent<Construct>();
+            building.type = type;
+            building.buildingLvl = 1;
+            building.buildingLvls.Add(Child(building.gameObject, "Level 1"));
+            return building;
+        }
+
+        // The scene file isn't here, so each of its objects answers for the parts the game asks it for.
         private static GameObject Child(GameObject scene, string name)
         {
-            var go = new GameObject(name);
+            var go = Resources.Load<GameObject>(name);
             go.transform.SetParent(scene.transform, false);
             return go;
         }

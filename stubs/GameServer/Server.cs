@@ -23,6 +23,7 @@ namespace GameServer
         public string StudioName = string.Empty;
         public string Save;
         public readonly List<DateTime> LoginDays = new List<DateTime>();
+        public readonly Dictionary<string, int> Resources = new Dictionary<string, int>();
     }
 
     public sealed class Server : IDisposable
@@ -173,6 +174,9 @@ namespace GameServer
                     return Encoding.UTF8.GetBytes(player.Save ?? "{}");
                 case "/account/setstudioname":
                     player.StudioName = form["studioName"] ?? player.StudioName;
+                    return Json(new { result = "ok" });
+                case "/resources/migrate":
+                    player.Resources[form["resource"]] = int.Parse(form["count"]);
                     return Json(new { result = "ok" });
                 case "/prices/list":
                     return File.ReadAllBytes(Path.Combine(_dataDir, "prices.json"));

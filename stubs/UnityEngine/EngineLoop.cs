@@ -7,6 +7,8 @@ namespace UnityEngine
 {
     public static class EngineLoop
     {
+        // False while the scene is being set up, true from the first frame on.
+        internal static bool started;
         internal static readonly List<GameObject> gameObjects = new List<GameObject>();
         internal static readonly List<Component> components = new List<Component>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -25,6 +27,7 @@ namespace UnityEngine
         // LateUpdate, and last the destroys asked for during the frame.
         public static void Frame()
         {
+            started = true;
             Time.Advance();
             foreach (Component c in components.ToArray())
             {
@@ -98,6 +101,7 @@ namespace UnityEngine
             Invokes.Clear();
             Destroys.Clear();
             Time.Reset();
+            started = false;
         }
 
         private static void SendToAll(string message)

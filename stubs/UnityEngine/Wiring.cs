@@ -1,6 +1,7 @@
 // Part of the Unity engine stand-in (UnityEngine): hands a new component what the scene or its prefab
 // would have wired. Each empty serialized field gets: a blank GameObject (or its Transform); for one
-// of the game's own component types the one already in the scene, else a new one on a blank inactive object;
+// of the game's own component types the one already in the scene, else a new one on a blank inactive object
+// (once the scene runs: none where the scene holds that type, else a new part of the owner's object);
 // for an engine or tk2d component a blank object holding one; an empty array or list.
 using System;
 using System.Collections.Generic;
@@ -21,7 +22,7 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                object value = Make(f.FieldType, f.Name, depth);
+                object value = Make(f.FieldType, f.Name, depth, c);
                 if (value != null)
                 {
                     f.SetValue(c, value);
@@ -29,15 +30,15 @@ namespace UnityEngine
             }
         }
 
-        private static object Make(Type type, string name, int depth)
+        private static object Make(Type type, string name, int depth, Component owner)
         {
             if (type == typeof(GameObject))
             {
-                return GameObject.MakePlaceholder(name);
+                return Part(name);
             }
             if (type == typeof(Transform))
             {
-                return GameObject.MakePlaceholder(name).transform;
+                return Part(name).transform;
             }
             if (type.IsArray)
             {
@@ -57,17 +58,36 @@ namespace UnityEngine
                 {
                     if (!existing.destroyed && type.IsInstanceOfType(existing))
                     {
-                        return existing;
+                        // Once the scene runs, what is added comes from a prefab or the game's code, and a
+                        // prefab can't hold a reference to an object of the scene.
+                        return EngineLoop.started ? null : existing;
                     }
                 }
             }
-            GameObject holder = GameObject.MakePlaceholder(name);
+            GameObject holder = IsGameType(type) ? GameObject.MakePlaceholder(name) : Part(name);
             if (IsGameType(type))
             {
-                // The scene keeps its screens and other parts of the game hidden until they are shown.
-                holder.SetActive(false);
+                if (EngineLoop.started)
+                {
+                    // A part of the prefab that the component belongs to.
+                    holder.transform.SetParent(owner.transform, false);
+                }
+                else
+                {
+                    // The scene keeps its screens and other parts of the game hidden until they are shown.
+                    holder.SetActive(false);
+                }
             }
             return holder.AddComponent(type, depth + 1);
+        }
+
+        // A blank part inside a blank group of its own, as a prefab's parts sit in groups that the game
+        // shows and hides through transform.parent.
+        private static GameObject Part(string name)
+        {
+            GameObject part = GameObject.MakePlaceholder(name);
+            part.transform.SetParent(GameObject.MakePlaceholder(name + " group").transform, false);
+            return part;
         }
 
         // The game's own classes, as against the engine's and the 2D Toolkit's.

@@ -1,0 +1,61 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using GameServer;
+using UnityEngine;
+
+// Starts the game as the player does, against the server stand-in on a free loopback port, and runs
+// its frames. The engine stand-in is one per process, so every test that runs the game is in the
+// "Game" collection and they run one at a time.
+public sealed class GameRun : IDisposable
+{
+    public readonly Server Server;
+    public readonly string DataPath;
+
+    public GameRun()
+    {
+        Server = new Server(Path.Combine(AppContext.BaseDirectory, "data"));
+        Server.Start(0);
+        DataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(DataPath);
+    }
+
+    public void Start()
+    {
+        Player.GameScene.SetUp(Server.BaseUrl, DataPath);
+    }
+
+    // Runs frames until done() holds or the time runs out; the server answers in real time.
+    public bool RunUntil(Func<bool> done, double seconds = 30)
+    {
+        var clock = Stopwatch.StartNew();
+        while (!done() && clock.Elapsed.TotalSeconds < seconds)
+        {
+            EngineLoop.Frame();
+            Thread.Sleep(1);
+        }
+        return done();
+    }
+
+    public void RunFrames(int count)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            EngineLoop.Frame();
+        }
+    }
+
+    public bool StartAndLoad()
+    {
+        Start();
+        return RunUntil(() => SaveManagerJSON.Instance != null && SaveManagerJSON.Instance.Loaded);
+    }
+
+    public void Dispose()
+    {
+        EngineLoop.Reset();
+        Server.Dispose();
+        Directory.Delete(DataPath, true);
+    }
+}
