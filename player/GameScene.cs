@@ -9,7 +9,7 @@ using UnityEngine;
 
 namespace Player
 {
-    public static class GameScene
+    public static partial class GameScene
     {
         // The scene's objects, in the order they wake; SaveManagerJSON, the startup driver, comes last.
         private static readonly Type[] SceneComponents =
@@ -54,6 +54,14 @@ namespace Player
         // The prefabs whose parts the game reaches by index, as the prefab files hold them.
         private static void SetUpPrefabs(GlobalVars vars)
         {
+            SetUpResearchPrefabs(vars);
+            SetUpMapPrefabs(vars);
+            SetUpStaffPrefabs(vars);
+            SetUpScriptsPrefabs(vars);
+            SetUpFilmsPrefabs(vars);
+            SetUpPostProductionPrefabs(vars);
+            SetUpBuildingsPrefabs(vars);
+            SetUpReleasePrefabs(vars);
             var decorationInfo = Prefab<DecorationInfo>("DecorationInfo");
             decorationInfo.craftParts = Parts<CraftDecorationPart>(decorationInfo, "Part", 4);
             for (int i = 0; i < decorationInfo.craftParts.Length; i++)
@@ -84,7 +92,10 @@ namespace Player
 
         private static Construct Building(GameObject scene, string name, BuildingType type)
         {
-            Construct building = Child(scene, name).AddComponent<Construct>();
+            // A real object, not a blank part: asked for a component it lacks, a building has none.
+            var go = new GameObject(name);
+            go.transform.SetParent(scene.transform, false);
+            Construct building = go.AddComponent<Construct>();
             building.type = type;
             building.buildingLvl = 1;
             building.buildingLvls.Add(Child(building.gameObject, "Level 1"));

@@ -30,14 +30,14 @@ public class BoostCardEffect
     }
 
     /// <summary>
-    /// Only Performers cards give a value: 20 for Bronze, 25 for Silver and 30 for Gold. Every
+    /// Only EnergyDrink cards give a value: 20 for Bronze, 25 for Silver and 30 for Gold. Every
     /// other type or level gives 0.
     /// </summary>
     public int GetEffectToCharacter()
     {
         switch (_cardType)
         {
-            case BoostCardType.Performers:
+            case BoostCardType.EnergyDrink:
                 switch (_cardLevel)
                 {
                     case MarketingCardLevel.Bronze:

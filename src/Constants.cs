@@ -145,16 +145,6 @@ public static class Constants
     }
 
     /// <summary>
-    /// Messenger event names read under the name MessageNames; the same strings as
-    /// TextCommandConstants.
-    /// </summary>
-    public static class MessageNames
-    {
-        public const string TapOnTarget = "Tap on target";
-        public const string MakeANoise = "Make a noise";
-    }
-
-    /// <summary>
     /// Sound names sent with the "Make a noise" event; the same strings that other senders pass as
     /// literals.
     /// </summary>

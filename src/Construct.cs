@@ -58,9 +58,16 @@ public class Construct : MonoBehaviour
         get { return state == States.underConstruction; }
     }
 
+    /// <summary>
+    /// The studio experience of the level built (the balance's xpReward of its row).
+    /// </summary>
     public int ExpForBuilding
     {
-        get { return Utils.GetExpForAnyAction((int)(float)fullTimeToBuild); }
+        get
+        {
+            BuildingParams row = GlobalVars.Instance.buildingBalanceParams.FirstOrDefault(t => t.Type == type && t.Level == buildingLvl);
+            return row != null ? (int)row.Exp : 0;
+        }
     }
 
     void OnDestroy()

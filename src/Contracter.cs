@@ -349,8 +349,8 @@ public class Contracter : MonoBehaviour
         }
         else
         {
-            // Integer Random.Range excludes the maximum, so designer itself is never asked for.
-            currContract.staffType = (CharacterType)UnityEngine.Random.Range((int)CharacterType.actor, (int)CharacterType.designer);
+            // Integer Random.Range excludes the maximum: a cameraman, a director or an actor.
+            currContract.staffType = (CharacterType)UnityEngine.Random.Range((int)CharacterType.cameraman, (int)CharacterType.producer);
         }
 
         //Расчитываем значения контракта

@@ -174,7 +174,7 @@ public class EducationCard : MonoBehaviour
     }
 
     /// <summary>
-    /// Only a building in state build gets both calls, using the object at index buildingLvl. In
+    /// Only a building under construction gets both calls, using the object at index buildingLvl. In
     /// any other state SetupCharacter alone runs, on the object one index below.
     /// </summary>
     private void SetStaffToAcademy()
@@ -183,7 +183,7 @@ public class EducationCard : MonoBehaviour
         {
             Construct academy = GlobalVars.Instance.allConstructs.Find(t => t.type == BuildingType.academy);
 
-            if (academy.state == BuildingState.build)
+            if (academy.state == Construct.States.underConstruction)
             {
                     academy.buildingLvls[(int)academy.buildingLvl].GetComponent<Academy>().SetupCharacter(targetStaff.GetComponent<PersonController>());
                     academy.buildingLvls[(int)academy.buildingLvl].GetComponent<Academy>().SetStaffFree(targetStaff.GetComponent<PersonController>(), true);

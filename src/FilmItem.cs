@@ -68,14 +68,6 @@ public class FilmItem : MonoBehaviour
     public tk2dTextMesh nameMesh;
     public tk2dTextMesh genreMesh;
 
-    private void Update()
-    {
-        if (released && splitRevenueTimeInSecondsRemaining > 0f)
-        {
-            splitRevenueTimeInSecondsRemaining = Mathf.Max(0f, splitRevenueTimeInSecondsRemaining - Time.deltaTime);
-        }
-    }
-
     /// <summary>The genre's name, as the "global_genres_" texts are keyed.</summary>
     public string GetGenres()
     {

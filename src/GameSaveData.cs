@@ -11,6 +11,8 @@ public class GameSaveData
 {
     /// <summary>The last id handed out by NewSaveManager.GetId.</summary>
     public int LastId;
+    /// <summary>When the save was made: UTC seconds since 1970.</summary>
+    public long SavedAt;
     public StudioSaveInfo Studio = new StudioSaveInfo();
     public TutorialSaveInfo TutorialInfo = new TutorialSaveInfo();
     /// <summary>GlobalVars counters (ints) by field name.</summary>
@@ -101,6 +103,17 @@ public class BuildingSaveInfo
     public ScriptingJobSaveInfo Scripting;
     /// <summary>A film being shot in the building, if any.</summary>
     public ShootingJobSaveInfo Shooting;
+    /// <summary>A research running in the lab or waiting to be collected, if any.</summary>
+    public ResearchJobSaveInfo Research;
+}
+
+[Serializable]
+public class ResearchJobSaveInfo
+{
+    public int CardId;
+    public ResearchCardsType Type;
+    public float TimeLeft;
+    public float FullTime;
 }
 
 [Serializable]
@@ -128,6 +141,7 @@ public class ShootingJobSaveInfo
     public int Budget;
     public float TimeLeft;
     public int FullTime;
+    public int FamePointsBonus;
 }
 
 [Serializable]

@@ -94,6 +94,7 @@ public class GlobalVars : MonoBehaviour
     public PopUpShootNewFilmMenu popUpShootNewFilmMenu;
     public PopUpShop popUpShop;
     public PopUpSpeedUpEvents popUpSpeedUpEvents;
+    public PopUpSplitRevenueAfterLogin popUpSplitRevenueAfterLogin;
     public PopUpStaffLevelUp popUpStaffLevelUp;
     public PopUpStudioRename popUpStudioRename;
     public PopUpSubscriptionPopcorn popUpSubscriptionPopcorn;

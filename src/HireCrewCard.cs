@@ -412,7 +412,7 @@ public class HireCrewCard : MonoBehaviour
         }
         if (isPremium)
         {
-            if (!Utils.MoneyCheckHaveEnoughAndShowBuyMenuIfNot(priceForHire, buttonBuy))
+            if (!Utils.StarsCheckHaveEnoughAndShowBuyMenuIfNot(priceForHire, buttonBuy))
                 return;
         }
         PersonController pc = currPerson.GetComponent<PersonController>();

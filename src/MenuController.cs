@@ -83,9 +83,9 @@ public class MenuController : MonoBehaviour
     private void CheckTap(GameObject go)
     {
 
-        // The panel buttons respond only in menu or learning camera states. The money button below
-        // has its own, different rule.
-        if (GlobalVars.Instance.cameraStates == CameraStates.menu || GlobalVars.Instance.cameraStates == CameraStates.learning)
+        // The panel buttons respond only in normal or learning camera states, while the GUI shows
+        // (GUISwitcher). The money button below has its own, different rule.
+        if (GlobalVars.Instance.cameraStates == CameraStates.normal || GlobalVars.Instance.cameraStates == CameraStates.learning)
         {
 
             if (go == buttonEmployStaffWeb)

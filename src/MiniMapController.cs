@@ -55,9 +55,9 @@ public class MiniMapController : MonoBehaviour
                 SetMainCameraPos();
             }
         }
-        // Outside the Movie state this runs every frame, pushing the viewport to x = 1 (off the
+        // Outside the normal state this runs every frame, pushing the viewport to x = 1 (off the
         // right edge) and the collider far to the side, so the map stays hidden.
-        if (GlobalVars.Instance.cameraStates != CameraStates.Movie)
+        if (GlobalVars.Instance.cameraStates != CameraStates.normal)
         {
             Rect rect = GetComponent<Camera>().rect;
             rect.x = 1;

@@ -156,7 +156,7 @@ public class MovieHubPlane : MonoBehaviour
             Messenger<string>.Broadcast("Make a noise", "acceptButton");
             if (!GlobalVars.Instance.BlockMarketingMovieHubMenuByTutorial)
             {
-                GlobalVars.Instance.popUpCardDeck.ShowMenu(filmItem);
+                GlobalVars.Instance.popUpCardDeck.ShowMenu(filmItem, true);
                 // The hub popup is hidden while the marketing card deck is open.
                 GlobalVars.Instance.popUpMovieHub.gameObject.SetActive(false);
             }

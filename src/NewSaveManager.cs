@@ -26,6 +26,9 @@ public static class NewSaveManager
     /// <summary>The loaded (or last sent) save; null when nothing was loaded or the save was empty.</summary>
     public static GameSaveData SaveData { get; private set; }
 
+    /// <summary>The seconds from the loaded save to its load, while the game was closed (time goes on meanwhile).</summary>
+    public static float SecondsAway { get; set; }
+
     /// <summary>Set when the last load failed (no answer, or an error answer).</summary>
     public static bool Error { get; private set; }
 
@@ -59,6 +62,8 @@ public static class NewSaveManager
         SaveData = null;
         Error = false;
         GameDataWasLoaded = false;
+        // A save asked for before a reload never ran; the new load's events save again.
+        _savePending = false;
 
         string answer = null;
         string visit = GameSessionController.IsVisitingAnotherStudio() ? "&userId=" + GameSessionController.UserIdToVisit : string.Empty;
@@ -94,6 +99,7 @@ public static class NewSaveManager
         }
 
         SaveData = SaveDataJson.Read(node);
+        SecondsAway = SaveData.SavedAt > 0 ? Mathf.Max(0f, DateTimeOffset.UtcNow.ToUnixTimeSeconds() - SaveData.SavedAt) : 0f;
         _lastId = SaveData.LastId;
         UsedOrders.Clear();
         UsedOrders.AddRange(SaveData.UsedOrders);
@@ -266,9 +272,10 @@ public static class NewSaveManager
         var data = new GameSaveData();
 
         data.Studio.Name = GameSessionController.StudioName;
-        data.Studio.Money = g.money;
+        // Rewards still flying to their counters (the pop-outs' pending extras) are the player's already.
+        data.Studio.Money = g.money + g.extraMoney;
         data.Studio.Popcorn = g.popcorn;
-        data.Studio.MovieMagic = g.movieMagic;
+        data.Studio.MovieMagic = g.movieMagic + g.extraMovieMagic;
         data.Studio.Level = g.studioLvl;
         data.Studio.Exp = g.exp;
         data.Studio.NextLevelExp = g.nextLvlExp;
@@ -386,6 +393,7 @@ public static class NewSaveManager
         data.Promocodes = new List<string>(LoadedPromocodesList);
         data.UsedPromocodes = new List<string>(UsedPromocodes);
         data.LastId = _lastId;
+        data.SavedAt = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         return data;
     }
 
@@ -440,7 +448,20 @@ public static class NewSaveManager
                 Decorations = new List<DecorationsInfoAfterFilmMaking>(hangar.decorationsInfo),
                 Budget = hangar.budget,
                 TimeLeft = Mathf.Max(0f, hangar.time),
-                FullTime = hangar.fullTime
+                FullTime = hangar.fullTime,
+                FamePointsBonus = hangar.FamePointsBonus
+            };
+        }
+
+        ResearchLabStage lab = c.GetComponentsInChildren<ResearchLabStage>().FirstOrDefault();
+        if (lab != null && lab.isBusy && lab.CardEffect != null)
+        {
+            building.Research = new ResearchJobSaveInfo
+            {
+                CardId = lab.CardEffect.CardId,
+                Type = lab.CardEffect.ResearchType,
+                TimeLeft = Mathf.Max(0f, lab.time),
+                FullTime = lab.fullTime
             };
         }
         return building;
@@ -945,7 +966,7 @@ public static class NewSaveManager
         return f;
     }
 
-    /// <summary>Gives a trailer its places and starts again the script writing and the shooting that were under way.</summary>
+    /// <summary>Gives a trailer its places and starts again the script writing, the shooting and the research that were under way.</summary>
     private static void RestoreJobs(BuildingSaveInfo info, Construct construct, Dictionary<int, FilmStaff> staff, Dictionary<int, Scenario> scenarios)
     {
         if (info.Level < 1 || info.Level > construct.buildingLvls.Count)
@@ -979,6 +1000,15 @@ public static class NewSaveManager
                 shooting.ActorIds.Where(staff.ContainsKey).Select(t => staff[t]).ToList(),
                 shooting.Sets, scenarios[shooting.ScriptId], shooting.Decorations, shooting.Budget,
                 Mathf.CeilToInt(shooting.TimeLeft), shooting.FullTime, 0, false, 0);
+            hangar.FamePointsBonus = shooting.FamePointsBonus;
+        }
+
+        ResearchJobSaveInfo research = info.Research;
+        ResearchLabStage lab = level.GetComponentsInChildren<ResearchLabStage>(true).FirstOrDefault();
+        if (research != null && lab != null)
+        {
+            lab.StartResearch(Utils.CreateResearchedCardEffect(research.Type, research.CardId),
+                Mathf.CeilToInt(research.TimeLeft), Mathf.CeilToInt(research.FullTime));
         }
     }
 

@@ -99,6 +99,8 @@ public class PlayerChartPositionComponent : MonoBehaviour
         int hasReward = node["hasAward"].AsInt;
         int position = node["position"].AsInt;
         int league = node["previousLeagueLevel"].AsInt;
+        GlobalVars.Instance.PlayerPositionToGetReward = position;
+        GlobalVars.Instance.PlayerLeagueToGetReward = league;
         
         if (hasReward == 0 && position != 0)
         {
@@ -112,9 +114,6 @@ public class PlayerChartPositionComponent : MonoBehaviour
         {
             GlobalVars.Instance.NeedToTakeDailyRatingReward = false;
         }
-        
-        GlobalVars.Instance.PlayerPositionToGetReward = position;
-        GlobalVars.Instance.PlayerLeagueToGetReward = league;
     }
     
     private IEnumerator SentRequestForDailyRatingReward()
@@ -129,6 +128,9 @@ public class PlayerChartPositionComponent : MonoBehaviour
         const bool isShowLoading = true;
         yield return Coroutiner.StartCoroutine(Utils.SendPostRequest(Constants.RequestsParts.AddBonusesRequest, isShowLoading, (answer) => result = answer, parameters));
         Debug.Log("Reward result: " + result);
+        GlobalVars.Instance.popUpInfoAboutDailyRewards.ShowMenu(GlobalVars.Instance.PlayerPositionToGetReward, GlobalVars.Instance.PlayerLeagueToGetReward);
+        GlobalVars.Instance.popUpInfoAboutDailyRewards.GivePlayerRewards();
+        NewSaveManager.SaveGameInfosByEvents();
     }
 
     private string GetRewards(int currentRating, int currentLeagueLevel)

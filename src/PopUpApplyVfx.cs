@@ -135,6 +135,8 @@ public class PopUpApplyVfx : PopUpBase
                     _time*60, _time, true, _contractExp, _vfxContract);
                 GlobalVars.Instance.cameraStates = CameraStates.normal;
                 gameObject.SetActive(false);
+                // The contract's time, which its studio experience comes from.
+                _vfxContract.VfxContractData.TimeInSeconds = _time * 60;
                 // The camera is not moved here, unlike common mode; the contract is marked in
                 // progress only after the office has its parameters.
                 _vfxContract.ContractInProcess();

@@ -116,7 +116,7 @@ public class PopUpCardDeck : PopUpBase
 
             HolderNoFilms.SetActive(false);
         }
-        else if (go == HolderNoMarketingCards)
+        else if (go == HolderNoMarketingCards.gameObject)
         {
             Messenger<string>.Broadcast("Make a noise", "acceptButton");
 
@@ -352,10 +352,12 @@ public class PopUpCardDeck : PopUpBase
 
     public override void CloseMenu()
     {
+        // Read before base.CloseMenu, whose deactivation clears the flag in OnDisable.
+        bool fromMovieHub = _fromMovieHub;
         base.CloseMenu();
 
         // Reopens the movie hub only when the pop-up was opened from it.
-        if (_fromMovieHub)
+        if (fromMovieHub)
         {
             GlobalVars.Instance.popUpMovieHub.ShowMenu(null, false);
         }

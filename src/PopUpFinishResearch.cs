@@ -23,7 +23,12 @@ public class PopUpFinishResearch : PopUpBase
         base.ShowMenu();
         // Every asset and text key is built from the card id. Card 7 uses "researchCard7",
         // "menu_research_id7" and "menu_research_id7_description".
-        ResearchCardImage.SetSprite(ResourceInfoDefiner.GetResourceName("researchCard" + cardId));
+        // Crew training cards have no art of their own (ResourceInfoDefiner holds none): the menu
+        // keeps its image for them.
+        if (GlobalVars.Instance.researchedCardIdsDictionary[cardId] != ResearchCardsType.CrewTraining)
+        {
+            ResearchCardImage.SetSprite(ResourceInfoDefiner.GetResourceName("researchCard" + cardId));
+        }
         ResearchDescriptionText.text = Utils.FindTextInLocKit("menu_research_id" + cardId + "_description", 0);
         ResearchNameText.text = Utils.FindTextInLocKit("menu_research_id" + cardId, 0);
     }

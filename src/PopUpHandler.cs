@@ -10,7 +10,7 @@ public enum CharAnimationType { idle, idleSpecial, walk };
 /// entries; compare by name, not by numeric value.
 /// </summary>
 public enum MovieHubStates { makingScript, finishScript, readytoCast, makingFilm, finishFilm, finishVfx, readyToRelease, makingVFX, finishingScript, finishingCast, finishingVFX, clear };
-public enum CameraStates { normal, menu, learning, replaceBuilding, Movie };
+public enum CameraStates { normal, menu, learning, replaceBuilding };
 public enum BuildingType { office, postproduction, scriptWrittersOffice, hangar, trailer, pavillion, craftOffice, researchLab, academy, guildOffice };
 public enum EffectTypes { explosions, monsters, pc };
 public enum MarketingCardType { Marketing, Boost, None };
@@ -121,7 +121,7 @@ public enum SaleActionType
 }
 
 public enum Anchors { topLeft, topRight, bottomLeft, bottomRight, left, right, top, bottom }
-public enum BoostCardType { EnergyDrink, Performers }
+public enum BoostCardType { EnergyDrink }
 public enum MarketingPlanes { incrA, incrXp, rndItem, incrPrem, nothing, retry, fail, none }
 public enum StudioDecorationType { Background, Sky, Ground, Fence }
 public enum StudioSkinsView { Start, Romantic }

@@ -75,7 +75,7 @@ public class PopUpHireStaff : PopUpBase
 	public void ShowMenu(CharacterType? characterType = null, bool withAnimation = true, FilmStaff filmstaff = null)
     {
 
-        ShowMenu();
+        base.ShowMenu();
         buttonBack.SetActive(false);
 
 		// Must be set before SwitchState or FillStaffList below, which read it to scroll that card

@@ -64,6 +64,8 @@ public class PopUpInfoAboutDailyRewards : MonoBehaviour
         {
             currentLeagueLevel = 1;
         }
+        _ratingPlace = currentRating;
+        _currentLeagueLevel = currentLeagueLevel;
         // Place 0 means no leaderboard place, so only the no-place view is shown and no rows are
         // looked up.
         if (currentRating == 0)
@@ -147,8 +149,8 @@ public class PopUpInfoAboutDailyRewards : MonoBehaviour
             }
 
             // The row just before the matched one is taken as the next tier, so list order decides
-            // which tier counts as next.
-            var leagueII = GlobalVars.Instance.ratingLeagueRewardBalanceParams[i - 1];
+            // which tier counts as next; the first row, with none before it, names its own range.
+            var leagueII = GlobalVars.Instance.ratingLeagueRewardBalanceParams[Math.Max(i - 1, 0)];
             NextLevelTierText.text = NextLevelTierText.text.Replace("%ratingPlaceMin%", leagueII.RatingPlaceMin.ToString());
             NextLevelTierText.text = NextLevelTierText.text.Replace("%ratingPlaceMax%", leagueII.RatingPlaceMax.ToString());
         }
@@ -177,7 +179,7 @@ public class PopUpInfoAboutDailyRewards : MonoBehaviour
     /// Grants the reward for the stored place and league, found by the same range match the display
     /// uses.
     /// </summary>
-    void GivePlayerRewards()
+    public void GivePlayerRewards()
     {
         int i = 0;
         foreach (RatingLeagueRewardParams row in GlobalVars.Instance.ratingLeagueRewardBalanceParams.Where(row => (_ratingPlace <= row.RatingPlaceMax) &&

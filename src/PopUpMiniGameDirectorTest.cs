@@ -184,6 +184,7 @@ public class PopUpMiniGameDirectorTest : PopUpBase
     /// </summary>
     public void ShowMenu(FilmMaking hangar)
     {
+        SetCollection(TableAnimator.Sprite.Collection);
         ShowMenu();
 
         _hangar = hangar;

@@ -171,8 +171,8 @@ public class PopUpScenarioContracts : PopUpBase
             Messenger<string>.Broadcast("Make a noise", "acceptButton");
             CloseMenu();
             Debug.Log(_contractMode);
-            // if any of the objects is empty
-            if (ScenarioContract == null || VfxContract == null || hangarParams == null)
+            // if the object of the current mode is empty
+            if ((_contractMode == ContractMode.Scenario && ScenarioContract == null) || (_contractMode == ContractMode.Vfx && VfxContract == null) || (_contractMode == ContractMode.Hangar && hangarParams == null))
             {
                 Debug.LogError("Empty contract object type " + _contractMode);
                 return;

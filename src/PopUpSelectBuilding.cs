@@ -378,7 +378,7 @@ public class PopUpSelectBuilding : MonoBehaviour
             Ray ray = GlobalVars.Instance.GUICamera.ScreenPointToRay(Input.mousePosition);
             RaycastHit hit;
             int mask = 1 << 14;
-            if (Physics.Raycast(ray, out hit, mask, 1000))
+            if (Physics.Raycast(ray, out hit, 1000, mask))
             {
                 if ((hit.collider.gameObject == scrollArea.gameObject))
                     ScrollPagination(Input.GetAxis("Mouse ScrollWheel") * 1f);

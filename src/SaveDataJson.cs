@@ -16,6 +16,7 @@ public static class SaveDataJson
     {
         var root = new JSONClass();
         root.Add("lastId", Num(d.LastId));
+        root.Add("savedAt", Str(d.SavedAt.ToString(CultureInfo.InvariantCulture)));
 
         var studio = new JSONClass();
         studio.Add("name", Str(d.Studio.Name));
@@ -166,6 +167,7 @@ public static class SaveDataJson
     {
         var d = new GameSaveData();
         d.LastId = root["lastId"].AsInt;
+        long.TryParse(root["savedAt"].Value, NumberStyles.Integer, CultureInfo.InvariantCulture, out d.SavedAt);
 
         JSONNode studio = root["studio"];
         d.Studio.Name = studio["name"].Value;
@@ -339,7 +341,17 @@ public static class SaveDataJson
             job.Add("budget", Num(s.Budget));
             job.Add("timeLeft", Num(s.TimeLeft));
             job.Add("fullTime", Num(s.FullTime));
+            job.Add("famePoints", Num(s.FamePointsBonus));
             node.Add("shooting", job);
+        }
+        if (b.Research != null)
+        {
+            var job = new JSONClass();
+            job.Add("cardId", Num(b.Research.CardId));
+            job.Add("type", Str(b.Research.Type.ToString()));
+            job.Add("timeLeft", Num(b.Research.TimeLeft));
+            job.Add("fullTime", Num(b.Research.FullTime));
+            node.Add("research", job);
         }
         return node;
     }
@@ -391,7 +403,19 @@ public static class SaveDataJson
                 }),
                 Budget = shooting["budget"].AsInt,
                 TimeLeft = shooting["timeLeft"].AsFloat,
-                FullTime = shooting["fullTime"].AsInt
+                FullTime = shooting["fullTime"].AsInt,
+                FamePointsBonus = shooting["famePoints"].AsInt
+            };
+        }
+        JSONNode research = n["research"];
+        if (research != null)
+        {
+            b.Research = new ResearchJobSaveInfo
+            {
+                CardId = research["cardId"].AsInt,
+                Type = Enum<ResearchCardsType>(research["type"], ResearchCardsType.Vfx),
+                TimeLeft = research["timeLeft"].AsFloat,
+                FullTime = research["fullTime"].AsFloat
             };
         }
         return b;

@@ -19,16 +19,16 @@ public class VfxOpenCardInfo : MonoBehaviour {
   public tk2dTextMesh ExtraEffectText;
 
   private void OnEnable() {
-    Messenger<GameObject>.AddListener(Constants.MessageNames.TapOnTarget, CheckTap);
+    Messenger<GameObject>.AddListener(Constants.TextCommandConstants.TapOnTarget, CheckTap);
   }
 
   private void OnDisable() {
-    Messenger<GameObject>.RemoveListener(Constants.MessageNames.TapOnTarget, CheckTap);
+    Messenger<GameObject>.RemoveListener(Constants.TextCommandConstants.TapOnTarget, CheckTap);
   }
 
   private void CheckTap(GameObject go) {
     if (go == SelectButton) {
-      Messenger<string>.Broadcast(Constants.MessageNames.MakeANoise, "acceptButton");
+      Messenger<string>.Broadcast(Constants.TextCommandConstants.MakeANoise, "acceptButton");
       Selected.SetActive(true);
       SelectButton.SetActive(false);
       GlobalVars.Instance.popUpResearchLab.SelectVfxOpenCard(this);

@@ -24,6 +24,29 @@ namespace GameServer
         public string Save;
         public readonly List<DateTime> LoginDays = new List<DateTime>();
         public readonly Dictionary<string, int> Resources = new Dictionary<string, int>();
+        // The player's league in the daily charts, and the bonuses the game added for the player.
+        public int League = 1;
+        public readonly List<Bonus> Bonuses = new List<Bonus>();
+        // Screenshots the game uploaded (base64 PNG); the answer names each by an address of its own.
+        public readonly List<string> Screenshots = new List<string>();
+    }
+
+    // A film result the game posted to the charts (its day is the UTC date it came).
+    public sealed class ChartEntry
+    {
+        public string Username;
+        public int Points;
+        public int Sum;
+        public string MovieName;
+        public DateTime Day;
+    }
+
+    public sealed class Bonus
+    {
+        public string Title;
+        public string Body;
+        public string Inner;
+        public DateTime Day;
     }
 
     public sealed class Server : IDisposable
@@ -34,6 +57,7 @@ namespace GameServer
 
         public readonly Dictionary<string, Account> Accounts = new Dictionary<string, Account>();
         public readonly Dictionary<string, string> Sessions = new Dictionary<string, string>();
+        public readonly List<ChartEntry> Chart = new List<ChartEntry>();
 
         // The app versions that the version check lists; data/versions.json unless set.
         public List<string> Versions;
@@ -171,13 +195,57 @@ namespace GameServer
                         player.Save = form["data"];
                         return Json(new { result = "ok" });
                     }
-                    return Encoding.UTF8.GetBytes(player.Save ?? "{}");
+                    // A visit loads the save of the player it names.
+                    Account owner = query["userId"] != null && Accounts.ContainsKey(query["userId"]) ? Accounts[query["userId"]] : player;
+                    return Encoding.UTF8.GetBytes(owner.Save ?? "{}");
                 case "/account/setstudioname":
                     player.StudioName = form["studioName"] ?? player.StudioName;
                     return Json(new { result = "ok" });
                 case "/resources/migrate":
                     player.Resources[form["resource"]] = int.Parse(form["count"]);
                     return Json(new { result = "ok" });
+                case "/chart/add":
+                    Chart.Add(new ChartEntry { Username = player.Username, Points = int.Parse(form["points"]), Sum = (int)float.Parse(form["sum"], System.Globalization.CultureInfo.InvariantCulture), MovieName = form["movieName"], Day = DateTime.UtcNow.Date });
+                    return Json(new { result = "ok" });
+                case "/chart/league":
+                    return Json(Standing(Today, Today.AddDays(1), player.League).Select(r => Row(r.Key, r.Value)));
+                case "/chart/league/userPosition":
+                    return Json(Position(Standing(Today, Today.AddDays(1), player.League), player));
+                case "/chart/currentWeek":
+                    return Json(Standing(WeekStart, WeekStart.AddDays(7), null).Select(r => Row(r.Key, r.Value)));
+                case "/chart/currentWeek/userPosition":
+                    return Json(Position(Standing(WeekStart, WeekStart.AddDays(7), null), player));
+                case "/chart/daily":
+                    // Yesterday's winner of each league.
+                    return Json(Standing(Today.AddDays(-1), Today, null).GroupBy(r => r.Key.League).Select(g => Row(g.First().Key, g.First().Value)));
+                case "/chart/weekly":
+                    return Json(Standing(WeekStart.AddDays(-7), WeekStart, null).Take(1).Select(r => Row(r.Key, r.Value)));
+                case "/league/my":
+                    return Json(new
+                    {
+                        leagueLevel = player.League,
+                        endOfPeriod = (int)(Today.AddDays(1) - DateTime.UtcNow).TotalSeconds,
+                        endOfPeriodWeekly = (int)(WeekStart.AddDays(7) - DateTime.UtcNow).TotalSeconds
+                    });
+                case "/leagueAward":
+                    // The player's place in yesterday's chart of the league; given once a bonus came after that day.
+                    var yesterday = Standing(Today.AddDays(-1), Today, player.League);
+                    return Json(new
+                    {
+                        hasAward = player.Bonuses.Any(b => b.Day >= Today) ? 1 : 0,
+                        position = yesterday.FindIndex(r => r.Key == player) + 1,
+                        previousLeagueLevel = player.League
+                    });
+                case "/bonus/add":
+                    player.Bonuses.Add(new Bonus { Title = form["title"], Body = form["body"], Inner = form["inner"], Day = DateTime.UtcNow.Date });
+                    return Json(new { result = "ok" });
+                case "/screenshot/save":
+                    player.Screenshots.Add(form["data"]);
+                    return Json(new { result = new { fileUrl = BaseUrl + "screenshots/" + player.Username + "/" + (player.Screenshots.Count - 1) + ".png" } });
+                case "/guild/list":
+                    return Json(new object[0]);
+                case "/guild/my":
+                    return Json(new { });
                 case "/prices/list":
                     return File.ReadAllBytes(Path.Combine(_dataDir, "prices.json"));
                 case "/promo/list":
@@ -185,6 +253,48 @@ namespace GameServer
             }
             status = 404;
             return Json(new { error = "unknown request " + path });
+        }
+
+        private static DateTime Today
+        {
+            get { return DateTime.UtcNow.Date; }
+        }
+
+        // Weeks begin on Monday.
+        private static DateTime WeekStart
+        {
+            get { return Today.AddDays(-(((int)Today.DayOfWeek + 6) % 7)); }
+        }
+
+        // The players (of a league, or all) with chart results in [from, to), the sum of their points, most first.
+        private List<KeyValuePair<Account, int>> Standing(DateTime from, DateTime to, int? league)
+        {
+            return Chart.Where(e => e.Day >= from && e.Day < to && Accounts.ContainsKey(e.Username))
+                .GroupBy(e => Accounts[e.Username])
+                .Where(g => league == null || g.Key.League == league)
+                .Select(g => new KeyValuePair<Account, int>(g.Key, g.Sum(e => e.Points)))
+                .OrderByDescending(r => r.Value)
+                .ToList();
+        }
+
+        // A chart row; a player is known in the charts (and visited) by the account's name.
+        private static object Row(Account account, int points)
+        {
+            return new { userId = account.Username, points, title = (string)null, logoId = (string)null, facebookId = (string)null, studioName = account.StudioName };
+        }
+
+        private static object Position(List<KeyValuePair<Account, int>> standing, Account player)
+        {
+            int index = standing.FindIndex(r => r.Key == player);
+            return new
+            {
+                position = index + 1,
+                points = index < 0 ? 0 : standing[index].Value,
+                title = (string)null,
+                logoId = (string)null,
+                facebookId = (string)null,
+                studioName = player.StudioName
+            };
         }
 
         private Account SessionAccount(string session)

@@ -47,6 +47,15 @@ namespace UnityEngine
             return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
         }
 
+        public bool Intersects(Bounds other)
+        {
+            Vector3 lo = min;
+            Vector3 hi = max;
+            Vector3 otherLo = other.min;
+            Vector3 otherHi = other.max;
+            return lo.x <= otherHi.x && hi.x >= otherLo.x && lo.y <= otherHi.y && hi.y >= otherLo.y && lo.z <= otherHi.z && hi.z >= otherLo.z;
+        }
+
         public override string ToString()
         {
             return "Center: " + _center + ", Extents: " + _extents;

@@ -23,8 +23,8 @@ namespace UnityEngine
             public float repeat;
         }
 
-        // One frame: the clock moves on, then Start (for new components), Update, invokes, coroutines,
-        // LateUpdate, and last the destroys asked for during the frame.
+        // One frame: the clock moves on, then Start (for new components), trigger messages, Update, invokes, coroutines,
+        // LateUpdate, OnPostRender on the cameras' objects, and last the destroys asked for during the frame.
         public static void Frame()
         {
             started = true;
@@ -36,6 +36,7 @@ namespace UnityEngine
                     LifeCycle.SendStart(mb);
                 }
             }
+            Physics.SendTriggers();
             SendToAll("Update");
             RunInvokes();
             foreach (Coroutine c in coroutines.ToArray())
@@ -55,6 +56,15 @@ namespace UnityEngine
             }
             coroutines.RemoveAll(c => c.done);
             SendToAll("LateUpdate");
+            // The cameras render: the scripts on a camera's object get OnPostRender.
+            foreach (Component c in components.ToArray())
+            {
+                if (c is MonoBehaviour mb && mb.started && !mb.destroyed && mb.isActiveAndEnabled && LifeCycle.Has(mb, "OnPostRender")
+                    && mb.gameObject.FindComponent(typeof(Camera)) is Camera camera && camera.enabled)
+                {
+                    LifeCycle.Send(mb, "OnPostRender");
+                }
+            }
             RunDestroys();
         }
 
@@ -101,6 +111,7 @@ namespace UnityEngine
             Invokes.Clear();
             Destroys.Clear();
             Time.Reset();
+            Input.Reset();
             started = false;
         }
 

@@ -1,21 +1,49 @@
-// Stand-in for the Unity engine's Input (UnityEngine): no keyboard, mouse or touch input reaches the
-// game here, so nothing is ever pressed (taps arrive as messages instead).
+// Stand-in for the Unity engine's Input (UnityEngine): no keyboard or touch input reaches the game here
+// (taps arrive as messages instead); the mouse is what the player's window feeds in with PressMouse and
+// ReleaseMouse, seen by the game from the next frame on.
 using System;
 
 namespace UnityEngine
 {
     public static class Input
     {
-        public static Vector3 mousePosition { get { return Vector3.zero; } }
+        private static Vector3 _mousePosition;
+        private static bool _mouseHeld;
+        private static int _mouseDownFrame = -1;
+        private static int _mouseUpFrame = -1;
+
+        public static Vector3 mousePosition { get { return _mousePosition; } }
         public static int touchCount { get { return 0; } }
         public static Touch[] touches { get { return new Touch[0]; } }
+
+        // The left button goes down at a screen point (pixels from the bottom left), or up.
+        public static void PressMouse(Vector3 position)
+        {
+            _mousePosition = position;
+            _mouseHeld = true;
+            _mouseDownFrame = Time.frameCount + 1;
+        }
+
+        public static void ReleaseMouse()
+        {
+            _mouseHeld = false;
+            _mouseUpFrame = Time.frameCount + 1;
+        }
+
+        internal static void Reset()
+        {
+            _mousePosition = Vector3.zero;
+            _mouseHeld = false;
+            _mouseDownFrame = -1;
+            _mouseUpFrame = -1;
+        }
 
         public static bool GetKey(KeyCode key) { return false; }
         public static bool GetKeyDown(KeyCode key) { return false; }
         public static bool GetKeyUp(KeyCode key) { return false; }
-        public static bool GetMouseButton(int button) { return false; }
-        public static bool GetMouseButtonDown(int button) { return false; }
-        public static bool GetMouseButtonUp(int button) { return false; }
+        public static bool GetMouseButton(int button) { return button == 0 && _mouseHeld; }
+        public static bool GetMouseButtonDown(int button) { return button == 0 && _mouseDownFrame == Time.frameCount; }
+        public static bool GetMouseButtonUp(int button) { return button == 0 && _mouseUpFrame == Time.frameCount; }
         public static float GetAxis(string axisName) { return 0f; }
 
         public static Touch GetTouch(int index)

@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine's RaycastHit (UnityEngine): what a ray hit; Physics never hits here,
-// so it stays empty.
+// Stand-in for the Unity engine's RaycastHit (UnityEngine): what a ray hit.
 namespace UnityEngine
 {
     public struct RaycastHit

@@ -85,6 +85,14 @@ namespace PopUps.Shop {
 
         private void IncreaseCounter(FilmGenres genre, bool isVFX = false)
         {
+            if (isVFX)
+            {
+                vfxCounter++;
+            }
+            else
+            {
+                CrewFilterButton.GetCounterOrIncreaseByGenre(genre, true);
+            }
         }
 
         private void CheckTap(GameObject go)

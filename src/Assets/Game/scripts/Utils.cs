@@ -631,8 +631,8 @@ namespace Assets.Game.scripts
             return GlobalVars.Instance.inventory.GetFilms().Where(t => t.released).ToList();
         }
 
-        // A released film's share of revenue is paid when its split time has run out (FilmItem
-        // counts it down); the remaining time is then set to -1 to mark it paid.
+        // A released film's share of revenue comes in over its split time: each frame the time left
+        // runs down and the part of SplitRevenue earned meanwhile is paid, all of it when none is left.
         public static IEnumerator AddSplitRevenueToPlayerCoroutine(FilmItem film)
         {
             if (!SplitRevenueFilms.Add(film))
@@ -642,52 +642,59 @@ namespace Assets.Game.scripts
             while (film != null && film.splitRevenueTimeInSecondsRemaining > 0f)
             {
                 yield return null;
+                if (film != null)
+                {
+                    ChangeMoney(RunSplitRevenueTime(film, Time.deltaTime));
+                }
             }
             SplitRevenueFilms.Remove(film);
-            if (film == null || film.splitRevenueTimeInSecondsRemaining < 0f)
-            {
-                yield break;
-            }
-            film.splitRevenueTimeInSecondsRemaining = -1f;
-            ChangeMoney(film.SplitRevenue);
             NewSaveManager.SaveGameInfosByEvents();
         }
 
         /// <summary>
-        /// After loading: revenue of films whose split time ran out while the game was closed goes
-        /// to the split revenue window (or straight to the player), and the running ones are paid
-        /// when they end.
+        /// After loading the player's own studio: what the released films earned while the game was
+        /// closed (their split time ran on meanwhile) is shown by the split revenue window, which adds
+        /// it on Collect, and the films with time left go on paying.
         /// </summary>
         public static IEnumerator AddAllSplitRevenuesToPlayerCoroutine()
         {
+            float secondsAway = NewSaveManager.SecondsAway;
+            NewSaveManager.SecondsAway = 0f;
+            if (GameSessionController.IsVisitingAnotherStudio())
+            {
+                yield break;
+            }
             int moneyAfterLogin = 0;
             foreach (FilmItem film in GetReleasedFilms())
             {
                 if (film.splitRevenueTimeInSecondsRemaining > 0f)
                 {
+                    moneyAfterLogin += RunSplitRevenueTime(film, secondsAway);
                     Coroutiner.StartCoroutine(AddSplitRevenueToPlayerCoroutine(film));
-                }
-                else if (film.splitRevenueTimeInSecondsRemaining == 0f)
-                {
-                    film.splitRevenueTimeInSecondsRemaining = -1f;
-                    moneyAfterLogin += film.SplitRevenue;
                 }
             }
             if (moneyAfterLogin <= 0)
             {
                 yield break;
             }
-            var popUp = UnityEngine.Object.FindObjectOfType<PopUpSplitRevenueAfterLogin>();
-            if (popUp != null)
+            GlobalVars.Instance.popUpSplitRevenueAfterLogin.SetMoney(moneyAfterLogin);
+            GlobalVars.Instance.popUpSplitRevenueAfterLogin.ShowMenu();
+        }
+
+        // Runs the film's split time on by seconds and gives the revenue earned meanwhile: the part
+        // of SplitRevenue that the time gone by makes, e.g. 1000 over 60 s gives 250 after 15 s.
+        private static int RunSplitRevenueTime(FilmItem film, float seconds)
+        {
+            int total = film.SplitRevenueTimeInSeconds;
+            float before = film.splitRevenueTimeInSecondsRemaining;
+            float after = Mathf.Max(0f, before - seconds);
+            film.splitRevenueTimeInSecondsRemaining = after;
+            if (total <= 0)
             {
-                popUp.SetMoney(moneyAfterLogin);
-                popUp.ShowMenu();
+                return 0;
             }
-            else
-            {
-                ChangeMoney(moneyAfterLogin);
-                NewSaveManager.SaveGameInfosByEvents();
-            }
+            int revenue = film.SplitRevenue;
+            return (int)(revenue * (total - after) / total) - (int)(revenue * (total - before) / total);
         }
 
         public static void UpdateArchivePlanesInMovieHub()
@@ -760,9 +767,13 @@ namespace Assets.Game.scripts
             return GetAvailableGenres(GetHighestBuildingLevel(BuildingType.scriptWrittersOffice));
         }
 
+        /// <summary>
+        /// The genres a résumé's two skills are drawn from: the offices' genres, but never fewer than
+        /// the first two (the skills of a candidate differ, see HireCrewCard.RandomizeStats).
+        /// </summary>
         public static List<FilmGenres> GetAvailableGenresForHiring()
         {
-            return GetGenresFromScriptersOffices();
+            return GetAvailableGenres(Math.Max(2, GetHighestBuildingLevel(BuildingType.scriptWrittersOffice)));
         }
 
         public static bool CheckIsFilmGenreAvailableAtOffice(FilmGenres genre, ScriptersOfficeStage office)
@@ -1204,11 +1215,13 @@ namespace Assets.Game.scripts
 
         /// <summary>
         /// Slides the target along x (y and z from position): startX to middleX in firstTime, then
-        /// to endX in secondTime. Then next, if any, makes the same slide backwards.
+        /// to endX in secondTime. Then next, if any, makes the same slide backwards. A hidden target is
+        /// shown as it starts to slide (the shop's and crew menu's panels are hidden until then).
         /// </summary>
         public static IEnumerator Animation1(Transform target, Vector3 position, float startX, float middleX, float endX, float firstTime, float secondTime,
             Transform next = null, Action callback = null)
         {
+            target.gameObject.SetActive(true);
             yield return MoveLocalPosition(target, WithX(position, startX), WithX(position, middleX), firstTime);
             yield return MoveLocalPosition(target, WithX(position, middleX), WithX(position, endX), secondTime);
             if (next != null)

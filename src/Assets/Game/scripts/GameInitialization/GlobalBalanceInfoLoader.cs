@@ -31,6 +31,7 @@ namespace Assets.Game.scripts.GameInitialization
 
         public void LoadGlobalBalanceVersion(int bundleVersion)
         {
+            BalanceLoaded = false;
             Coroutiner.StartCoroutine(LoadBalanceFromBundle(bundleVersion));
         }
 
