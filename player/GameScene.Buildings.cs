@@ -125,8 +125,8 @@ namespace Player
         }
 
         // What placing and moving a building needs: its collider tagged "building", its slot and its
-        // upgrade arrow; its building site, check mark and timer hidden; the parts of its components kept inside it, as the
-        // prefab holds them, so that each copy of the prefab has its own.
+        // upgrade arrow; its building site, check mark and timer hidden; the parts of its components kept
+        // inside it, as the prefab holds them, so that each copy of the prefab has its own.
         private static void Placeable(GameObject building)
         {
             if (building.GetComponents<BoxCollider>().Length > 0)

@@ -4,6 +4,7 @@
 // finish-script screen, the craft part that a contract may give, the reward pop-outs that fly to the
 // studio's counters, and the contractors' heads and dust.
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using Assets.Game.scripts;
 using UnityEngine;
@@ -58,8 +59,8 @@ namespace Player
                 info.Genre = genre;
                 writeScript.GenresButtonsList.Add(info);
             }
-            writeScript.ScriptingMenu = Menu(writeScript, "Scripting menu");
-            writeScript.ContractsMenu = Menu(writeScript, "Contracts menu");
+            writeScript.ScriptingMenu = ScriptsMenu(writeScript, "Scripting menu");
+            writeScript.ContractsMenu = ScriptsMenu(writeScript, "Contracts menu");
             // A crew card's hire and assign buttons are plain buttons of the card (the pop-up tells a
             // tap on them from a tap on the card by the card's CharInfo).
             CharInfo card = vars.commonPersonPrefab.GetComponent<FilmStaff>().icon.GetComponent<CharInfo>();
@@ -105,7 +106,9 @@ namespace Player
                         looks[i].genders[gender] = new GenderLooks { heads = new GameObject[4] };
                         for (int head = 0; head < 4; head++)
                         {
-                            looks[i].genders[gender].heads[head] = Resources.Load<GameObject>("Head " + i + "-" + gender + "-" + head);
+                            GameObject headPrefab = Resources.Load<GameObject>("Head " + i + "-" + gender + "-" + head);
+                            headPrefab.transform.SetParent(prefabs.transform, false);
+                            looks[i].genders[gender].heads[head] = headPrefab;
                         }
                     }
                 }
@@ -200,7 +203,7 @@ namespace Player
         }
 
         // The tier images, one per tier, and the genre images, one per genre, by index.
-        private static void ScriptsImages(GameObject parent, System.Collections.Generic.List<GameObject> tiers, System.Collections.Generic.List<GameObject> genres)
+        private static void ScriptsImages(GameObject parent, List<GameObject> tiers, List<GameObject> genres)
         {
             foreach (FilmOrCharacterTier tier in Enum.GetValues(typeof(FilmOrCharacterTier)))
             {
@@ -251,7 +254,7 @@ namespace Player
             return plain;
         }
 
-        private static PopUpBase Menu(Component owner, string name)
+        private static PopUpBase ScriptsMenu(Component owner, string name)
         {
             GameObject menu = Resources.Load<GameObject>(name);
             menu.transform.SetParent(owner.transform, false);

@@ -455,4 +455,55 @@ public class ScriptTests
         }
     }
 
+    [Fact]
+    public void ARenewedOfferWhoseItemRollSucceedsAlsoGivesACraftPart()
+    {
+        System.Random random = Helper.Random;
+        Helper.Random = new LuckyRandom();
+        try
+        {
+            using (var run = new GameRun())
+            {
+                StartStudio(run, true);
+                GlobalVars g = GlobalVars.Instance;
+                ScriptersOfficeStage office = Office();
+                ScenarioContract contracter = g.ContractersInScenarioList.Single();
+                ScenarioContractData offer = contracter.ScenarioContractData;
+                Utils.ChangeStars(100);
+                int stars = g.popcorn;
+
+                Tap(contracter.gameObject);
+                run.RunFrames(2);
+                PopUpScenarioContracts window = g.popUpScenarioContracts;
+                int price = int.Parse(window.SpeedUpCostText.text);
+                Tap(window.ButtonSpeedUp);
+                run.RunFrames(2);
+                Assert.Equal(stars - price, (int)g.popcorn);
+                ScenarioContractData renewed = contracter.ScenarioContractData;
+                Assert.NotSame(offer, renewed);
+                Assert.True(renewed.NeedDropItem);
+                Assert.Contains(window.RewardsParent.transform.Cast<Transform>(), t => t.name == "rewardObject");
+
+                Tap(window.IsReadyToDoItPlaneOkButton);
+                Tap(Writer().icon.GetComponent<CharInfo>().assignButton);
+                Tap(g.popUpWriteNewScript.AcceptContractButton);
+                Assert.True(Wait(() => office.checkMark.activeSelf));
+                Tap(office.checkMark);
+                Assert.Empty(g.inventory.GetCraftDecorationParts());
+                Tap(contracter.gameObject);
+                Wait(() => false, 20);
+
+                // The part goes to the craft inventory, or to the rearrange pop-up while that has no room.
+                CraftDecorationPart part = g.inventory.GetCraftDecorationParts().SingleOrDefault() ?? g.partToRearrange;
+                Assert.NotNull(part);
+                Assert.True(g.inventory.Contains(part) || g.popUpRearrange.gameObject.activeSelf);
+                Assert.Equal((int)renewed.ItemId, part.decor_id);
+                Assert.Equal(renewed.ItemPartType, part.typePart);
+            }
+        }
+        finally
+        {
+            Helper.Random = random;
+        }
+    }
 }
