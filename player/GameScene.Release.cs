@@ -1,8 +1,8 @@
 // The release's parts that the scene and its prefabs hold: the movie hub's film plane, the film result's
 // crew slots, the daily league reward's rows, the HUD's chart position with its league icons and the
 // weekly winner's airship (both shown), the camera that takes screenshots, the cinema mini-game's
-// phrases, a billboard of the studio's street, the charts' league icons and band divider row, and the
-// costumes that go with each set.
+// phrases, a billboard of the studio's street, the charts' tabs, league icons and band divider row, and
+// the costumes that go with each set.
 using System.Reflection;
 using UnityEngine;
 
@@ -61,6 +61,11 @@ namespace Player
 
             PopUpGlobalFilmsChart chart = vars.popUpGlobalFilmsChart;
             chart.HolderGuestLogin.SetActive(false);
+            // The chart's tabs are buttons of their own; the daily tab is the open one.
+            chart.LocalChartOffButton = Child(chart.gameObject, "Friends tab").GetComponent<TapOnElement>();
+            chart.DailyChartOffButton = Child(chart.gameObject, "Daily tab").GetComponent<TapOnElement>();
+            chart.WeeklyChartOffButton = Child(chart.gameObject, "Weekly tab").GetComponent<TapOnElement>();
+            chart.DailyChartOffButton.ChangeActive(false);
             var divider = new GameObject("Divider row");
             divider.SetActive(false);
             ReleaseOwnParts(divider.AddComponent<DailyChartDividerPlane>());

@@ -18,7 +18,8 @@ namespace Player
             typeof(BuildingsBuffer), typeof(PopUpQuestList), typeof(AnalyticsManager), typeof(FBCommunicatorManager), typeof(QuestManager),
             typeof(AchievementsManager), typeof(DemandManager), typeof(NotificationManager),
             typeof(LocalNotificationsManager), typeof(FinishScenarioOrFilmManager), typeof(AntiSpeedHack),
-            typeof(AntiInjection), typeof(SaveManagerJSON)
+            typeof(AntiInjection), typeof(ExitGameButtonComponent), typeof(ReloadManager), typeof(UserActivityCheckComponent),
+            typeof(UnityLogMessagesSaver), typeof(SaveManagerJSON)
         };
 
         // Sets up a fresh scene that talks to the server at serverUrl and keeps its files in dataPath. As
@@ -30,18 +31,22 @@ namespace Player
             Application.persistentDataPath = dataPath;
             var scene = new GameObject("Scene");
             scene.SetActive(false);
+            // The settings wake first: the startup driver reads them in its Awake.
+            SettingsManager settings = Child(scene, "SettingsManager").AddComponent<SettingsManager>();
             var objects = new List<GameObject>();
             foreach (Type type in SceneComponents)
             {
                 objects.Add(Child(scene, type.Name));
             }
-            SettingsManager settings = Child(scene, "SettingsManager").AddComponent<SettingsManager>();
             settings.SocialNetworkType = SocNetType.Facebook;
             settings.IsDevServer = true;
             typeof(SettingsManager).GetField("_serverUrl", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(settings, serverUrl);
             // The studio's buildings at the start: the main office and the hangar of the first film.
             Building(scene, "MainOffice", BuildingType.office).gameObject.AddComponent<ItsMainOffice>();
             Building(scene, "Hangar", BuildingType.hangar).buildingLvls[0].AddComponent<FilmMaking>();
+            // The intro's slides (blank art).
+            PopUpIntro intro = Child(scene, "Intro").AddComponent<PopUpIntro>();
+            intro.IntroList = Enumerable.Range(0, 3).Select(i => Child(intro.gameObject, "Slide " + i)).ToList();
             for (int i = 1; i < SceneComponents.Length; i++)
             {
                 objects[i].AddComponent(SceneComponents[i]);
@@ -62,6 +67,9 @@ namespace Player
             SetUpPostProductionPrefabs(vars);
             SetUpBuildingsPrefabs(vars);
             SetUpReleasePrefabs(vars);
+            SetUpQuestsPrefabs(vars);
+            SetUpSocialPrefabs(vars);
+            SetUpShopPrefabs(vars);
             var decorationInfo = Prefab<DecorationInfo>("DecorationInfo");
             decorationInfo.craftParts = Parts<CraftDecorationPart>(decorationInfo, "Part", 4);
             for (int i = 0; i < decorationInfo.craftParts.Length; i++)
@@ -70,6 +78,8 @@ namespace Player
             }
             decorationInfo.noItemsBackgroundList = Parts<Transform>(decorationInfo, "No items", 4).Select(t => t.gameObject).ToList();
             vars.popUpCraftDecorationsInfo.DecorationInfo = decorationInfo.gameObject;
+            SetUpDecorationsPrefabs(vars);
+            SetUpOnboardingPrefabs(vars);
         }
 
         // A prefab: a blank object, kept out of the scene, that answers for the parts the game asks it for.

@@ -108,18 +108,15 @@ public class CraftDialog : PopUpBase
         else if (go == transmuteButton.gameObject)
         {
             
-            // The currency is taken before CanCraft is checked. If the check fails, ShowMessage
-            // returns the parts, but the charge stays.
             if (Utils.MoneyCheckHaveEnoughAndShowBuyMenuIfNot((int)GetTransmuteRecipe().priceHardCurrency, transmuteButton.gameObject))
             {
-                Utils.ChangeMoney(-(int)GetTransmuteRecipe().priceHardCurrency);
-                
                 if (CanCraft() == false)
                 {
                     StartCoroutine(ShowMessage());
                 }
                 else
                 {
+                    Utils.ChangeMoney(-(int)GetTransmuteRecipe().priceHardCurrency);
                     Coroutiner.StartCoroutine(Craft());
                 }
                 

@@ -116,7 +116,13 @@ public class FilmMaking : MonoBehaviour
         if (go == gameObject && !busy)
         {
             Messenger<string>.Broadcast("Make a noise", "acceptButton");
-            if (GlobalVars.Instance.BlockHangarRadialMenuByTutorial)
+            Scenario tutorialScript = GlobalVars.Instance.inventory.GetScenarios().FirstOrDefault();
+            if (GameUIManager.tutorialController.currentTutorial == Tutorials.ShootFilm && tutorialScript != null)
+            {
+                // The first tutorial shoots its free script straight from the hangar.
+                GlobalVars.Instance.popUpCastingMenu.SetParams(this, tutorialScript, false);
+            }
+            else if (GlobalVars.Instance.BlockHangarRadialMenuByTutorial)
             {
                 GlobalVars.Instance.popUpTutorError.ShowMenu();
             }

@@ -32,6 +32,10 @@ public class GameSaveData
     public List<int> UsedDecorations = new List<int>();
     public List<CompletedFit> CompletedFits = new List<CompletedFit>();
     public List<int> OpenVfxIds = new List<int>();
+    /// <summary>The card deck's marketing and boost cards.</summary>
+    public List<DeckCardSaveInfo> DeckCards = new List<DeckCardSaveInfo>();
+    /// <summary>The boost cards in use (GlobalVars.boostCards), with their seconds left.</summary>
+    public List<BoostCardEffect> Boosts = new List<BoostCardEffect>();
     /// <summary>Researched card id to its ResearchCardsType.</summary>
     public Dictionary<int, int> ResearchedCards = new Dictionary<int, int>();
     /// <summary>FilmGenres name to demand.</summary>
@@ -105,6 +109,28 @@ public class BuildingSaveInfo
     public ShootingJobSaveInfo Shooting;
     /// <summary>A research running in the lab or waiting to be collected, if any.</summary>
     public ResearchJobSaveInfo Research;
+    /// <summary>A film's post-production running in the VFX office or waiting to be collected, if any.</summary>
+    public PostProductionJobSaveInfo PostProduction;
+}
+
+[Serializable]
+public class PostProductionJobSaveInfo
+{
+    public int FilmId;
+    public List<int> WorkerIds = new List<int>();
+    public List<CardEffect> Cards = new List<CardEffect>();
+    public float TimeLeft;
+    /// <summary>Minutes, as PostProdOfficeStage.fullTime.</summary>
+    public int FullTime;
+}
+
+/// <summary>A card of the deck: a boost card's id is the one PopUpCardDeck.AddNewCard turns into its type.</summary>
+[Serializable]
+public class DeckCardSaveInfo
+{
+    public MarketingCardType Type;
+    public int CardId;
+    public List<FilmGenres> Genres = new List<FilmGenres>();
 }
 
 [Serializable]

@@ -270,7 +270,11 @@ public class GlobalVars : MonoBehaviour
     public bool isMobilePlatform;
 
     public Dictionary<FilmGenres, int> demandsDictionary = new Dictionary<FilmGenres, int>();
-    public Dictionary<FilmGenres, int> ReleasedFilmsInGenresDictionary = new Dictionary<FilmGenres, int>();
+    // Every genre is counted from 0: the achievements read each one by key.
+    public Dictionary<FilmGenres, int> ReleasedFilmsInGenresDictionary = new Dictionary<FilmGenres, int>
+    {
+        { FilmGenres.Comedy, 0 }, { FilmGenres.Drama, 0 }, { FilmGenres.Action, 0 }, { FilmGenres.Scifi, 0 }, { FilmGenres.Horror, 0 }, { FilmGenres.Romance, 0 }
+    };
     public Dictionary<StudioDecorationType, ObscuredInt> ActiveStudioDecorations = new Dictionary<StudioDecorationType, ObscuredInt>();
     public List<ObscuredInt> OpenedStudioDecorations = new List<ObscuredInt>();
     public List<ObscuredInt> VanityStudioDecorationIds = new List<ObscuredInt>();

@@ -144,8 +144,11 @@ public static class NewSaveManager
     {
         yield return null;
         _savePending = false;
-        if (CanSave())
+        // A save asked for before StopSave still goes (the speed-hack lock-out saves once, then stops).
+        if (GameDataWasLoaded && !GameSessionController.IsVisitingAnotherStudio())
         {
+            // Progress changed: the achievement tiers it reached are unlocked and saved with it.
+            AchievementsManager.Instance.CheckAchievements();
             yield return Coroutiner.StartCoroutine(Send(Collect()));
         }
     }
@@ -332,6 +335,17 @@ public static class NewSaveManager
         data.UsedDecorations = g.usedDecorations.Select(t => (int)t.decorId).ToList();
         data.CompletedFits = g.completedFits.ToList();
         data.OpenVfxIds = new List<int>(g.OpenVfxIdsList);
+        data.DeckCards = g.popUpCardDeck.MarketingCardsList.Select(t => new DeckCardSaveInfo
+        {
+            Type = MarketingCardType.Marketing,
+            CardId = t.CardId,
+            Genres = new List<FilmGenres>(t.CardGenresList)
+        }).Concat(g.popUpCardDeck.BoostCardsList.Select(t => new DeckCardSaveInfo
+        {
+            Type = MarketingCardType.Boost,
+            CardId = (int)t.BoostCardType + 1
+        })).ToList();
+        data.Boosts = new List<BoostCardEffect>(g.boostCards);
         data.ResearchedCards = g.researchedCardIdsDictionary.ToDictionary(t => t.Key, t => (int)t.Value);
         data.Demands = g.demandsDictionary.ToDictionary(t => t.Key.ToString(), t => t.Value);
         data.ReleasedFilmsInGenres = g.ReleasedFilmsInGenresDictionary.ToDictionary(t => t.Key.ToString(), t => t.Value);
@@ -462,6 +476,19 @@ public static class NewSaveManager
                 Type = lab.CardEffect.ResearchType,
                 TimeLeft = Mathf.Max(0f, lab.time),
                 FullTime = lab.fullTime
+            };
+        }
+
+        PostProdOfficeStage vfx = c.GetComponentInChildren<PostProdOfficeStage>();
+        if (vfx != null && vfx.busy && !vfx.IsForContract && vfx.film != null)
+        {
+            building.PostProduction = new PostProductionJobSaveInfo
+            {
+                FilmId = vfx.film.id,
+                WorkerIds = vfx.postProdWorkers.Select(t => t.pc.Id).ToList(),
+                Cards = new List<CardEffect>(vfx.CardEffectsList),
+                TimeLeft = Mathf.Max(0f, vfx.time),
+                FullTime = Mathf.RoundToInt(vfx.fullTime)
             };
         }
         return building;
@@ -768,6 +795,11 @@ public static class NewSaveManager
             decoration.GetComponent<DecorationItem>().SetParams(info.Id, info.DecorationId, info.Maintenance);
             g.inventory.AddItem(decoration.GetComponent<DecorationItem>(), true);
         }
+        // The craft grid's bought pages (craft_pages leaves out the first one) before its parts.
+        while (g.popUpCraftDecorations.grid.gridPages.Count < g.craft_pages + 1)
+        {
+            g.popUpCraftDecorations.grid.gridPages.Add(new Grid());
+        }
         foreach (CraftPartSaveInfo info in d.CraftParts)
         {
             GameObject partObject = Object.Instantiate(g.decorCraftPartPrefab);
@@ -783,6 +815,15 @@ public static class NewSaveManager
         foreach (BuildingSaveInfo building in d.Buildings.Where(t => constructs.ContainsKey(t.Id)))
         {
             RestoreJobs(building, constructs[building.Id], staff, scenarios);
+        }
+        foreach (DeckCardSaveInfo card in d.DeckCards)
+        {
+            g.popUpCardDeck.AddNewCard(card.CardId, card.Type, card.Genres);
+        }
+        foreach (BoostCardEffect boost in d.Boosts)
+        {
+            g.boostCards.Add(boost);
+            Coroutiner.StartCoroutine(Utils.ChangeBoostCardTime(boost.TimeToEndInSeconds, boost));
         }
 
         g.popUpDailyQuest.LoadQuestJobObservers(d.DailyQuests);
@@ -805,6 +846,8 @@ public static class NewSaveManager
             QuestManager.Instance.LoadQuestsWithoutAnimation();
         }
 
+        // The tiers that the loaded progress reaches are unlocked without a notice.
+        AchievementsManager.Instance.CheckAchievements();
         GameDataWasLoaded = true;
     }
 
@@ -966,7 +1009,7 @@ public static class NewSaveManager
         return f;
     }
 
-    /// <summary>Gives a trailer its places and starts again the script writing, the shooting and the research that were under way.</summary>
+    /// <summary>Gives a trailer its places and starts again the script writing, the shooting, the research and the post-production that were under way.</summary>
     private static void RestoreJobs(BuildingSaveInfo info, Construct construct, Dictionary<int, FilmStaff> staff, Dictionary<int, Scenario> scenarios)
     {
         if (info.Level < 1 || info.Level > construct.buildingLvls.Count)
@@ -1009,6 +1052,15 @@ public static class NewSaveManager
         {
             lab.StartResearch(Utils.CreateResearchedCardEffect(research.Type, research.CardId),
                 Mathf.CeilToInt(research.TimeLeft), Mathf.CeilToInt(research.FullTime));
+        }
+
+        PostProductionJobSaveInfo postProduction = info.PostProduction;
+        PostProdOfficeStage vfx = level.GetComponentsInChildren<PostProdOfficeStage>(true).FirstOrDefault();
+        FilmItem film = postProduction == null ? null : GlobalVars.Instance.inventory.GetFilms().FirstOrDefault(t => t.id == postProduction.FilmId);
+        if (film != null && vfx != null)
+        {
+            vfx.SetParams(film, postProduction.WorkerIds.Where(staff.ContainsKey).Select(t => staff[t]).ToList(), postProduction.Cards,
+                Mathf.CeilToInt(postProduction.TimeLeft), postProduction.FullTime);
         }
     }
 

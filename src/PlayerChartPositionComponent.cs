@@ -129,8 +129,6 @@ public class PlayerChartPositionComponent : MonoBehaviour
         yield return Coroutiner.StartCoroutine(Utils.SendPostRequest(Constants.RequestsParts.AddBonusesRequest, isShowLoading, (answer) => result = answer, parameters));
         Debug.Log("Reward result: " + result);
         GlobalVars.Instance.popUpInfoAboutDailyRewards.ShowMenu(GlobalVars.Instance.PlayerPositionToGetReward, GlobalVars.Instance.PlayerLeagueToGetReward);
-        GlobalVars.Instance.popUpInfoAboutDailyRewards.GivePlayerRewards();
-        NewSaveManager.SaveGameInfosByEvents();
     }
 
     private string GetRewards(int currentRating, int currentLeagueLevel)

@@ -64,8 +64,6 @@ public class PopUpInfoAboutDailyRewards : MonoBehaviour
         {
             currentLeagueLevel = 1;
         }
-        _ratingPlace = currentRating;
-        _currentLeagueLevel = currentLeagueLevel;
         // Place 0 means no leaderboard place, so only the no-place view is shown and no rows are
         // looked up.
         if (currentRating == 0)
@@ -179,7 +177,7 @@ public class PopUpInfoAboutDailyRewards : MonoBehaviour
     /// Grants the reward for the stored place and league, found by the same range match the display
     /// uses.
     /// </summary>
-    public void GivePlayerRewards()
+    void GivePlayerRewards()
     {
         int i = 0;
         foreach (RatingLeagueRewardParams row in GlobalVars.Instance.ratingLeagueRewardBalanceParams.Where(row => (_ratingPlace <= row.RatingPlaceMax) &&

@@ -77,16 +77,16 @@ public class PopUpItemsPack : PopUpBase {
                 ItemsInfo[i].SetCharacterParams(t);
             }
 
-            // Popcorn and movieMagic share one slot, filled by whichever comes first. First throws
-            // if the pack lacks the other one, and the later resource's slot gets nothing.
+            // Popcorn and movieMagic share one slot, filled by whichever comes first; a pack without
+            // the other one shows none of it. The later resource's slot gets nothing.
             if ((t.ItemType == "popcorn" || t.ItemType == "movieMagic") && !isResSet) {
                 ItemPackInfo res2;
                 if (t.ItemType == "popcorn") {
-                    res2 = saleAction.SaleItemsPackList.First(t1 => t1.ItemType == "movieMagic");
+                    res2 = saleAction.SaleItemsPackList.FirstOrDefault(t1 => t1.ItemType == "movieMagic") ?? new ItemPackInfo();
                     ItemsInfo[i].SetResourcesParams(t, res2);
                 }
                 else {
-                    res2 = saleAction.SaleItemsPackList.First(t1 => t1.ItemType == "popcorn");
+                    res2 = saleAction.SaleItemsPackList.FirstOrDefault(t1 => t1.ItemType == "popcorn") ?? new ItemPackInfo();
                     ItemsInfo[i].SetResourcesParams(res2, t);
                 }
                 isResSet = true;

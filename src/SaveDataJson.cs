@@ -86,6 +86,22 @@ public static class SaveDataJson
             return node;
         }));
         root.Add("openVfxIds", Ints(d.OpenVfxIds));
+        root.Add("deckCards", Array(d.DeckCards, t =>
+        {
+            var node = new JSONClass();
+            node.Add("type", Str(t.Type.ToString()));
+            node.Add("id", Num(t.CardId));
+            node.Add("genres", Genres(t.Genres));
+            return node;
+        }));
+        root.Add("boosts", Array(d.Boosts, t =>
+        {
+            var node = new JSONClass();
+            node.Add("type", Str(t.CardType.ToString()));
+            node.Add("level", Str(t.CardLevel.ToString()));
+            node.Add("timeLeft", Num((int)t.TimeToEndInSeconds));
+            return node;
+        }));
         root.Add("researchedCards", Array(d.ResearchedCards, pair => Pair(pair.Key.ToString(CultureInfo.InvariantCulture), Num(pair.Value))));
         root.Add("demands", IntMap(d.Demands));
         root.Add("releasedFilmsInGenres", IntMap(d.ReleasedFilmsInGenres));
@@ -229,6 +245,14 @@ public static class SaveDataJson
             genre = Enum<FilmGenres>(n["genre"], FilmGenres.None)
         });
         d.OpenVfxIds = ReadInts(root["openVfxIds"]);
+        d.DeckCards = ReadArray(root["deckCards"], n => new DeckCardSaveInfo
+        {
+            Type = Enum<MarketingCardType>(n["type"], MarketingCardType.None),
+            CardId = n["id"].AsInt,
+            Genres = ReadGenres(n["genres"])
+        });
+        d.Boosts = ReadArray(root["boosts"], n => new BoostCardEffect(Enum<BoostCardType>(n["type"], BoostCardType.EnergyDrink),
+            Enum<MarketingCardLevel>(n["level"], MarketingCardLevel.None), n["timeLeft"].AsInt));
         foreach (KeyValuePair<string, int> pair in ReadIntMap(root["researchedCards"]))
         {
             d.ResearchedCards[int.Parse(pair.Key, CultureInfo.InvariantCulture)] = pair.Value;
@@ -353,6 +377,23 @@ public static class SaveDataJson
             job.Add("fullTime", Num(b.Research.FullTime));
             node.Add("research", job);
         }
+        if (b.PostProduction != null)
+        {
+            PostProductionJobSaveInfo p = b.PostProduction;
+            var job = new JSONClass();
+            job.Add("filmId", Num(p.FilmId));
+            job.Add("workerIds", Ints(p.WorkerIds));
+            job.Add("cards", Array(p.Cards, t =>
+            {
+                var card = new JSONClass();
+                card.Add("id", Num(t.CardId));
+                card.Add("fullEffect", Flag(t.FullEffect));
+                return card;
+            }));
+            job.Add("timeLeft", Num(p.TimeLeft));
+            job.Add("fullTime", Num(p.FullTime));
+            node.Add("postProduction", job);
+        }
         return node;
     }
 
@@ -416,6 +457,18 @@ public static class SaveDataJson
                 Type = Enum<ResearchCardsType>(research["type"], ResearchCardsType.Vfx),
                 TimeLeft = research["timeLeft"].AsFloat,
                 FullTime = research["fullTime"].AsFloat
+            };
+        }
+        JSONNode postProduction = n["postProduction"];
+        if (postProduction != null)
+        {
+            b.PostProduction = new PostProductionJobSaveInfo
+            {
+                FilmId = postProduction["filmId"].AsInt,
+                WorkerIds = ReadInts(postProduction["workerIds"]),
+                Cards = ReadArray(postProduction["cards"], t => new CardEffect(t["id"].AsInt, ReadFlag(t["fullEffect"]))),
+                TimeLeft = postProduction["timeLeft"].AsFloat,
+                FullTime = postProduction["fullTime"].AsInt
             };
         }
         return b;

@@ -113,9 +113,7 @@ public class VanityLottery : PopUpBase
         }
         do
         {
-            // Random.Next(1, n) excludes the upper bound and starts at 1, so index 0 of the list
-            // is never drawn.
-            var random = Helper.Random.Next(1, allAvailableDecorations.Count);
+            var random = Helper.Random.Next(0, allAvailableDecorations.Count);
             if (!GlobalVars.Instance.VanityStudioDecorationIds.Contains(allAvailableDecorations[random]))
             {
                 decorationsAdded++;
@@ -168,7 +166,7 @@ public class VanityLottery : PopUpBase
                 _vanityCards[0].transform.localPosition = new Vector3((xOffset ) * (0.5f), 0, -2);
                 _vanityCards[1].transform.localPosition = new Vector3(-(xOffset) * (0.5f), 0, -2);
                 break;
-            default:
+            case 1:
                 // A single card is centered.
                 _vanityCards[0].transform.localPosition = new Vector3(0, 0, -1);
                 break;

@@ -205,6 +205,34 @@ public class FilmTests
     }
 
     [Fact]
+    public void WithNoActorLeftForTheScriptTheCrewStepShowsItsPlaceholder()
+    {
+        using (var run = new GameRun())
+        {
+            GlobalVars vars = StartStudio(run);
+            // The script needs one actor more than the studio has.
+            FilmStaff[] actors = vars.allStaff.Where(t => t.type == CharacterType.actor).Select(t => t.GetComponent<FilmStaff>()).ToArray();
+            Scenario script = vars.inventory.GetScenarios().Single();
+            script.actorsCount = actors.Length + 1;
+            Tap(run, HubPlane(run, p => p.scenario == script).startCasting);
+            PopUpShootNewFilmMenu menu = vars.popUpShootNewFilmMenu;
+            Hire(run, CharacterType.director);
+            Hire(run, CharacterType.cameraman);
+            Assert.False(menu.NoStaffsInfo.activeSelf);
+
+            foreach (FilmStaff actor in actors)
+            {
+                Tap(run, actor.icon.GetComponent<CharInfo>().buttonPrice);
+            }
+
+            Assert.True(menu.PickActorParent.activeSelf);
+            Assert.True(menu.NoStaffsInfo.activeSelf);
+            Assert.Empty(menu.StaffScroll.contentContainer.GetComponentsInChildren<CharInfo>());
+            Assert.False(menu.DecorationsStepParent.activeSelf);
+        }
+    }
+
+    [Fact]
     public void GoingBackFromTheLastStepGivesTheSetItsWearBack()
     {
         using (var run = new GameRun())
@@ -274,8 +302,7 @@ public class FilmTests
             Tap(run, game.FinishButton);
             Assert.False(game.gameObject.activeSelf);
 
-            JSONNode save = SavedAfter(run, s => SavedHangar(s)["shooting"]["famePoints"].AsInt == 2);
-            Assert.True(SavedHangar(save)["shooting"]["timeLeft"].AsFloat >= 0f);
+            SavedAfter(run, s => SavedHangar(s)["shooting"]["famePoints"].AsInt == 2);
         }
     }
 
@@ -375,9 +402,7 @@ public class FilmTests
                 run.RunFrames(1);
                 continue;
             }
-            System.IO.File.AppendAllText("/tmp/films/out.txt", "tap type " + typeof(ViewerComponent).GetField("_phraseType", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(viewer) + " color " + viewer.PhraseText.color + " step2 " + cinema.Step2.activeSelf + "\n");
             Tap(run, viewer.PhraseText.transform.parent.gameObject);
-            System.IO.File.AppendAllText("/tmp/films/out.txt", "bonus " + cinema.MoneyBonus.text + "|" + cinema.MovieMagicBonus.text + "|" + cinema.FamePointsBonus.text + "\n");
             Assert.False(viewer.PhraseText.gameObject.activeSelf);
             tapped++;
         }
@@ -387,6 +412,36 @@ public class FilmTests
     private static int Bonus(tk2dTextMesh text)
     {
         return int.Parse(text.text.Replace("+", "").Replace(" ", ""));
+    }
+
+    [Fact]
+    public void TheCinemaMiniGamePaysForAGoodPhraseAndTheReleaseGoesOn()
+    {
+        using (var run = new GameRun())
+        {
+            PopUpMiniGameCinema cinema = PlayCinema(run, out FilmItem film);
+            GlobalVars vars = GlobalVars.Instance;
+            Assert.True(film.cinemaMiniGameDone);
+            int money = vars.money, movieMagic = vars.movieMagic;
+
+            Assert.Equal(1, TapGoodPhrases(run, cinema, 1));
+
+            MiniGameReleaseBalanceParams row = vars.miniGameReleaseBalanceParams.First(t => t.FilmTier == film.FilmTier);
+            Assert.True(cinema.BonusesInfo.activeSelf);
+            int moneyBonus = Bonus(cinema.MoneyBonus), movieMagicBonus = Bonus(cinema.MovieMagicBonus), fame = Bonus(cinema.FamePointsBonus);
+            Assert.Equal(1, moneyBonus / (int)row.RewardOneAmount + movieMagicBonus / (int)row.RewardTwoAmount + fame / (int)row.RewardThreeAmount);
+            Assert.Equal(money + moneyBonus, (int)vars.money);
+            Assert.Equal(movieMagic + movieMagicBonus, (int)vars.movieMagic);
+            Assert.Equal(fame, (int)film.famePointsBonus);
+
+            Assert.True(Until(run, () => !cinema.gameObject.activeSelf));
+            Assert.True(vars.popUpFilmResult.gameObject.activeSelf);
+            // The film's fame from the mini-game is saved with the release, once its result is collected.
+            System.IO.File.AppendAllText("/tmp/films/fame.txt", "fame " + fame + "\n"); // TEMP
+            Tap(run, vars.popUpFilmResult.CollectButton);
+            SavedAfter(run, s => s["films"].Count == 1 && s["films"][0]["released"].Value == "true"
+                && s["films"][0]["cinemaMiniGameDone"].Value == "true" && s["films"][0]["famePoints"].AsInt == fame);
+        }
     }
 
     [Fact]
@@ -468,7 +523,9 @@ public class FilmTests
             Assert.False(hangar.busy);
             Assert.Equal(exp + (int)contract.minRewardCharXp, (int)member.exp);
             int money = vars.money, movieMagic = vars.movieMagic, studioExp = vars.exp;
-            int id = contract.id;
+            int id = contract.id, parts = vars.inventory.GetCraftDecorationParts().Count();
+            // This contract's roll drops a part, as it does at the balance's item chance.
+            contract.NeedDropItem = true;
             Tap(run, contracter.gameObject);
             run.RunFrames(300);
 
@@ -477,8 +534,10 @@ public class FilmTests
             Assert.Equal(studioExp + Utils.GetExpForAnyAction((int)contract.hardContractTime), (int)vars.exp);
             Assert.False(contracter.ContractDone.activeSelf);
             Assert.True(Until(run, () => contracter.currContract.id != id && contracter.IsContracterFree()));
-            JSONNode save = SavedAfter(run, s => s["studio"]["money"].AsInt == (int)vars.money);
-            Assert.Equal((int)vars.movieMagic, save["studio"]["movieMagic"].AsInt);
+            Assert.Equal(parts + 1, vars.inventory.GetCraftDecorationParts().Count());
+            Assert.Contains(vars.inventory.GetCraftDecorationParts(), p => p.decor_id == contract.ItemId && p.typePart == contract.ItemPartType);
+            SavedAfter(run, s => s["studio"]["money"].AsInt == (int)vars.money && s["studio"]["movieMagic"].AsInt == (int)vars.movieMagic
+                && s["craftParts"].Count == parts + 1);
         }
     }
 

@@ -21,9 +21,18 @@ public sealed class GameRun : IDisposable
         Directory.CreateDirectory(DataPath);
     }
 
-    public void Start()
+    // Sets up the scene (then calls beforeFirstFrame) and, as a player does, taps through the intro's
+    // slides on the first frame.
+    public void Start(Action beforeFirstFrame = null)
     {
         Player.GameScene.SetUp(Server.BaseUrl, DataPath);
+        beforeFirstFrame?.Invoke();
+        EngineLoop.Frame();
+        PopUpIntro intro = UnityEngine.Object.FindObjectOfType<PopUpIntro>();
+        while (intro.gameObject.activeSelf && intro.Menu.activeSelf)
+        {
+            Messenger<GameObject>.Broadcast("Tap on target", intro.gameObject);
+        }
     }
 
     // Runs frames until done() holds or the time runs out; the server answers in real time.

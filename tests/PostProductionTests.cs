@@ -125,6 +125,20 @@ public class PostProductionTests
             Assert.InRange((float)office.time, minutes * 60 - 2, minutes * 60);
             JsonNode saved = SavedStudio(run, s => (string)s["studio"]["money"] == (money - price).ToString());
             Assert.Equal((budget + price).ToString(), (string)saved["films"].AsArray().Single(t => (string)t["id"] == film.id.ToString())["budget"]);
+
+            // The next start finds the office still on the film, with its artist and effect.
+            bool fullEffect = office.CardEffectsList.Single().FullEffect;
+            int artistId = artist.pc.Id;
+            Assert.True(run.StartAndLoad());
+            office = Office();
+            Assert.True(office.busy);
+            Assert.Equal(film.id, office.film.id);
+            Assert.Same(office, office.film.vfxOffice);
+            Assert.Equal(artistId, office.postProdWorkers.Single().pc.Id);
+            Assert.False(office.postProdWorkers.Single().canBeUsed);
+            Assert.Equal((1, fullEffect), (office.CardEffectsList.Single().CardId, office.CardEffectsList.Single().FullEffect));
+            Assert.InRange((float)office.time, minutes * 60 - 10, minutes * 60);
+            Assert.Equal(minutes, (int)(float)office.fullTime);
         }
     }
 
@@ -180,6 +194,7 @@ public class PostProductionTests
             Assert.True(g.popUpMovieHub.gameObject.activeSelf);
             JsonNode saved = SavedStudio(run, s => s["films"].AsArray().Any(t => (string)t["id"] == film.id.ToString() && (string)t["doneVfx"] == "true"));
             Assert.Equal("1", (string)saved["films"].AsArray().Single(t => (string)t["id"] == film.id.ToString())["vfxCards"][0]);
+            Assert.Null(saved["buildings"].AsArray().Single(t => (string)t["type"] == "postproduction")["postProduction"]);
         }
     }
 
@@ -288,6 +303,7 @@ public class PostProductionTests
             JsonNode saved = SavedStudio(run, s => s["films"].AsArray().Any(t => (string)t["id"] == film.id.ToString() && (string)t["doneMarketing"] == "true"));
             JsonNode savedFilm = saved["films"].AsArray().Single(t => (string)t["id"] == film.id.ToString());
             Assert.Equal(new[] { "5", "9" }, savedFilm["marketingCards"].AsArray().Select(t => (string)t));
+            Assert.Empty(saved["deckCards"].AsArray());
             Assert.Equal(1f + revenue / 100f, float.Parse((string)savedFilm["budgetMod"], System.Globalization.CultureInfo.InvariantCulture), 4);
         }
     }
@@ -323,7 +339,8 @@ public class PostProductionTests
         {
             GlobalVars g = GlobalVars.Instance;
             PopUpCardDeck deck = g.popUpCardDeck;
-            deck.AddNewCard(1, MarketingCardType.Marketing);
+            MarketingCardInfo marketing = deck.AddNewCard(1, MarketingCardType.Marketing);
+            deck.AddNewCard(1, MarketingCardType.Boost);
             deck.AddNewCard(1, MarketingCardType.Boost);
             FilmItem film = ShootFilm(run, g.inventory.GetScenarios().Single());
             Tap(run, g.popUpFinishFilm.ExitButton);
@@ -337,7 +354,7 @@ public class PostProductionTests
 
             Assert.True(deck.StudioBoostMenu.gameObject.activeSelf);
             Assert.False(deck.MarketingMenu.gameObject.activeSelf);
-            BoostCardInfo card = deck.BoostCardsList.Single();
+            BoostCardInfo card = deck.BoostCardsList.First();
             Assert.Equal(BoostCardType.EnergyDrink, card.BoostCardType);
             int minutes = card.TimeInMinutes;
             Tap(run, card.UseButton);
@@ -347,7 +364,7 @@ public class PostProductionTests
             Assert.Equal(BoostCardType.EnergyDrink, boost.CardType);
             Assert.Equal(MarketingCardLevel.Bronze, boost.CardLevel);
             Assert.Equal(20, boost.GetEffectToCharacter());
-            Assert.Empty(deck.BoostCardsList);
+            Assert.Single(deck.BoostCardsList);
             int timeLeft = boost.TimeToEndInSeconds;
             Assert.InRange(timeLeft, minutes * 60 - 1, minutes * 60);
             run.RunFrames(100);
@@ -357,6 +374,21 @@ public class PostProductionTests
 
             Assert.False(deck.gameObject.activeSelf);
             Assert.True(g.popUpMovieHub.gameObject.activeSelf);
+
+            // The next start has the running boost, the boost card left and the marketing card with its genres.
+            timeLeft = boost.TimeToEndInSeconds;
+            NewSaveManager.SaveGameInfos();
+            SavedStudio(run, s => s["boosts"].AsArray().Count == 1);
+            List<FilmGenres> genres = marketing.CardGenresList.ToList();
+            Assert.True(run.StartAndLoad());
+            g = GlobalVars.Instance;
+            BoostCardEffect restored = g.boostCards.Single();
+            Assert.Equal((BoostCardType.EnergyDrink, MarketingCardLevel.Bronze), (restored.CardType, restored.CardLevel));
+            Assert.InRange((int)restored.TimeToEndInSeconds, timeLeft - 10, timeLeft);
+            Assert.Equal(BoostCardType.EnergyDrink, g.popUpCardDeck.BoostCardsList.Single().BoostCardType);
+            MarketingCardInfo kept = g.popUpCardDeck.MarketingCardsList.Single();
+            Assert.Equal(1, (int)kept.CardId);
+            Assert.Equal(genres, kept.CardGenresList);
         }
     }
 

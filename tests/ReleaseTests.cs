@@ -287,9 +287,19 @@ public class ReleaseTests
             Assert.False(chart.NoFilmsInDailyChart.gameObject.activeSelf);
             Assert.True(chart.DailyChartBlockParent.activeSelf);
 
-            Tap(rows[0].gameObject);
+            // The weekly tab: the week's results so far, and the player's own place below them.
+            Tap(chart.WeeklyChartOffButton.gameObject);
+            run.RunFrames(1);
+            Assert.True(chart.WeeklyChartParent.activeSelf);
+            Assert.False(chart.DailyChartParent.activeSelf);
+            List<DailyChartPlane> weekly = chart.WeeklyChartItemsScrollParent.GetComponentsInChildren<DailyChartPlane>().OrderBy(r => r.name).ToList();
+            Assert.Equal(new[] { "rival", GameSessionController.Login }, weekly.Select(r => r.SocNetId));
+            Assert.Equal(new[] { "90", points.ToString() }, weekly.Select(r => r.PlayerScore.text));
+            Assert.Equal("2", chart.WeeklyChartParent.transform.Find("MyInfoPlane").GetComponent<DailyChartPlane>().PlayerNumber.text);
+
+            Tap(weekly[0].gameObject);
             ConfirmVisit(run, "rival");
-            Assert.Equal(777, (int)GlobalVars.Instance.money);
+            Assert.Equal(777, NewSaveManager.SaveData.Studio.Money);
         }
     }
 
@@ -312,7 +322,7 @@ public class ReleaseTests
     }
 
     [Fact]
-    public void ADueDailyLeagueRewardIsPostedShownAndGiven()
+    public void ADueDailyLeagueRewardIsPostedToTheMailboxAndShownOnce()
     {
         using (var run = new GameRun())
         {
@@ -330,22 +340,22 @@ public class ReleaseTests
             PopUpInfoAboutDailyRewards popUp = GlobalVars.Instance.popUpInfoAboutDailyRewards;
             Assert.True(run.RunUntil(() => popUp.gameObject.activeSelf));
 
-            // Places 2 to 3 of the first league: 2000 dollars, 20 movie magic and 4 popcorn.
+            // Places 2 to 3 of the first league: 2000 dollars, 20 movie magic and 4 popcorn, sent to the
+            // mailbox, whose Claim gives them; until then the studio's money is as it was.
             Bonus bonus = Assert.Single(run.Server.Accounts[GameSessionController.Login].Bonuses);
-            Assert.Contains("\"type\":\"dollar\",\"value\":\"1\",\"count\":\"2000\"", bonus.Inner);
+            Assert.Equal("[{\"type\":\"dollar\",\"value\":\"1\",\"count\":\"2000\"},{\"type\":\"movieMagic\",\"value\":\"1\",\"count\":\"20\"}," +
+                         "{\"type\":\"popcorn\",\"value\":\"1\",\"count\":\"4\"}]", bonus.Inner);
+            Assert.False(bonus.Accepted);
             Assert.True(popUp.RewardsInfoMenu.activeSelf);
-            Assert.Equal("2000", popUp.RewardInfoPlanes[0].transform.GetChild(0).FindChild("2. Text").GetComponent<tk2dTextMesh>().text);
-            Assert.Equal(saved.Studio.Money + 2000, (int)GlobalVars.Instance.money);
-            Assert.Equal(saved.Studio.MovieMagic + 20, (int)GlobalVars.Instance.movieMagic);
-            Assert.Equal(saved.Studio.Popcorn + 4, (int)GlobalVars.Instance.popcorn);
-            Assert.True(run.RunUntil(() => ServerSave(run).Studio.Money == saved.Studio.Money + 2000));
+            Assert.Equal("2000", RewardText(popUp.RewardInfoPlanes[0]));
+            Assert.Equal(saved.Studio.Money, (int)GlobalVars.Instance.money);
 
-            // The next start finds the reward given: nothing is posted or given again.
+            // The next start finds the reward sent: nothing is posted or shown again.
             Assert.True(run.StartAndLoad());
             run.RunFrames(50);
             Assert.False(GlobalVars.Instance.popUpInfoAboutDailyRewards.gameObject.activeSelf);
             Assert.Single(run.Server.Accounts[GameSessionController.Login].Bonuses);
-            Assert.Equal(saved.Studio.Money + 2000, (int)GlobalVars.Instance.money);
+            Assert.Equal(saved.Studio.Money, (int)GlobalVars.Instance.money);
         }
     }
 
@@ -456,7 +466,7 @@ public class ReleaseTests
 
                 Tap(airship.Dirigible);
                 ConfirmVisit(run, "rival");
-                Assert.Equal(777, (int)GlobalVars.Instance.money);
+                Assert.Equal(777, NewSaveManager.SaveData.Studio.Money);
             }
         }
         finally

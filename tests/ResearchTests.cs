@@ -78,6 +78,7 @@ public class ResearchTests
             var researched = new List<int>();
             Messenger<int>.AddListener("research", researched.Add);
             int exp = GlobalVars.Instance.exp;
+            int studioLevel = GlobalVars.Instance.studioLvl;
 
             WaitForCheckMark(run, lab.checkMark);
             Tap(run, lab.checkMark);
@@ -91,7 +92,8 @@ public class ResearchTests
             Assert.True(finish.gameObject.activeSelf);
             Assert.Equal("Acting Classes", finish.ResearchNameText.text);
             Assert.Equal("Actors gain 5% more experience.", finish.ResearchDescriptionText.text);
-            Assert.True(run.RunUntil(() => GlobalVars.Instance.exp > exp || GlobalVars.Instance.studioLvl > 0));
+            // Two minutes of research give two studio experience, flown in by the finish animation.
+            Assert.True(run.RunUntil(() => GlobalVars.Instance.exp == exp + 2 || GlobalVars.Instance.studioLvl > studioLevel));
             Assert.True(run.RunUntil(() => SavedGame(run).ResearchedCards.ContainsKey(10)));
             Assert.Null(SavedResearch(run));
             Assert.Equal(5, SavedGame(run).Counters["BoostActors"]);
@@ -220,6 +222,7 @@ public class ResearchTests
             Assert.True(Card<VfxOpenCardInfo>(popUp.VfxCardsParent, 2).gameObject.activeSelf);
             Assert.False(Card<VfxOpenCardInfo>(popUp.VfxCardsParent, 3).gameObject.activeSelf);
 
+            Assert.True(run.RunUntil(() => SavedGame(run).ResearchedCards.Count == 3));
             Assert.True(run.StartAndLoad());
             Assert.Equal(1, (int)GlobalVars.Instance.MapStoreLvl);
             Assert.Equal(new[] { 2 }, GlobalVars.Instance.OpenVfxIdsList);

@@ -1,5 +1,6 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity.FB): no network. Signed in only as the player
-// that GAME_SOCIAL_USER_ID and GAME_SOCIAL_USER_NAME name; dialogs answer cancelled, payments unpaid.
+// that GAME_SOCIAL_USER_ID and GAME_SOCIAL_USER_NAME name (with the friends GAME_SOCIAL_FRIENDS names);
+// dialogs answer cancelled, payments unpaid.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -70,6 +71,23 @@ namespace Facebook.Unity
                     { "first_name", space < 0 ? name : name.Substring(0, space) },
                     { "last_name", space < 0 ? "" : name.Substring(space + 1) },
                 }, null, false);
+            }
+            else if (IsLoggedIn && path == "me/friends")
+            {
+                // The player's friends that GAME_SOCIAL_FRIENDS names: "id First Last" entries split by ';'.
+                var friends = new List<object>();
+                foreach (string entry in (Environment.GetEnvironmentVariable("GAME_SOCIAL_FRIENDS") ?? "").Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    string[] words = entry.Trim().Split(new[] { ' ' }, 3);
+                    friends.Add(new Dictionary<string, object>
+                    {
+                        { "id", words[0] },
+                        { "first_name", words.Length > 1 ? words[1] : "" },
+                        { "last_name", words.Length > 2 ? words[2] : "" },
+                        { "installed", true },
+                    });
+                }
+                result = new GraphResult(new Dictionary<string, object> { { "data", friends } }, null, false);
             }
             else
             {

@@ -29,6 +29,47 @@ namespace GameServer
         public readonly List<Bonus> Bonuses = new List<Bonus>();
         // Screenshots the game uploaded (base64 PNG); the answer names each by an address of its own.
         public readonly List<string> Screenshots = new List<string>();
+        // Orders paid by a test's own call that the orders request hasn't handed to the game yet.
+        public readonly List<string> PaidOrders = new List<string>();
+        // When the popcorn subscription paid for runs out.
+        public DateTime SubscriptionEnd;
+        // The social network id bound by /network/register, and the network ids of the player's friends.
+        public string NetworkId;
+        public List<string> Friends = new List<string>();
+        // What the game sent to /metrics/send (its form, as a query string) and the logs it uploaded.
+        public readonly List<string> Metrics = new List<string>();
+        public readonly List<string> Logs = new List<string>();
+    }
+
+    public sealed class Guild
+    {
+        public int Id;
+        public string Title;
+        public string Description;
+        public int LogoId;
+        public int Type;
+        public int Points;
+        // Accounts by name: the creator first, then the members; and the players asking to join.
+        public readonly List<string> Members = new List<string>();
+        public readonly List<string> Invites = new List<string>();
+    }
+
+    public sealed class ChatMessage
+    {
+        public int Id;
+        public string UserId;
+        public string Sender;
+        public string Text;
+        public int GuildId;
+    }
+
+    public sealed class News
+    {
+        public int Id;
+        public string Title;
+        public string Body;
+        public string ActionType;
+        public string ActionValue;
     }
 
     // A film result the game posted to the charts (its day is the UTC date it came).
@@ -43,10 +84,12 @@ namespace GameServer
 
     public sealed class Bonus
     {
+        public int Id;
         public string Title;
         public string Body;
         public string Inner;
         public DateTime Day;
+        public bool Accepted;
     }
 
     public sealed class Server : IDisposable
@@ -58,6 +101,15 @@ namespace GameServer
         public readonly Dictionary<string, Account> Accounts = new Dictionary<string, Account>();
         public readonly Dictionary<string, string> Sessions = new Dictionary<string, string>();
         public readonly List<ChartEntry> Chart = new List<ChartEntry>();
+        public readonly List<Guild> Guilds = new List<Guild>();
+        public readonly List<ChatMessage> ChatMessages = new List<ChatMessage>();
+        public readonly List<News> News = new List<News>();
+        // Gift codes and the items (a JSON array of packs with "inner" items) each gives; activations by id.
+        public readonly Dictionary<string, string> GiftCodes = new Dictionary<string, string>();
+        public readonly Dictionary<string, string> Activations = new Dictionary<string, string>();
+        public string MessageOfTheDay = string.Empty;
+        // Paths that answer a server error, as when that service is down.
+        public readonly HashSet<string> Failing = new HashSet<string>();
 
         // The app versions that the version check lists; data/versions.json unless set.
         public List<string> Versions;
@@ -84,6 +136,28 @@ namespace GameServer
             _listener.Prefixes.Add(BaseUrl);
             _listener.Start();
             _listener.BeginGetContext(OnContext, null);
+        }
+
+        // Marks an order of the item (from the price list or a promo) paid by the account; the payment
+        // service's own stand-in never pays.
+        public void PayOrder(string username, string itemId)
+        {
+            lock (_lock)
+            {
+                var offers = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(Path.Combine(_dataDir, "promos.json"))).AsArray().ToList();
+                offers.Add(new System.Text.Json.Nodes.JsonObject { ["items"] = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(Path.Combine(_dataDir, "prices.json"))) });
+                var offer = offers.First(p => p["items"].AsArray().Any(t => t["itemId"].ToString() == itemId));
+                var order = new System.Text.Json.Nodes.JsonObject
+                {
+                    ["transactionId"] = Guid.NewGuid().ToString("N"),
+                    ["item"] = offer["items"].AsArray().First(t => t["itemId"].ToString() == itemId).DeepClone()
+                };
+                Accounts[username].PaidOrders.Add(order.ToJsonString());
+                if (offer["days"] != null)
+                {
+                    Accounts[username].SubscriptionEnd = DateTime.UtcNow.AddDays((int)offer["days"]);
+                }
+            }
         }
 
         public void Dispose()
@@ -165,8 +239,9 @@ namespace GameServer
                 {
                     account.LoginDays.Add(today);
                 }
+                // The days in a row before today: 0 on a first day or after a break (the game adds 1).
                 int daysInARow = 0;
-                while (account.LoginDays.Contains(today.AddDays(-daysInARow)))
+                while (account.LoginDays.Contains(today.AddDays(-daysInARow - 1)))
                 {
                     daysInARow++;
                 }
@@ -175,7 +250,7 @@ namespace GameServer
                     id,
                     studioName = account.StudioName,
                     endOfDay = (int)(today.AddDays(1) - DateTime.UtcNow).TotalSeconds,
-                    endOfSubscription = 0,
+                    endOfSubscription = (int)Math.Max(0, (account.SubscriptionEnd - DateTime.UtcNow).TotalSeconds),
                     hash = Guid.NewGuid().ToString("N"),
                     daysInARow
                 });
@@ -187,6 +262,16 @@ namespace GameServer
                 status = 401;
                 return Json(new { error = "no session" });
             }
+            if (Failing.Contains(path))
+            {
+                status = 503;
+                return Json(new { error = "unavailable" });
+            }
+            byte[] social = Social(path, request.HttpMethod, query, form, player);
+            if (social != null)
+            {
+                return social;
+            }
             switch (path)
             {
                 case "/state":
@@ -196,8 +281,20 @@ namespace GameServer
                         return Json(new { result = "ok" });
                     }
                     // A visit loads the save of the player it names.
-                    Account owner = query["userId"] != null && Accounts.ContainsKey(query["userId"]) ? Accounts[query["userId"]] : player;
+                    Account owner = FindUser(query["userId"]) ?? player;
                     return Encoding.UTF8.GetBytes(owner.Save ?? "{}");
+                case "/metrics/send":
+                    player.Metrics.Add(form.ToString());
+                    return Json(new { result = "ok" });
+                case "/state/logSave":
+                    using (var reader = new StreamReader(request.InputStream, Encoding.UTF8))
+                    {
+                        player.Logs.Add(reader.ReadToEnd());
+                    }
+                    return Json(new { result = "ok" });
+                case "/account/delete":
+                    Accounts.Remove(player.Username);
+                    return Json(new { result = "ok" });
                 case "/account/setstudioname":
                     player.StudioName = form["studioName"] ?? player.StudioName;
                     return Json(new { result = "ok" });
@@ -237,22 +334,197 @@ namespace GameServer
                         previousLeagueLevel = player.League
                     });
                 case "/bonus/add":
-                    player.Bonuses.Add(new Bonus { Title = form["title"], Body = form["body"], Inner = form["inner"], Day = DateTime.UtcNow.Date });
+                    player.Bonuses.Add(new Bonus { Id = player.Bonuses.Count + 1, Title = form["title"], Body = form["body"], Inner = form["inner"], Day = DateTime.UtcNow.Date });
                     return Json(new { result = "ok" });
                 case "/screenshot/save":
                     player.Screenshots.Add(form["data"]);
                     return Json(new { result = new { fileUrl = BaseUrl + "screenshots/" + player.Username + "/" + (player.Screenshots.Count - 1) + ".png" } });
-                case "/guild/list":
-                    return Json(new object[0]);
-                case "/guild/my":
-                    return Json(new { });
                 case "/prices/list":
                     return File.ReadAllBytes(Path.Combine(_dataDir, "prices.json"));
+                case "/subscription/get":
+                    var subscription = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(Path.Combine(_dataDir, "promos.json"))).AsArray().First(p => p["promoId"].ToString() == query["promoId"]);
+                    return Json(new { result = new { promoId = query["promoId"], days = (int)subscription["days"] }, description = (string)subscription["items"][0]["title"] });
+                case "/network/getOrdersList":
+                    string orders = "[" + string.Join(",", player.PaidOrders) + "]";
+                    player.PaidOrders.Clear();
+                    return Encoding.UTF8.GetBytes(orders);
                 case "/promo/list":
                     return File.ReadAllBytes(Path.Combine(_dataDir, "promos.json"));
             }
             status = 404;
             return Json(new { error = "unknown request " + path });
+        }
+
+        // The social requests: network sign-in and friends, guilds, chat, news, gifts and gift codes.
+        private byte[] Social(string path, string method, NameValueCollection query, NameValueCollection form, Account player)
+        {
+            Guild guild = Guilds.FirstOrDefault(g => g.Id.ToString() == (form["guildId"] ?? query["guildId"]));
+            Account user = FindUser(form["userId"]);
+            switch (path)
+            {
+                case "/network/register":
+                    // A network id is bound to the first account it signs in with; a guest ("0") binds nothing.
+                    string networkUser = form["userId"];
+                    if (string.IsNullOrEmpty(networkUser) || networkUser == "0")
+                    {
+                        return Json(new { result = "ok" });
+                    }
+                    Account bound = Accounts.Values.FirstOrDefault(a => a.NetworkId == networkUser);
+                    if (bound == null)
+                    {
+                        player.NetworkId = networkUser;
+                        bound = player;
+                    }
+                    return Json(new { username = bound.Username, password = bound.Password });
+                case "/network/setFriends":
+                    player.Friends = JsonSerializer.Deserialize<List<string>>(form["friends"] ?? "[]");
+                    return Json(new { result = "ok" });
+                case "/network/getFriends":
+                    return Json(player.Friends.Select(FindUser).Where(a => a != null && a.NetworkId != null)
+                        .Select(a => new { userId = a.NetworkId, level = StudioLevel(a) }));
+                case "/guild":
+                    if (method == "POST")
+                    {
+                        guild = new Guild { Id = Guilds.Count == 0 ? 1 : Guilds.Max(g => g.Id) + 1 };
+                        guild.Members.Add(player.Username);
+                        Guilds.Add(guild);
+                        EditGuild(guild, form);
+                        return Json(new { guildId = guild.Id });
+                    }
+                    if (guild == null)
+                    {
+                        return Json(new { error = "no guild" });
+                    }
+                    return Json(new
+                    {
+                        guildId = guild.Id,
+                        title = guild.Title,
+                        description = guild.Description,
+                        points = guild.Points,
+                        type = guild.Type,
+                        logoId = guild.LogoId,
+                        members = guild.Members.Select((name, i) => Member(Accounts[name], i == 0 ? "creator" : "member")),
+                        invites = guild.Invites.Select(name => Member(Accounts[name], "approval"))
+                    });
+                case "/guild/list":
+                    return Json(Guilds.Select(g => new { guildId = g.Id, title = g.Title, points = g.Points, logoId = g.LogoId }));
+                case "/guild/my":
+                    Guild mine = Guilds.FirstOrDefault(g => g.Members.Contains(player.Username));
+                    return mine == null ? Json(new { }) : Json(new { guildId = mine.Id, title = mine.Title });
+                case "/guild/checkTitle":
+                    string title = (query["title"] ?? string.Empty).Trim();
+                    return Json(new { error_code = title.Length == 0 ? 7 : Guilds.Any(g => string.Equals(g.Title, title, StringComparison.OrdinalIgnoreCase)) ? 4 : 0 });
+                case "/guild/update":
+                    EditGuild(guild, form);
+                    return Json(new { result = "ok" });
+                case "/guild/delete":
+                    Guilds.Remove(guild);
+                    return Json(new { result = "ok" });
+                case "/guild/join":
+                    // An open guild takes the player in; one that approves gets a request; a closed one neither.
+                    if (guild.Type == 1)
+                    {
+                        guild.Members.Add(player.Username);
+                    }
+                    else if (guild.Type == 2 && !guild.Invites.Contains(player.Username))
+                    {
+                        guild.Invites.Add(player.Username);
+                    }
+                    return Json(new { result = "ok" });
+                case "/guild/leave":
+                    guild.Members.Remove(player.Username);
+                    return Json(new { result = "ok" });
+                case "/guild/kick":
+                    guild.Members.Remove(user.Username);
+                    return Json(new { result = "ok" });
+                case "/guild/invite/add":
+                    guild.Invites.Remove(user.Username);
+                    guild.Members.Add(user.Username);
+                    return Json(new { result = "ok" });
+                case "/guild/invite/reject":
+                    guild.Invites.Remove(user.Username);
+                    return Json(new { result = "ok" });
+                case "/chat/messageOfTheDay":
+                    return Json(new { message = MessageOfTheDay });
+                case "/chat/send":
+                    ChatMessages.Add(new ChatMessage { Id = ChatMessages.Count + 1, UserId = UserId(player), Sender = form["sender"], Text = form["text"], GuildId = int.Parse(form["guildId"] ?? "0") });
+                    return Json(new { result = "ok" });
+                case "/chat/get":
+                    // The messages after the one a player has, of the global chat and of the player's guild.
+                    int after = int.Parse(query["after"] ?? "0");
+                    int guildId = int.Parse(query["guildId"] ?? "0");
+                    return Json(new { result = ChatMessages.Where(m => m.Id > after && (m.GuildId == 0 || m.GuildId == guildId))
+                        .Select(m => new { id = m.Id, userId = m.UserId, sender = m.Sender, text = m.Text, guildId = m.GuildId }) });
+                case "/news/get":
+                    return Json(new { result = News.Select(n => new { id = n.Id, title = n.Title, body = n.Body, actionType = n.ActionType, actionValue = n.ActionValue }) });
+                case "/bonus/get":
+                    return Json(new { result = player.Bonuses.Where(b => !b.Accepted)
+                        .Select(b => new { id = b.Id, title = b.Title, body = b.Body, inner = JsonDocument.Parse(b.Inner ?? "[]").RootElement }) });
+                case "/bonus/accept":
+                    List<int> accepted = JsonSerializer.Deserialize<List<int>>(form["list"] ?? "[]");
+                    player.Bonuses.Where(b => accepted.Contains(b.Id)).ToList().ForEach(b => b.Accepted = true);
+                    return Json(new { result = "ok" });
+                case "/promocode/activate":
+                    string code = form["code"] ?? string.Empty;
+                    if (!GiftCodes.ContainsKey(code))
+                    {
+                        return Json(new { error = "wrong code" });
+                    }
+                    if (Activations.Values.Contains(player.Username + " " + code))
+                    {
+                        return Json(new { result = 0 });
+                    }
+                    string activationId = (Activations.Count + 1).ToString();
+                    Activations[activationId] = player.Username + " " + code;
+                    return Activation(activationId);
+                case "/promocode/activationInfo":
+                    string activation = query["activationId"] ?? string.Empty;
+                    return Activations.ContainsKey(activation) ? Activation(activation) : Json(new { error = "unknown activation" });
+            }
+            return null;
+        }
+
+        private byte[] Activation(string activationId)
+        {
+            string code = Activations[activationId].Substring(Activations[activationId].IndexOf(' ') + 1);
+            return Json(new { result = 1, activationId, items = JsonDocument.Parse(GiftCodes[code]).RootElement });
+        }
+
+        private static void EditGuild(Guild guild, NameValueCollection form)
+        {
+            guild.Title = form["title"] ?? guild.Title;
+            guild.Description = form["description"] ?? guild.Description;
+            guild.LogoId = int.Parse(form["logoId"] ?? guild.LogoId.ToString());
+            guild.Type = int.Parse(form["type"] ?? guild.Type.ToString());
+        }
+
+        private static object Member(Account account, string type)
+        {
+            return new { userId = UserId(account), type, points = 0, facebookId = account.NetworkId, studioName = account.StudioName };
+        }
+
+        // A player is known to others by the network id bound to the account, else by the account's name.
+        private static string UserId(Account account)
+        {
+            return account.NetworkId ?? account.Username;
+        }
+
+        private Account FindUser(string userId)
+        {
+            return userId == null ? null : Accounts.Values.FirstOrDefault(a => a.Username == userId || a.NetworkId == userId);
+        }
+
+        private static int StudioLevel(Account account)
+        {
+            if (string.IsNullOrEmpty(account.Save))
+            {
+                return 0;
+            }
+            using (JsonDocument save = JsonDocument.Parse(account.Save))
+            {
+                JsonElement studio, level;
+                return save.RootElement.TryGetProperty("studio", out studio) && studio.TryGetProperty("level", out level) ? int.Parse(level.ToString()) : 0;
+            }
         }
 
         private static DateTime Today

@@ -73,6 +73,12 @@ namespace UnityEngine
         {
         }
 
+        // A new run of the player starts with no log listeners.
+        internal static void ForgetLogListeners()
+        {
+            logMessageReceived = null;
+        }
+
         internal static bool HasLogListeners
         {
             get { return logMessageReceived != null; }

@@ -59,13 +59,29 @@ namespace UnityEngine
             // The cameras render: the scripts on a camera's object get OnPostRender.
             foreach (Component c in components.ToArray())
             {
-                if (c is MonoBehaviour mb && mb.started && !mb.destroyed && mb.isActiveAndEnabled && LifeCycle.Has(mb, "OnPostRender")
+                if (c is MonoBehaviour mb && mb.started && !mb.destroyed && LifeCycle.Has(mb, "OnPostRender") && mb.isActiveAndEnabled
                     && mb.gameObject.FindComponent(typeof(Camera)) is Camera camera && camera.enabled)
                 {
                     LifeCycle.Send(mb, "OnPostRender");
                 }
             }
             RunDestroys();
+        }
+
+        // The app goes to the background (true) or comes back (false): the active behaviours get
+        // OnApplicationPause.
+        public static void ApplicationPause(bool paused)
+        {
+            foreach (Component c in components.ToArray())
+            {
+                if (c is MonoBehaviour mb && !mb.destroyed && mb.isActiveAndEnabled)
+                {
+                    System.Reflection.MethodInfo m = c.GetType().GetMethod("OnApplicationPause",
+                        System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic,
+                        null, new[] { typeof(bool) }, null);
+                    m?.Invoke(mb, new object[] { paused });
+                }
+            }
         }
 
         // Runs frames until done() holds or maxFrames have run; returns done().
@@ -78,8 +94,8 @@ namespace UnityEngine
             return done();
         }
 
-        // Destroys every object and clears the clock, coroutines, invokes and pending destroys, for a
-        // fresh scene.
+        // Destroys every object and clears the clock, coroutines, invokes, pending destroys and log
+        // listeners, for a fresh run of the scene.
         public static void Reset()
         {
             Destroys.Clear();
@@ -112,6 +128,7 @@ namespace UnityEngine
             Destroys.Clear();
             Time.Reset();
             Input.Reset();
+            Application.ForgetLogListeners();
             started = false;
         }
 
@@ -119,7 +136,7 @@ namespace UnityEngine
         {
             foreach (Component c in components.ToArray())
             {
-                if (c is MonoBehaviour mb && mb.started && !mb.destroyed && mb.isActiveAndEnabled && LifeCycle.Has(mb, message))
+                if (c is MonoBehaviour mb && mb.started && !mb.destroyed && LifeCycle.Has(mb, message) && mb.isActiveAndEnabled)
                 {
                     LifeCycle.Send(mb, message);
                 }

@@ -1,6 +1,6 @@
-// Stand-in for the Unity engine's Input (UnityEngine): no keyboard or touch input reaches the game here
-// (taps arrive as messages instead); the mouse is what the player's window feeds in with PressMouse and
-// ReleaseMouse, seen by the game from the next frame on.
+// Stand-in for the Unity engine's Input (UnityEngine): no touch input reaches the game here (taps arrive
+// as messages instead); the mouse and a released key are what the player's window feeds in with
+// PressMouse, ReleaseMouse and ReleaseKey, seen by the game on the next frame.
 using System;
 
 namespace UnityEngine
@@ -11,6 +11,8 @@ namespace UnityEngine
         private static bool _mouseHeld;
         private static int _mouseDownFrame = -1;
         private static int _mouseUpFrame = -1;
+        private static KeyCode _keyUp;
+        private static int _keyUpFrame = -1;
 
         public static Vector3 mousePosition { get { return _mousePosition; } }
         public static int touchCount { get { return 0; } }
@@ -30,8 +32,15 @@ namespace UnityEngine
             _mouseUpFrame = Time.frameCount + 1;
         }
 
+        public static void ReleaseKey(KeyCode key)
+        {
+            _keyUp = key;
+            _keyUpFrame = Time.frameCount + 1;
+        }
+
         internal static void Reset()
         {
+            _keyUpFrame = -1;
             _mousePosition = Vector3.zero;
             _mouseHeld = false;
             _mouseDownFrame = -1;
@@ -40,7 +49,7 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key) { return false; }
         public static bool GetKeyDown(KeyCode key) { return false; }
-        public static bool GetKeyUp(KeyCode key) { return false; }
+        public static bool GetKeyUp(KeyCode key) { return key == _keyUp && _keyUpFrame == Time.frameCount; }
         public static bool GetMouseButton(int button) { return button == 0 && _mouseHeld; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && _mouseDownFrame == Time.frameCount; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && _mouseUpFrame == Time.frameCount; }

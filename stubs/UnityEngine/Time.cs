@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's Time (UnityEngine): the game clock, advanced by the frame loop by a
-// fixed step of 0.02 s per frame (scaled by timeScale); realtimeSinceStartup follows the real clock.
+// fixed step of 0.02 s per frame (scaled by timeScale); realtimeSinceStartup follows the real clock,
+// unless RunAhead moves it on as a speed hack would.
 namespace UnityEngine
 {
     public static class Time
@@ -10,6 +11,7 @@ namespace UnityEngine
         internal static double now;
         private static readonly System.Diagnostics.Stopwatch _realClock = System.Diagnostics.Stopwatch.StartNew();
         private static int _frameCount;
+        private static double _ahead;
 
         public static float time
         {
@@ -24,12 +26,17 @@ namespace UnityEngine
 
         public static float realtimeSinceStartup
         {
-            get { return (float)_realClock.Elapsed.TotalSeconds; }
+            get { return (float)(_realClock.Elapsed.TotalSeconds + _ahead); }
         }
 
         public static int frameCount
         {
             get { return _frameCount; }
+        }
+
+        public static void RunAhead(double seconds)
+        {
+            _ahead += seconds;
         }
 
         internal static void Advance()
@@ -43,6 +50,7 @@ namespace UnityEngine
         {
             now = 0;
             _realClock.Restart();
+            _ahead = 0;
             _frameCount = 0;
             timeScale = 1f;
             deltaTime = (float)Step;
