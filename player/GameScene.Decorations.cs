@@ -1,7 +1,7 @@
-// The decorations' screens as their prefabs hold them: the catalogue row's own parts and its genre
-// fits, the craft dialog's first grid page and its four slots, with no part held, the parts' tag, the
-// part window's rows the studio decorations' buttons and cards, and
-// the casting screen's setting filter.
+// The decorations' screens as their prefabs hold them: the catalogue row's own parts and genre fits,
+// the craft dialog's first grid page, buttons and four slots with no part held, the parts' tag, the
+// part window's rows, the studio decorations' buttons and cards, and the casting screen's setting
+// filter.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -79,7 +79,7 @@ namespace Player
             panel.SkyDecorationButton = Child(panel.gameObject, "Sky").GetComponent<DecorationButton>();
             panel.GroundDecorationButton = Child(panel.gameObject, "Ground").GetComponent<DecorationButton>();
             panel.FenceDecorationButton = Child(panel.gameObject, "Fence").GetComponent<DecorationButton>();
-            foreach (VanityCard card in new[] { panel.VanityLottery.VanityCardPrefab, vars.popUpAchievements.SelectDecorationPanel.cardPrefab })
+            foreach (VanityCard card in new[] { panel.VanityLottery.VanityCardPrefab, vars.popUpAchievements.SelectDecorationPanel.cardPrefab }.Distinct())
             {
                 card.DecorationSprite = Child(card.gameObject, "Decoration").GetComponent<tk2dSprite>();
                 card.TitleText = Child(card.gameObject, "Title").GetComponent<tk2dTextMesh>();
@@ -89,10 +89,14 @@ namespace Player
                 card.gameObject.SetActive(true);
             }
 
-            // The casting screen's set step: the setting filter's tabs, one shown at a time.
-            RubricatorController filter = Child(vars.popUpShootNewFilmMenu.DecorationsStepParent, "Rubricator").AddComponent<RubricatorController>();
+            // The casting screen's set step: the setting filter's tabs, one shown at a time (held before the
+            // filter wakes, as in the prefab).
+            GameObject rubricator = Child(vars.popUpShootNewFilmMenu.DecorationsStepParent, "Rubricator");
+            rubricator.SetActive(false);
+            RubricatorController filter = rubricator.AddComponent<RubricatorController>();
             string[] tabs = { "0. All", "1. Adventure", "2. War", "3. Space", "4. Historical", "5. Fantasy", "6. Modern" };
             filter.elements = tabs.Select(t => Child(filter.gameObject, t)).ToArray();
+            rubricator.SetActive(true);
         }
     }
 }

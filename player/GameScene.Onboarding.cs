@@ -17,6 +17,16 @@ namespace Player
             FilmMaking hangar = Object.FindObjectOfType<FilmMaking>();
             // The scene's helper that shows the new quest rows one after another.
             Child(vars.transform.parent.gameObject, "HelperManager").AddComponent<HelperManager>();
+            // The two lines of in-game notices at the top of the screen, hidden until a notice comes.
+            InGameNotificationManager notices = Child(vars.transform.parent.gameObject, "InGameNotificationManager").AddComponent<InGameNotificationManager>();
+            notices.textMeshes = new[] { Child(notices.gameObject, "Notice 0"), Child(notices.gameObject, "Notice 1") }.Select(t => t.GetComponent<tk2dTextMesh>()).ToArray();
+            foreach (tk2dTextMesh line in notices.textMeshes)
+            {
+                line.gameObject.SetActive(false);
+            }
+            // The badges that only events show start hidden.
+            NotificationManager.Instance.MovieHubNotification.SetActive(false);
+            NotificationManager.Instance.MapNotification.SetActive(false);
 
             // The first film: the hangar, the actor (the director and cameraman come hired), a set,
             // the start, the finished shooting, its release and the release's result.
@@ -57,21 +67,21 @@ namespace Player
             OnboardingTap(hiring, 10, null);
             OnboardingTap(hiring, 11, vars.popUpQuestInfo.OkButton);
 
-            // The first script: the quest's row and goal, a comedy, its name, the screenwriter, the
-            // finished script at the office (any of the offices the studio may place), its event
-            // passed over, and the script taken.
+            // The first script: the quest's row and goal, the office it points to, a comedy, its
+            // name, the screenwriter, the finished script at the office (any of the offices the
+            // studio may place), and the script taken.
             TutorialQuestController scripting = OnboardingQuest(tutorial, "Scripting Tutorial Quest", 15);
             PopUpWriteNewScript write = vars.popUpWriteNewScript;
             OnboardingTap(scripting, 4, null);
             OnboardingTap(scripting, 5, null);
-            OnboardingTap(scripting, 6, write.GenresButtonsList.Single(t => t.Genre == FilmGenres.Comedy).GenreButton);
-            OnboardingTap(scripting, 7, write.ConfirmNameScriptButton);
-            OnboardingCrew(scripting, 8, CharacterType.scripter);
-            OnboardingTap(scripting, 9, write.AcceptButton);
-            OnboardingTap(scripting, 10, null);
+            OnboardingBuilding(scripting, 6, BuildingType.scriptWrittersOffice);
+            OnboardingTap(scripting, 7, write.GenresButtonsList.Single(t => t.Genre == FilmGenres.Comedy).GenreButton);
+            OnboardingTap(scripting, 8, write.ConfirmNameScriptButton);
+            OnboardingCrew(scripting, 9, CharacterType.scripter);
+            OnboardingTap(scripting, 10, write.AcceptButton);
             BuildingsBuffer buffer = shop.placeBuilding.GetComponent<PlaceBuilding>().buildingsBuffer;
-            scripting.tutorialSteps[10].manyObjectsToTap.AddRange(buffer.GetComponentsInChildren<ScriptersOfficeStage>(true).Select(t => t.checkMark));
-            OnboardingTap(scripting, 11, vars.popUpFinishScript.CancelScenarioEventButton);
+            OnboardingTap(scripting, 11, null);
+            scripting.tutorialSteps[11].manyObjectsToTap.AddRange(buffer.GetComponentsInChildren<ScriptersOfficeStage>(true).Select(t => t.checkMark));
             OnboardingTap(scripting, 12, vars.popUpFinishScript.ExitButton);
         }
 

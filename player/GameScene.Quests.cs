@@ -1,5 +1,6 @@
-// The quests' and rewards' parts that the scene and its prefabs hold: the quest dialog's speakers,
-// the daily login reward's day rows, and the street's expand menu, hidden as the scene keeps it.
+// The quests' and rewards' parts that the scene and its prefabs hold: the quest dialogs' speakers, the
+// achievements button's dot and the achievements tab with its plane prefab, the daily quests' goals and
+// crates, the daily login reward's day rows, and the street's expand menu, hidden as the scene keeps it.
 using System.Reflection;
 using UnityEngine;
 
@@ -23,6 +24,9 @@ namespace Player
                 questList.Characters.Add(Child(questList.DialogParent, "Character " + (i + 1)));
             }
 
+            // The achievements button's red dot, shown while a reached tier waits to be taken.
+            vars.menuController.buttonAchievementsMenuWeb.AddComponent<AchievementButtonInfoController>();
+
             // The achievements tab inside its window, its planes inside it, made from a hidden prefab.
             AchievementsPanel achievements = vars.popUpAchievements.AchievementsPanel;
             achievements.transform.SetParent(vars.popUpAchievements.transform, false);
@@ -45,6 +49,7 @@ namespace Player
 
             // One row per day of the balance's login rewards; the button is on the menu.
             PopUpDailyRewards dailyRewards = vars.popUpDailyRewards;
+            dailyRewards.MenuChild.transform.SetParent(dailyRewards.transform, false);
             dailyRewards.GetRewardButton.transform.SetParent(dailyRewards.MenuChild.transform, false);
             for (int day = 1; day <= 7; day++)
             {

@@ -19,6 +19,7 @@ namespace Player
             }
             PopUpBuyPopcorn buy = shop.subMenuMoney.GetComponent<PopUpBuyPopcorn>();
             vars.popUpBuyPopcorn = buy;
+            buy.HolderGuestLogin.SetActive(false);
             for (int i = buy.PlanesList.Count; i < 6; i++)
             {
                 GameObject plane = Child(buy.PopcornMenu, "Popcorn " + i);
@@ -35,7 +36,7 @@ namespace Player
             {
                 shop.DailyDealCards.Add(Child(shop.buyMarketingCards, "Deal " + i).AddComponent<PopUpShopDealsElement>());
             }
-            foreach ((int count, bool isCoins) in new[] { (10000, true), (100000, true), (100, false), (1000, false) })
+            foreach ((int count, bool isCoins) in new[] { (10000, true), (100, false) })
             {
                 GetInvestmentPlane plane = Child(shop.subMenuCheatsMoney, (isCoins ? "Money " : "Popcorn ") + count).AddComponent<GetInvestmentPlane>();
                 plane.count = count;

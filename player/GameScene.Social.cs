@@ -13,6 +13,8 @@ namespace Player
         {
             GameObject scene = vars.transform.parent.gameObject;
             Child(scene, "MailRuCommunicatorManager").AddComponent<MailRuCommunicatorManager>();
+            Child(scene, "VKCommunicatorManager").AddComponent<VKCommunicatorManager>();
+            Child(scene, "AndroidCommunicatorManager").AddComponent<AndroidCommunicatorManager>();
             // The avatar shown for a player without a network picture.
             vars.DefaultUserTexture2D = new Texture2D(50, 50) { name = "defaultUserTexture" };
 
@@ -33,6 +35,10 @@ namespace Player
             // The windows' message boxes start hidden.
             create.GuildExists.SetActive(false);
             update.AcceptDeleteGuildMenu.SetActive(false);
+            guilds.FindGuildComponent.GuildPlanePrefab = SocialPrefab<GuildPlane>("Guild row").gameObject;
+            guilds.InfoAboutGuildComponent.GuildMembersPlanePrefab = SocialPrefab<GuildMemberPlane>("Guild member row").gameObject;
+            guilds.InfoAboutGuildComponent.GuildDividerPrefab = SocialPrefab<GuildDividerPlane>("Guild divider row").gameObject;
+            guilds.FriendsComponent.FriendPrefab = SocialPrefab<FriendInfoComponent>("Friend row").gameObject;
 
             // The chat service's link, and the chat window's rows and tabs.
             Child(scene, "ChatManager").AddComponent<ChatManager>();
@@ -42,10 +48,19 @@ namespace Player
             chat.GuildChatToggleButton = Child(chat.gameObject, "Guild chat tab").GetComponent<ToggleButton>();
             chat.MutePlayerMenu.SetActive(false);
             chat.UnmutePlayerMenu.SetActive(false);
-            guilds.FindGuildComponent.GuildPlanePrefab = SocialPrefab<GuildPlane>("Guild row").gameObject;
-            guilds.InfoAboutGuildComponent.GuildMembersPlanePrefab = SocialPrefab<GuildMemberPlane>("Guild member row").gameObject;
-            guilds.InfoAboutGuildComponent.GuildDividerPrefab = SocialPrefab<GuildDividerPlane>("Guild divider row").gameObject;
-            guilds.FriendsComponent.FriendPrefab = SocialPrefab<FriendInfoComponent>("Friend row").gameObject;
+
+            // The mailbox button keeps the mailbox's news and gifts fresh; the mailbox's tabs and rows.
+            vars.menuController.buttonMailBox.AddComponent<MailBoxButtonInfoController>();
+            PopUpMailBox mailBox = vars.popUpMailBox;
+            mailBox.NewsButton = Child(mailBox.gameObject, "News tab").GetComponent<TapOnElement>();
+            mailBox.InboxButton = Child(mailBox.gameObject, "Inbox tab").GetComponent<TapOnElement>();
+            mailBox.NewsPanel.NewsItemPrefub = SocialPrefab<NewsItem>("News row");
+            InboxItem gift = SocialPrefab<InboxItem>("Gift row");
+            gift.DecorationRewardPrefub = SocialPrefab<DecorationReward>("Decoration reward");
+            gift.StaffRewardPrefub = SocialPrefab<StaffReward>("Staff reward");
+            gift.MarketingRewardPrefub = SocialPrefab<MarketingReward>("Card reward");
+            gift.ResourceRewardPrefub = SocialPrefab<ResourceReward>("Resource reward");
+            mailBox.InboxPanel.InboxItemPrefub = gift;
         }
 
         // A row prefab: a real object (asked for a component it lacks, it has none) holding its own parts.

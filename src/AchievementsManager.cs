@@ -40,7 +40,6 @@ class AchievementsManager : MonoBehaviour
 			CheckAssembledDecorations();
 			CheckGainedItems();
 			CheckFriends();
-			CheckChartsPosition();
 			CheckDeliveries();
 			CheckGainedTotalResources();
 		}
@@ -149,6 +148,10 @@ class AchievementsManager : MonoBehaviour
 		CheckAchievementDone(achievementParams, GetHaveFriendsNumberCount());
 	}
 
+	/// <summary>
+	/// This method is not called from CheckAchievements, so chart achievements are not checked by
+	/// the regular pass.
+	/// </summary>
 	void CheckChartsPosition()
 	{
 		var achievementParams = GlobalVars.Instance.achievementBalanceParams.Find(t => t.AchievementType == AchievementType.GainGlobalChartPoints);

@@ -29,6 +29,10 @@ internal class HelperManager : MonoBehaviour
     public void Awake()
     {
         Instance = this;
+        // A reloaded scene starts with no animation running: one cut short by the reload would
+        // otherwise hold the queue for good.
+        _questInProcess = false;
+        _questList.Clear();
     }
 
     /// <summary>

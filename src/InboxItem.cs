@@ -98,7 +98,7 @@ public class InboxItem : MonoBehaviour
             }
         }
         GlobalVars.Instance.popUpMailBox.InboxPanel.RemoveRewardItem(this);
-        StartCoroutine(ClaimBonus(BonusItem));
+        Coroutiner.StartCoroutine(ClaimBonus(BonusItem));
     }
 
     public void SetBonusInfo(BonusItem bonusItem)

@@ -36,6 +36,8 @@ public class PopUpMovieHub : PopUpBase
     public void ShowMenu(FilmItem film, bool releaseFilm)
     {
         base.ShowMenu();
+        // The new productions are seen: the hub button's counter goes.
+        NotificationManager.Instance.ClearMovieHubValue();
         NoVfxBuildingsInfo.SetActive(false);
         ErrorPlane.SetActive(false);
         RefreshActivePlanes();

@@ -460,17 +460,18 @@ public class DecorationTests
     }
 
     // The three parts of the decoration and a general part of its rarity, in the craft inventory.
-    private static void FullSet(GameSaveData save, int decorId, int x = 0)
+    private static void FullSet(GameSaveData save, int decorId)
     {
-        AddPart(save, decorId, PartType.firstPart, x, 0);
-        AddPart(save, decorId, PartType.secondPart, x + 2, 0);
-        AddPart(save, decorId, PartType.thirdPart, x + 4, 0);
-        AddPart(save, decorId, PartType.general, x + 6, 0);
+        AddPart(save, decorId, PartType.firstPart, 0, 0);
+        AddPart(save, decorId, PartType.secondPart, 2, 0);
+        AddPart(save, decorId, PartType.thirdPart, 4, 0);
+        AddPart(save, decorId, PartType.general, 6, 0);
     }
 
-    private static void AddPart(GameSaveData save, int decorId, PartType type, int x, int y, int page = 0)
+    // A part in the craft grid's first page at the cell (x, y).
+    private static void AddPart(GameSaveData save, int decorId, PartType type, int x, int y)
     {
-        save.CraftParts.Add(new CraftPartSaveInfo { Id = 9000 + save.CraftParts.Count, DecorationId = decorId, PartType = type, PageIndex = page, CellX = x, CellY = y });
+        save.CraftParts.Add(new CraftPartSaveInfo { Id = 9000 + save.CraftParts.Count, DecorationId = decorId, PartType = type, CellX = x, CellY = y });
     }
 
     // A returning player past the tutorial with a craft office, the save changed as given.

@@ -437,7 +437,6 @@ public class FilmTests
             Assert.True(Until(run, () => !cinema.gameObject.activeSelf));
             Assert.True(vars.popUpFilmResult.gameObject.activeSelf);
             // The film's fame from the mini-game is saved with the release, once its result is collected.
-            System.IO.File.AppendAllText("/tmp/films/fame.txt", "fame " + fame + "\n"); // TEMP
             Tap(run, vars.popUpFilmResult.CollectButton);
             SavedAfter(run, s => s["films"].Count == 1 && s["films"][0]["released"].Value == "true"
                 && s["films"][0]["cinemaMiniGameDone"].Value == "true" && s["films"][0]["famePoints"].AsInt == fame);

@@ -55,9 +55,9 @@ public sealed class GameRun : IDisposable
         }
     }
 
-    public bool StartAndLoad()
+    public bool StartAndLoad(Action beforeFirstFrame = null)
     {
-        Start();
+        Start(beforeFirstFrame);
         return RunUntil(() => SaveManagerJSON.Instance != null && SaveManagerJSON.Instance.Loaded);
     }
 

@@ -1,17 +1,16 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Assets.Game.scripts;
 using SimpleJSON;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
+// Quests from the HUD's quest list, the daily quests, the achievements and the daily login reward, in a
+// returning player's studio.
 [Collection("Game")]
 public class QuestTests
 {
-    private readonly ITestOutputHelper _out;
-    public QuestTests(ITestOutputHelper o) { _out = o; }
-
     private static void Tap(GameObject button)
     {
         Messenger<GameObject>.Broadcast("Tap on target", button);
@@ -30,8 +29,6 @@ public class QuestTests
         run.RunFrames(5);
     }
 
-    private static void Log(string s) { System.IO.File.AppendAllText("/tmp/quests/probe.txt", s + "\n"); }
-
     private static JSONNode Saved(GameRun run)
     {
         return JSON.Parse(run.Server.Accounts.Values.Single().Save);
@@ -42,20 +39,28 @@ public class QuestTests
     {
         using (var run = new GameRun())
         {
+            // Quest 3: the main office to level 2, for 2 500 dollars, 60 experience, a card and a part.
             StartReturning(run, save => save["completedQuests"] = JSON.Parse("[\"1\",\"2\"]"));
             GlobalVars g = GlobalVars.Instance;
             PopUpQuestInfo info = g.popUpQuestInfo;
             QuestMini row = g.popUpQuestList.QuestsMiniList.Single(t => t.QuestId == 3);
+            Assert.True(row.BuildingImage.activeSelf);
             Assert.Equal("0/1", row.JobsInfoText.text);
 
             Tap(row.gameObject);
             run.RunFrames(5);
             Assert.True(info.gameObject.activeSelf);
             Assert.Equal("A Bigger Office", info.QuestNameText.text);
-            Assert.False(info.OkButton.activeSelf);
+            Assert.Equal("Upgrade the Main Office to level 2 to unlock new buildings.", info.QuestDescriptionText.text);
+            Assert.True(info.CharacterDoc.activeSelf);
             QuestGoal goal = info.GoalsParent.GetComponentsInChildren<QuestGoal>().Single();
             Assert.Equal("0/1", goal.CountText.text);
-            Log("goal: " + goal.GoalText.text + " rewards " + string.Join(",", info.RewardsParent.GetComponentsInChildren<QuestRewardInfo>().Select(t => t.name)));
+            Assert.Equal(new[] { "2 500", "60" }, info.RewardsParent.GetComponentsInChildren<QuestRewardInfo>().Where(t => t.CardId == 0)
+                .Select(t => t.RewardText.text.Trim()).ToArray());
+            Assert.Equal(1, info.RewardsParent.GetComponentsInChildren<QuestRewardInfo>().Single(t => t.CardId != 0).CardId);
+            Assert.Single(info.RewardsParent.GetComponentsInChildren<CraftDecorationPart>());
+            // Input check: no OK while a goal is open.
+            Assert.False(info.OkButton.activeSelf);
 
             // The goal's button leads to the main office's upgrade.
             Tap(goal.DoButton);
@@ -73,14 +78,19 @@ public class QuestTests
             Tap(row.gameObject);
             run.RunFrames(5);
             Assert.True(info.OkButton.activeSelf);
-            int money = g.money;
+            Assert.Equal(Utils.FindTextInLocKit("menu_quest_quest_complete"), info.QuestDescriptionText.text);
+            int money = g.money, exp = g.exp, cards = g.popUpCardDeck.MarketingCardsList.Count, parts = g.inventory.GetCraftDecorationParts().Count();
             Tap(info.OkButton);
             run.RunFrames(5);
             Assert.False(info.gameObject.activeSelf);
             Assert.Equal(money + 2500, (int)g.money);
-            Log("exp " + (int)g.exp + " lvl " + (int)g.studioLvl);
-            Log("opened: " + string.Join(",", QuestManager.Instance.OpenedQuestsList.Select(q => (int)q.QuestId)));
-            Log("rows: " + string.Join(",", g.popUpQuestList.QuestsMiniList.Select(q => q.QuestId)));
+            Assert.Equal(exp + 60 - 100, (int)g.exp);
+            Assert.Equal(1, (int)g.studioLvl);
+            Assert.Equal(cards + 1, g.popUpCardDeck.MarketingCardsList.Count);
+            Assert.Equal(parts + 1, g.inventory.GetCraftDecorationParts().Count());
+            Assert.DoesNotContain(g.popUpQuestList.QuestsMiniList, t => t.QuestId == 3);
+            // Quest 3 opens quests 4, 5 and 6.
+            Assert.Equal(new[] { 4, 5, 6 }, g.popUpQuestList.QuestsMiniList.Select(t => t.QuestId).OrderBy(t => t).ToArray());
             Assert.True(run.RunUntil(() => Saved(run)["completedQuests"].AsArray.Any(t => t.Value == "3")));
         }
     }
@@ -119,7 +129,6 @@ public class QuestTests
             Assert.True(reward.MoneyReward.activeSelf);
             Assert.True(reward.ItemReward.activeSelf);
             Assert.False(reward.CardReward.activeSelf);
-            Log("item text " + reward.RewardCountText.text);
             int money = g.money;
             int parts = g.inventory.GetCraftDecorationParts().Count();
 
@@ -127,7 +136,9 @@ public class QuestTests
             run.RunFrames(5);
             Assert.False(daily.gameObject.activeSelf);
             Assert.Equal(money + 1000, (int)g.money);
+            CraftDecorationPart part = g.inventory.GetCraftDecorationParts().Last();
             Assert.Equal(parts + 1, g.inventory.GetCraftDecorationParts().Count());
+            Assert.Equal(Utils.GetDecorationPartName(part.decor_id, part.typePart), reward.RewardCountText.text);
             Assert.True(run.RunUntil(() => Counter(run, "DailyLoginSavedDayNumber") == 2));
             Assert.Equal(parts + 1, Saved(run)["craftParts"].Count);
 
@@ -155,6 +166,8 @@ public class QuestTests
             int rewards = 0;
             Callback counted = () => rewards++;
             Messenger.AddListener("getAchievementReward", counted);
+            GameObject redDot = g.menuController.buttonAchievementsMenuWeb.GetComponent<AchievementButtonInfoController>().RedCircleInformer;
+            Assert.True(redDot.activeSelf);
 
             Tap(g.menuController.buttonAchievementsMenuWeb);
             run.RunFrames(5);
@@ -272,19 +285,142 @@ public class QuestTests
     }
 
     [Fact]
-    public void Probe()
+    public void ADailyCrateBelowItsPointsIgnoresTheTap()
     {
         using (var run = new GameRun())
         {
-            StartReturning(run, save => save["completedQuests"] = JSON.Parse("[\"1\",\"2\"]"));
-            Log(JSON.Parse(run.Server.Accounts.Values.Single().Save).ToString());
-            Log("opened: " + string.Join(",", QuestManager.Instance.OpenedQuestsList.Select(q => (int)q.QuestId)));
-            Log("rows: " + string.Join(",", GlobalVars.Instance.popUpQuestList.QuestsMiniList.Select(q => q.QuestId)));
-            var row = GlobalVars.Instance.popUpQuestList.QuestsMiniList.First();
-            Tap(row.gameObject);
+            StartWithDailyQuests(run);
+            GlobalVars g = GlobalVars.Instance;
+            Tap(g.menuController.dailyQuestActionButton.gameObject);
             run.RunFrames(5);
-            var info = GlobalVars.Instance.popUpQuestInfo;
-            Log("info active " + info.gameObject.activeSelf + " name " + info.QuestNameText.text + " descr " + info.QuestDescriptionText.text + " ok " + info.OkButton.activeSelf);
+            int money = g.money, movieMagic = g.movieMagic;
+
+            foreach (DailyQuestCrate crate in g.popUpDailyQuest.DailyQuestCrateList)
+            {
+                Tap(crate.gameObject);
+                run.RunFrames(2);
+                Assert.False(crate.RewardTaken);
+                Assert.True(crate.Crate.activeSelf);
+            }
+            Assert.Equal(money, (int)g.money);
+            Assert.Equal(movieMagic, (int)g.movieMagic);
+        }
+    }
+
+    [Fact]
+    public void ANewDayRollsNewDailyQuestsFromTheBalanceAndClosesTheCrates()
+    {
+        using (var run = new GameRun())
+        {
+            // Yesterday's quests with the first crate opened; the day's login reward is not taken yet.
+            StartWithDailyQuests(run, save =>
+            {
+                save["dailyQuests"]["cratesOpened"][0] = new JSONData("true");
+                save["counters"].AsArray.Last(t => t["key"].Value == "DailyLoginSavedDayNumber")["value"] = new JSONData("5");
+            });
+            GlobalVars g = GlobalVars.Instance;
+            Assert.True(g.popUpDailyRewards.gameObject.activeSelf);
+            Tap(g.popUpDailyRewards.GetRewardButton);
+            run.RunFrames(5);
+            Tap(g.menuController.dailyQuestActionButton.gameObject);
+            run.RunFrames(5);
+
+            PopUpDailyQuest daily = g.popUpDailyQuest;
+            List<DailyQuestJobType> types = daily.DailyQuestGoalsList.Select(t => t.DailyQuestJobType).ToList();
+            Assert.Equal(10, types.Distinct().Count());
+            Assert.DoesNotContain(DailyQuestJobType.BuyItem, types);
+            Assert.DoesNotContain(DailyQuestJobType.CollectMoneyMap, types);
+            foreach (DailyQuestGoal goal in daily.DailyQuestGoalsList)
+            {
+                DailyQuestInfos row = g.dailyQuestInfosParams.First(t => t.DailyQuestJobType == goal.DailyQuestJobType);
+                // Rolled before the login reward was taken, an earning goal counts its 500 dollars.
+                int count = goal.DailyQuestJobType == DailyQuestJobType.EarnDollar ? 500 : 0;
+                Assert.Equal(count, goal.CurrentCount);
+                Assert.InRange(goal.MaxCount, goal.DailyQuestJobType == DailyQuestJobType.EarnDollar ? 0 : (int)row.MinCount, (int)row.MaxCount);
+                Assert.Equal(count + "/" + goal.MaxCount, goal.CountText.text);
+            }
+            Assert.Equal("0 points", daily.TotalPointsText.text);
+            Assert.All(daily.DailyQuestCrateList, t => Assert.False(t.RewardTaken));
+            Assert.True(daily.DailyQuestCrateList[0].Crate.activeSelf);
+            Assert.True(run.RunUntil(() => Saved(run)["dailyQuests"]["cratesOpened"][0].Value == "false"));
+        }
+    }
+
+    [Fact]
+    public void ANewQuestsDialogPlaysItsLinesBeforeTheQuestGetsItsRow()
+    {
+        using (var run = new GameRun())
+        {
+            // Quest 17, open after quest 2, has two lines of Olivia's.
+            StartReturning(run, save => save["completedQuests"] = JSON.Parse("[\"1\",\"2\"]"));
+            GlobalVars g = GlobalVars.Instance;
+            PopUpQuestList list = g.popUpQuestList;
+            PopUpQuestInfo info = g.popUpQuestInfo;
+            Assert.True(list.DialogIsShowing);
+            Assert.True(list.Characters[2].activeSelf);
+            Assert.Contains(list.CharacterText.text, Enumerable.Range(1, 3).Select(i => Utils.FindTextInLocKit("quest_main_olivia_" + i)));
+            Assert.DoesNotContain(list.QuestsMiniList, t => t.QuestId == 17);
+
+            Tap(list.OkDialogButton);
+            run.RunFrames(5);
+            Assert.True(info.gameObject.activeSelf);
+            Assert.Equal("Side Jobs", info.QuestNameText.text);
+            Assert.True(info.Dialog.activeSelf);
+            Assert.False(info.CharactersParent.activeSelf);
+            Assert.True(info.LeftCharactersList[2].activeSelf);
+            Assert.Equal("Other studios need a sound stage and pay well for it.", info.DialogText.text);
+            Tap(info.Dialog);
+            run.RunFrames(2);
+            Assert.Equal("Take a contract when the stage is free. Parts for new sets may drop too.", info.DialogText.text);
+            Tap(info.Dialog);
+            run.RunFrames(2);
+            Assert.False(info.Dialog.activeSelf);
+            Assert.True(info.CharactersParent.activeSelf);
+
+            Tap(info.ExitButton);
+            run.RunFrames(5);
+            Assert.False(info.gameObject.activeSelf);
+            Assert.False(list.DialogIsShowing);
+            Assert.Contains(list.QuestsMiniList, t => t.QuestId == 17);
+        }
+    }
+
+    [Fact]
+    public void AnAchievementTierReachedWhilePlayingIsUnlockedWithANoticeAndSaved()
+    {
+        using (var run = new GameRun())
+        {
+            StartReturning(run, save =>
+            {
+                save["buildings"][0]["level"] = new JSONData("2");
+                save["studio"]["level"] = new JSONData("3");
+            });
+            GlobalVars g = GlobalVars.Instance;
+            Construct office = g.mainOffice;
+            var notices = new List<string>();
+            Callback<string> noticed = notices.Add;
+            Messenger<string>.AddListener("Send notification", noticed);
+            Assert.DoesNotContain(g.AchievementsUnlockedInfos, t => t.AchievementType == AchievementType.MainOfficeUpgrade);
+
+            // The main office upgraded to level 3, its building sped up.
+            Tap(office.buildingLvls[1]);
+            run.RunFrames(5);
+            Tap(office.buildingLvls[0].GetComponent<MarketingOfficeStage>().popUpMainOffice.UpgradeBuildingButton);
+            run.RunFrames(5);
+            Tap(GameUIManager.popUpUpgradeBuilding.acceptButton.gameObject);
+            run.RunFrames(5);
+            Tap(office.gameObject);
+            run.RunFrames(5);
+            Tap(g.popUpSpeedUpEvents.speedUpButton);
+            run.RunFrames(5);
+            Tap(office.checkMark);
+            run.RunFrames(5);
+            Messenger<string>.RemoveListener("Send notification", noticed);
+
+            Assert.Equal(3, (int)g.MainOfficeLevel);
+            Assert.Contains(g.AchievementsUnlockedInfos, t => t.AchievementType == AchievementType.MainOfficeUpgrade && t.TierLevelAchieved == 1 && !t.RewardReceived);
+            Assert.Contains("Achievement unlocked: Headquarters", notices);
+            Assert.True(run.RunUntil(() => Saved(run)["achievements"].AsArray.Any(t => t["type"].Value == "MainOfficeUpgrade" && t["tier"].AsInt == 1)));
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using Assets.Game.scripts;
 using SimpleJSON;
 using UnityEngine;
@@ -16,16 +17,16 @@ public class ShopTests
     }
 
     // A returning player past the first tutorial who has had the day's login reward.
-    private static void StartReturning(GameRun run, Action<JSONNode> change = null)
+    private static void StartReturning(GameRun run, Action<JSONNode> change = null, Action beforeFirstFrame = null)
     {
-        Assert.True(run.StartAndLoad());
+        Assert.True(run.StartAndLoad(beforeFirstFrame));
         GameServer.Account account = run.Server.Accounts.Values.Single();
         JSONNode save = JSON.Parse(account.Save);
         save["tutorial"]["current"] = new JSONData("TutorialCompleted");
         save["counters"].AsArray.Add(JSON.Parse("{\"key\":\"DailyLoginSavedDayNumber\",\"value\":\"" + (int)GlobalVars.Instance.DailyLoginDayNumber + "\"}"));
         change?.Invoke(save);
         account.Save = save.ToString();
-        Assert.True(run.StartAndLoad());
+        Assert.True(run.StartAndLoad(beforeFirstFrame));
         run.RunFrames(5);
     }
 
@@ -52,6 +53,7 @@ public class ShopTests
             PopUpBuyPopcorn buy = OpenMoneyShop(run);
             Assert.True(g.popUpShop.gameObject.activeSelf);
             Assert.True(buy.PopcornMenu.activeInHierarchy);
+            Assert.False(g.popUpShop.tabCheatsMoney.activeSelf);
 
             Tap(buy.SwitchToResourcesMenu);
             run.RunFrames(2);
@@ -88,11 +90,9 @@ public class ShopTests
             });
             GlobalVars g = GlobalVars.Instance;
             int cardsBefore = g.popUpCardDeck.MarketingCardsList.Count;
-            Console.WriteLine("DBGA " + g.cameraStates + " " + string.Join(",", UnityEngine.Object.FindObjectsOfType<PopUpBase>().Select(t => t.name)));
             Tap(g.menuController.buttonBuildWeb);
             run.RunFrames(30);
             PopUpShopDealsElement[] cards = g.popUpShop.DailyDealCards.ToArray();
-            Console.WriteLine("DBG0 " + g.popUpShop.gameObject.activeSelf + " " + (g.menuController.menuBuild == g.popUpShop.gameObject) + " " + g.popUpShop.name + " " + g.cameraStates + " " + g.BlockShopByTutorial);
             Assert.True(cards.All(t => t.gameObject.activeInHierarchy));
             Assert.Equal("20 ", cards[0].PriceText.text);
             Assert.Equal("+6000", cards[0].DescriprionText.GetComponent<tk2dTextMesh>().text);
@@ -131,6 +131,7 @@ public class ShopTests
             Assert.True(plane.SaleAction.activeSelf);
             Assert.Equal("120", plane.SaleActionText.text);
             Assert.True(plane.AndroidButtonBuy.activeSelf);
+            Assert.False(GlobalVars.Instance.popUpBuyPopcorn.HolderGuestLogin.activeSelf);
 
             // The payment service answers unpaid: the orders request finds nothing.
             Tap(plane.AndroidButtonBuy);
@@ -307,32 +308,210 @@ public class ShopTests
     }
 
     [Fact]
-    public void ThePopcornMansPaidRewardWaitsForAVideoAdThatNeverComes()
+    public void ThePopcornMansPaidRewardAsksForAVideoAdAndShowsThatThereIsNone()
     {
         using (var run = new GameRun())
         {
-            // The day's five free rewards are taken.
-            StartReturning(run, save =>
+            // A release build on a phone, whose day's five free rewards are taken.
+            Application.isMobilePlatform = true;
+            try
             {
-                save["studio"]["level"] = new JSONData("2");
-                save["popcornMan"]["freeAttempts"] = JSON.Parse("[80000,80000,80000,80000,80000]");
-            });
-            GlobalVars g = GlobalVars.Instance;
-            GameObject man = PopcornMan();
-            Assert.True(run.RunUntil(() => man.GetComponent<BoxCollider>().enabled));
-            Tap(man);
-            run.RunFrames(2);
-            PopUpPopcornManWindow window = g.popUpPopcornManWindow;
-            Assert.True(window.OkButtonTextForVideo.activeSelf);
-            Assert.True(window.DescriptionTextForVideo.activeSelf);
+                StartReturning(run, save =>
+                {
+                    save["studio"]["level"] = new JSONData("2");
+                    save["popcornMan"]["freeAttempts"] = JSON.Parse("[80000,80000,80000,80000,80000]");
+                }, () =>
+                {
+                    SettingsManager.Instance.SocialNetworkType = SocNetType.Android;
+                    SettingsManager.Instance.IsDevServer = false;
+                });
+                GlobalVars g = GlobalVars.Instance;
+                GameObject man = PopcornMan();
+                Assert.True(run.RunUntil(() => man.GetComponent<BoxCollider>().enabled));
+                Tap(man);
+                run.RunFrames(2);
+                PopUpPopcornManWindow window = g.popUpPopcornManWindow;
+                Assert.True(window.OkButtonTextForVideo.activeSelf);
+                Assert.True(window.DescriptionTextForVideo.activeSelf);
 
-            // The OK asks for a video and waits for it, disabled; no video comes, nothing is paid.
-            Tap(window.OkButton);
+                // The ad stand-in has no video: the game says so, and nothing is paid.
+                Tap(window.OkButton);
+                run.RunFrames(5);
+                Assert.True(g.popUpError.gameObject.activeSelf);
+                Assert.Equal("error_no_more_ads", g.popUpError.ErrorTextMesh.GetComponent<GetTextFromFile>().caption);
+                Assert.True(window.gameObject.activeSelf);
+                Assert.Equal(30, (int)g.popcorn);
+                Assert.True(man.GetComponent<BoxCollider>().enabled);
+            }
+            finally
+            {
+                Application.isMobilePlatform = false;
+            }
+        }
+    }
+
+    [Fact]
+    public void TheCheatsTabOfADevelopersBuildGrantsMoneyAndPopcorn()
+    {
+        using (var run = new GameRun())
+        {
+            StartReturning(run);
+            GlobalVars g = GlobalVars.Instance;
+            SettingsManager.Instance.ShowMoneyWindow = true;
+            OpenMoneyShop(run);
+            PopUpShop shop = g.popUpShop;
+            Assert.True(shop.tabCheatsMoney.activeSelf);
+            Tap(shop.tabCheatsMoney);
             run.RunFrames(30);
-            Assert.False(window.OkButton.GetComponent<TapOnElement>().GetActiveState());
-            Assert.True(window.gameObject.activeSelf);
+            Assert.True(shop.subMenuCheatsMoney.activeInHierarchy);
+            Assert.Equal("CHEATS", shop.headerMesh.text);
+
+            GetInvestmentPlane[] planes = shop.subMenuCheatsMoney.GetComponentsInChildren<GetInvestmentPlane>();
+            Tap(planes.Single(t => t.isCoins).gameObject);
+            Tap(planes.Single(t => !t.isCoins).gameObject);
+            Assert.Equal(15000, (int)g.money);
+            Assert.Equal(130, (int)g.popcorn);
+        }
+    }
+
+    // The game's connector, but its player plays as a guest (as the phones' connector allows).
+    public class GuestConnector : DispatchProxy
+    {
+        public ISocialNetworkConnector Connector;
+
+        protected override object Invoke(MethodInfo method, object[] args)
+        {
+            return method.Name == "get_IsGuest" ? true : method.Invoke(Connector, args);
+        }
+    }
+
+    [Fact]
+    public void TooFewStarsForAnExchangeOpenTheBuyMenuAndChargeNothing()
+    {
+        using (var run = new GameRun())
+        {
+            StartReturning(run);
+            GlobalVars g = GlobalVars.Instance;
+            int movieMagic = g.movieMagic;
+            PopUpBuyPopcorn buy = OpenMoneyShop(run);
+            Tap(buy.SwitchToResourcesMenu);
+            run.RunFrames(2);
+            Tap(buy.ResourcesPlanesList[5].ButtonBuy);
+            run.RunFrames(2);
+            PopUpNeedMoreMoney needMore = g.popUpNeedMoreMoney;
+            Assert.True(needMore.gameObject.activeSelf);
+            Assert.True(needMore.DescriptionInfoPopcorn.activeSelf);
+            Assert.True(needMore.EnterStoreText.gameObject.activeSelf);
             Assert.Equal(30, (int)g.popcorn);
-            Assert.True(man.GetComponent<BoxCollider>().enabled);
+            Assert.Equal(movieMagic, (int)g.movieMagic);
+
+            // Its OK leads to the popcorn packs.
+            Tap(needMore.OkButton);
+            run.RunFrames(30);
+            Assert.False(needMore.gameObject.activeSelf);
+            Assert.True(buy.PopcornMenu.activeInHierarchy);
+            Assert.Equal(30, (int)g.popcorn);
+        }
+    }
+
+    [Fact]
+    public void AMoneyShortfallIsPaidInStarsAndTheTapRepeated()
+    {
+        using (var run = new GameRun())
+        {
+            StartReturning(run, save => save["studio"]["money"] = new JSONData("300"));
+            GlobalVars g = GlobalVars.Instance;
+            Tap(g.menuController.buttonBuildWeb);
+            run.RunFrames(5);
+            Tap(g.popUpShop.tabBuild);
+            run.RunFrames(30);
+            Tap(g.popUpShop.BuildingsShopElementsList.Single(t => t.buildingType == BuildingType.trailer).buyButton);
+            run.RunFrames(5);
+            PopUpNeedMoreMoney needMore = g.popUpNeedMoreMoney;
+            Assert.True(needMore.DescriptionInfoMoney.activeSelf);
+            // 500 missing: between nothing and the balance's 1000 for 5 popcorn.
+            Assert.Equal("2 ", needMore.PopcornCostText.text);
+
+            Tap(needMore.OkButton);
+            run.RunFrames(5);
+            Assert.False(needMore.gameObject.activeSelf);
+            Assert.Equal(28, (int)g.popcorn);
+            Assert.Equal(800, (int)g.money);
+            Assert.True(g.popUpShop.placeBuilding.activeSelf);
+        }
+    }
+
+    [Fact]
+    public void AGuestSeesTheLogInHolderInsteadOfTheOrderBox()
+    {
+        using (var run = new GameRun())
+        {
+            StartReturning(run);
+            GlobalVars g = GlobalVars.Instance;
+            var guest = DispatchProxy.Create<ISocialNetworkConnector, GuestConnector>();
+            ((GuestConnector)(object)guest).Connector = g.SocialNetworkConnector;
+            g.SocialNetworkConnector = guest;
+            PopUpBuyPopcorn buy = OpenMoneyShop(run);
+            Assert.False(buy.HolderGuestLogin.activeSelf);
+            run.Server.PayOrder(run.Server.Accounts.Values.Single().Username, "popcorn_sale_1");
+
+            Tap(buy.PlanesList[1].AndroidButtonBuy);
+            run.RunFrames(60);
+            Assert.True(buy.HolderGuestLogin.activeSelf);
+            // No order box, so no orders request: the paid order waits on the server.
+            Assert.Equal(30, (int)g.popcorn);
+            Assert.Single(run.Server.Accounts.Values.Single().PaidOrders);
+        }
+    }
+
+    [Fact]
+    public void OffersWaitForTheOnboardingAndCloseThemselvesWhenTheyExpire()
+    {
+        using (var run = new GameRun())
+        {
+            Assert.True(run.StartAndLoad());
+            run.RunFrames(30);
+            GlobalVars g = GlobalVars.Instance;
+            ItemsPackAction icon = g.popUpSaleActionsList.ItemsPackAction;
+            Assert.False(icon.gameObject.activeSelf);
+
+            // The onboarding ends.
+            GameUIManager.tutorialController.currentTutorial = Tutorials.TutorialCompleted;
+            run.RunFrames(2);
+            Assert.True(icon.gameObject.activeSelf);
+            Tap(icon.gameObject);
+            run.RunFrames(2);
+            Assert.True(g.popUpItemsPack.gameObject.activeSelf);
+
+            // A second is left, then the offer runs out: its pop-up and icon close.
+            g.popcornSaleActions.Single(t => t.PromoId == 2).TimeToEnd = 1f;
+            run.RunFrames(100);
+            Assert.False(g.popUpItemsPack.gameObject.activeSelf);
+            Assert.False(icon.gameObject.activeSelf);
+        }
+    }
+
+    [Fact]
+    public void TheDailyDealsRollFromTheBalanceWhenTheirTimeIsUp()
+    {
+        using (var run = new GameRun())
+        {
+            StartReturning(run);
+            OpenMoneyShop(run);
+            DailyDealInfo[] deals = GlobalVars.Instance.popUpShop.DailyDealCards.Select(t => t.CurrentDailyDealInfo).ToArray();
+            Assert.DoesNotContain(deals, t => t.DealType == DailyDealType.None);
+            Assert.True(deals.Count(t => t.DealType == DailyDealType.PrCardForDollars) <= 1);
+            foreach (DailyDealInfo deal in deals.Where(t => t.DealType == DailyDealType.DollarsForPopcorn))
+            {
+                Assert.Contains((deal.Price, deal.Amount), new[] { (20, 6000), (100, 36000), (300, 120000) });
+            }
+            foreach (DailyDealInfo deal in deals.Where(t => t.DealType == DailyDealType.RareDecorationForPopcorn))
+            {
+                Assert.Equal(RarityLevel.rare, Utils.GetDecorationRarityById(deal.DecorId));
+                Assert.Equal(20 * deal.Amount, deal.Price);
+            }
+            Assert.True(run.RunUntil(() => Saved(run)["shop"]["dailyDeals"].Count == 3));
+            Assert.InRange(Saved(run)["shop"]["secondsUntillNewDeal"].AsFloat, 500f, 600f);
         }
     }
 }

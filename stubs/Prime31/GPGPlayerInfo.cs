@@ -4,5 +4,6 @@ namespace Prime31
     public class GPGPlayerInfo
     {
         public string playerId;
+        public string name;
     }
 }
