@@ -11,7 +11,7 @@ namespace Player
     {
         static void SetUpShopPrefabs(GlobalVars vars)
         {
-            // The tabs are parts of the shop, shown only with it.
+            // The tabs are parts of the shop, and the money tab's menus parts of it, shown only with it.
             PopUpShop shop = vars.popUpShop;
             foreach (GameObject tab in new[] { shop.subMenuMoney, shop.buyMarketingCards, shop.subMenuCheatsMoney })
             {
@@ -20,6 +20,10 @@ namespace Player
             PopUpBuyPopcorn buy = shop.subMenuMoney.GetComponent<PopUpBuyPopcorn>();
             vars.popUpBuyPopcorn = buy;
             buy.HolderGuestLogin.SetActive(false);
+            foreach (GameObject menu in new[] { buy.PopcornMenu, buy.ResourcesMenu })
+            {
+                menu.transform.parent.SetParent(buy.transform, false);
+            }
             for (int i = buy.PlanesList.Count; i < 6; i++)
             {
                 GameObject plane = Child(buy.PopcornMenu, "Popcorn " + i);
