@@ -15,21 +15,6 @@ public class BuildingTests
         Messenger<GameObject>.Broadcast("Tap on target", button);
     }
 
-    // A returning player past the first tutorial who has had the day's login reward: the first start
-    // makes the account, the second start loads its save, changed as given.
-    private static void StartReturning(GameRun run, Action<JSONNode> change = null)
-    {
-        Assert.True(run.StartAndLoad());
-        GameServer.Account account = run.Server.Accounts.Values.Single();
-        JSONNode save = JSON.Parse(account.Save);
-        save["tutorial"]["current"] = new JSONData("TutorialCompleted");
-        save["counters"].AsArray.Add(JSON.Parse("{\"key\":\"DailyLoginSavedDayNumber\",\"value\":\"" + (int)GlobalVars.Instance.DailyLoginDayNumber + "\"}"));
-        change?.Invoke(save);
-        account.Save = save.ToString();
-        Assert.True(run.StartAndLoad());
-        run.RunFrames(5);
-    }
-
     private static PopUpMainOffice MainOfficeMenu()
     {
         return GlobalVars.Instance.mainOffice.buildingLvls[0].GetComponent<MarketingOfficeStage>().popUpMainOffice;
@@ -88,7 +73,7 @@ public class BuildingTests
     {
         using (var run = new GameRun())
         {
-            StartReturning(run);
+            run.StartReturning();
             GlobalVars g = GlobalVars.Instance;
             PopUpShop shop = g.popUpShop;
 
@@ -142,7 +127,7 @@ public class BuildingTests
     {
         using (var run = new GameRun())
         {
-            StartReturning(run);
+            run.StartReturning();
             GlobalVars g = GlobalVars.Instance;
             Construct trailer = BuyAndPlace(run, BuildingType.trailer, -700f);
 
@@ -170,7 +155,7 @@ public class BuildingTests
     {
         using (var run = new GameRun())
         {
-            StartReturning(run, save => save["studio"]["money"] = new JSONData("300"));
+            run.StartReturning(save => save["studio"]["money"] = new JSONData("300"));
             GlobalVars g = GlobalVars.Instance;
 
             Tap(OpenBuildCard(run, BuildingType.trailer).buyButton);
@@ -186,7 +171,7 @@ public class BuildingTests
     {
         using (var run = new GameRun())
         {
-            StartReturning(run);
+            run.StartReturning();
 
             PopUpShopElement hangar = OpenBuildCard(run, BuildingType.hangar);
             Assert.Equal("1 / 1", hangar.countText.text);
@@ -206,7 +191,7 @@ public class BuildingTests
     {
         using (var run = new GameRun())
         {
-            StartReturning(run, save => AddBuilding(save, 20, BuildingType.trailer, 0, -700f, 1f));
+            run.StartReturning(save => AddBuilding(save, 20, BuildingType.trailer, 0, -700f, 1f));
             GlobalVars g = GlobalVars.Instance;
             Construct trailer = g.allConstructs.Single(t => t.type == BuildingType.trailer);
             Func<Construct, bool> arrowShown = c => c.GetComponentInChildren<BuildingUpgradeAvailabilityListener>().GetComponent<Renderer>().enabled;
@@ -226,7 +211,7 @@ public class BuildingTests
     {
         using (var run = new GameRun())
         {
-            StartReturning(run);
+            run.StartReturning();
             GlobalVars g = GlobalVars.Instance;
             Construct office = g.mainOffice;
             PopUpUpgradeBuilding upgrade = GameUIManager.popUpUpgradeBuilding;
@@ -262,7 +247,7 @@ public class BuildingTests
     {
         using (var run = new GameRun())
         {
-            StartReturning(run, save =>
+            run.StartReturning(save =>
             {
                 save["buildings"][0]["level"] = new JSONData("2");
                 AddBuilding(save, 20, BuildingType.trailer, 1, -700f);
@@ -300,7 +285,7 @@ public class BuildingTests
     {
         using (var run = new GameRun())
         {
-            StartReturning(run);
+            run.StartReturning();
             GlobalVars g = GlobalVars.Instance;
             PopUpSpeedUpEvents speedUp = g.popUpSpeedUpEvents;
             Construct trailer = BuyAndPlace(run, BuildingType.trailer, -700f);
@@ -332,7 +317,7 @@ public class BuildingTests
     {
         using (var run = new GameRun())
         {
-            StartReturning(run, save => save["studio"]["popcorn"] = new JSONData("0"));
+            run.StartReturning(save => save["studio"]["popcorn"] = new JSONData("0"));
             GlobalVars g = GlobalVars.Instance;
             Construct trailer = BuyAndPlace(run, BuildingType.trailer, -700f);
 
@@ -352,7 +337,7 @@ public class BuildingTests
         using (var run = new GameRun())
         {
             // Main office level 6 allows two scriptwriters' offices; both are being built.
-            StartReturning(run, save =>
+            run.StartReturning(save =>
             {
                 save["buildings"][0]["level"] = new JSONData("6");
                 AddBuilding(save, 20, BuildingType.scriptWrittersOffice, 0, -700f, 10f);
@@ -409,7 +394,7 @@ public class BuildingTests
     {
         using (var run = new GameRun())
         {
-            StartReturning(run);
+            run.StartReturning();
             GlobalVars g = GlobalVars.Instance;
             PopUpMainOffice menu = MainOfficeMenu();
 
@@ -434,7 +419,7 @@ public class BuildingTests
     {
         using (var run = new GameRun())
         {
-            StartReturning(run);
+            run.StartReturning();
             GlobalVars g = GlobalVars.Instance;
             Construct hangar = g.allConstructs.Single(t => t.type == BuildingType.hangar);
             GameObject stage = hangar.buildingLvls[0];
@@ -470,7 +455,7 @@ public class BuildingTests
     {
         using (var run = new GameRun())
         {
-            StartReturning(run, save => save["studio"]["exp"] = new JSONData("95"));
+            run.StartReturning(save => save["studio"]["exp"] = new JSONData("95"));
             GlobalVars g = GlobalVars.Instance;
             ExpProgress bar = UnityEngine.Object.FindObjectOfType<ExpProgress>();
             Assert.Equal(0.95f, bar.progressBar.Value, 3);

@@ -1,9 +1,12 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using GameServer;
+using SimpleJSON;
 using UnityEngine;
+using Xunit;
 
 // Starts the game as the player does, against the server stand-in on a free loopback port, and runs
 // its frames. The engine stand-in is one per process, so every test that runs the game is in the
@@ -59,6 +62,21 @@ public sealed class GameRun : IDisposable
     {
         Start(beforeFirstFrame);
         return RunUntil(() => SaveManagerJSON.Instance != null && SaveManagerJSON.Instance.Loaded);
+    }
+
+    // A returning player past the first tutorial who has had the day's login reward: the first start
+    // makes the account, the second start loads its save, changed as given.
+    public void StartReturning(Action<JSONNode> change = null, Action beforeFirstFrame = null)
+    {
+        Assert.True(StartAndLoad(beforeFirstFrame));
+        Account account = Server.Accounts.Values.Single();
+        JSONNode save = JSON.Parse(account.Save);
+        save["tutorial"]["current"] = new JSONData("TutorialCompleted");
+        save["counters"].AsArray.Add(JSON.Parse("{\"key\":\"DailyLoginSavedDayNumber\",\"value\":\"" + (int)GlobalVars.Instance.DailyLoginDayNumber + "\"}"));
+        change?.Invoke(save);
+        account.Save = save.ToString();
+        Assert.True(StartAndLoad(beforeFirstFrame));
+        RunFrames(5);
     }
 
     public void Dispose()

@@ -16,19 +16,6 @@ public class QuestTests
         Messenger<GameObject>.Broadcast("Tap on target", button);
     }
 
-    private static void StartReturning(GameRun run, Action<JSONNode> change = null)
-    {
-        Assert.True(run.StartAndLoad());
-        GameServer.Account account = run.Server.Accounts.Values.Single();
-        JSONNode save = JSON.Parse(account.Save);
-        save["tutorial"]["current"] = new JSONData("TutorialCompleted");
-        save["counters"].AsArray.Add(JSON.Parse("{\"key\":\"DailyLoginSavedDayNumber\",\"value\":\"" + (int)GlobalVars.Instance.DailyLoginDayNumber + "\"}"));
-        change?.Invoke(save);
-        account.Save = save.ToString();
-        Assert.True(run.StartAndLoad());
-        run.RunFrames(5);
-    }
-
     private static JSONNode Saved(GameRun run)
     {
         return JSON.Parse(run.Server.Accounts.Values.Single().Save);
@@ -40,7 +27,7 @@ public class QuestTests
         using (var run = new GameRun())
         {
             // Quest 3: the main office to level 2, for 2 500 dollars, 60 experience, a card and a part.
-            StartReturning(run, save => save["completedQuests"] = JSON.Parse("[\"1\",\"2\"]"));
+            run.StartReturning(save => save["completedQuests"] = JSON.Parse("[\"1\",\"2\"]"));
             GlobalVars g = GlobalVars.Instance;
             PopUpQuestInfo info = g.popUpQuestInfo;
             QuestMini row = g.popUpQuestList.QuestsMiniList.Single(t => t.QuestId == 3);
@@ -161,7 +148,7 @@ public class QuestTests
         using (var run = new GameRun())
         {
             // The main office at level 3 reaches the first tier of its achievement.
-            StartReturning(run, save => save["buildings"][0]["level"] = new JSONData("3"));
+            run.StartReturning(save => save["buildings"][0]["level"] = new JSONData("3"));
             GlobalVars g = GlobalVars.Instance;
             int rewards = 0;
             Callback counted = () => rewards++;
@@ -205,7 +192,7 @@ public class QuestTests
     // saved: the speed-up goal open, the hiring and earning goals done (10 points), no crate opened.
     private static void StartWithDailyQuests(GameRun run, Action<JSONNode> change = null)
     {
-        StartReturning(run, save =>
+        run.StartReturning(save =>
         {
             save["buildings"][0]["level"] = new JSONData("3");
             save["buildings"].AsArray.Add(JSON.Parse("{\"id\":\"20\",\"type\":\"trailer\",\"level\":\"0\",\"x\":\"-700\",\"y\":\"0\",\"z\":\"0\"," +
@@ -352,7 +339,7 @@ public class QuestTests
         using (var run = new GameRun())
         {
             // Quest 17, open after quest 2, has two lines of Olivia's.
-            StartReturning(run, save => save["completedQuests"] = JSON.Parse("[\"1\",\"2\"]"));
+            run.StartReturning(save => save["completedQuests"] = JSON.Parse("[\"1\",\"2\"]"));
             GlobalVars g = GlobalVars.Instance;
             PopUpQuestList list = g.popUpQuestList;
             PopUpQuestInfo info = g.popUpQuestInfo;
@@ -390,7 +377,7 @@ public class QuestTests
     {
         using (var run = new GameRun())
         {
-            StartReturning(run, save =>
+            run.StartReturning(save =>
             {
                 save["buildings"][0]["level"] = new JSONData("2");
                 save["studio"]["level"] = new JSONData("3");

@@ -16,20 +16,6 @@ public class SettingsTests
         Messenger<GameObject>.Broadcast("Tap on target", button);
     }
 
-    // A returning player past the first tutorial who has had the day's login reward.
-    private static void StartReturning(GameRun run, Action<JSONNode> change = null)
-    {
-        Assert.True(run.StartAndLoad());
-        GameServer.Account account = run.Server.Accounts.Values.Single();
-        JSONNode save = JSON.Parse(account.Save);
-        save["tutorial"]["current"] = new JSONData("TutorialCompleted");
-        save["counters"].AsArray.Add(JSON.Parse("{\"key\":\"DailyLoginSavedDayNumber\",\"value\":\"" + (int)GlobalVars.Instance.DailyLoginDayNumber + "\"}"));
-        change?.Invoke(save);
-        account.Save = save.ToString();
-        Assert.True(run.StartAndLoad());
-        run.RunFrames(5);
-    }
-
     // The links the game opened, read from the engine's log.
     private static List<string> OpenedUrls(Action act)
     {
@@ -100,7 +86,7 @@ public class SettingsTests
     {
         using (var run = new GameRun())
         {
-            StartReturning(run);
+            run.StartReturning();
             PopUpSettingsMenu menu = GlobalVars.Instance.popUpSettingsMenu;
             PopUpStudioRename rename = GlobalVars.Instance.popUpStudioRename;
             Tap(GlobalVars.Instance.menuController.buttonSettingMenuWeb);
@@ -134,7 +120,7 @@ public class SettingsTests
     {
         using (var run = new GameRun())
         {
-            StartReturning(run);
+            run.StartReturning();
             GlobalVars.Instance.money += 500;
             int money = (int)GlobalVars.Instance.money;
             Input.ReleaseKey(KeyCode.Escape);
@@ -153,7 +139,7 @@ public class SettingsTests
     {
         using (var run = new GameRun())
         {
-            StartReturning(run);
+            run.StartReturning();
             Time.RunAhead(10);
             Assert.True(run.RunUntil(() => GlobalVars.Instance.popUpAntiSpeedHack.gameObject.activeSelf, 5));
             Assert.True(GlobalVars.Instance.BlockAllInput);
@@ -171,7 +157,7 @@ public class SettingsTests
     {
         using (var run = new GameRun())
         {
-            StartReturning(run, save => save["buildings"].AsArray.Add(JSON.Parse("{\"id\":\"20\",\"type\":\"scriptWrittersOffice\",\"level\":\"0\",\"x\":\"-700\",\"y\":\"0\",\"z\":\"0\",\"underConstruction\":\"true\",\"timeToBuild\":\"1000\",\"fullTimeToBuild\":\"1000\",\"trailerSlots\":\"1\"}")));
+            run.StartReturning(save => save["buildings"].AsArray.Add(JSON.Parse("{\"id\":\"20\",\"type\":\"scriptWrittersOffice\",\"level\":\"0\",\"x\":\"-700\",\"y\":\"0\",\"z\":\"0\",\"underConstruction\":\"true\",\"timeToBuild\":\"1000\",\"fullTimeToBuild\":\"1000\",\"trailerSlots\":\"1\"}")));
             Construct office = UnityEngine.Object.FindObjectsOfType<Construct>().Single(t => t.state == Construct.States.underConstruction);
             EngineLoop.ApplicationPause(true);
             System.Threading.Thread.Sleep(2100);

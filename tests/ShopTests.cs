@@ -16,20 +16,6 @@ public class ShopTests
         Messenger<GameObject>.Broadcast("Tap on target", button);
     }
 
-    // A returning player past the first tutorial who has had the day's login reward.
-    private static void StartReturning(GameRun run, Action<JSONNode> change = null, Action beforeFirstFrame = null)
-    {
-        Assert.True(run.StartAndLoad(beforeFirstFrame));
-        GameServer.Account account = run.Server.Accounts.Values.Single();
-        JSONNode save = JSON.Parse(account.Save);
-        save["tutorial"]["current"] = new JSONData("TutorialCompleted");
-        save["counters"].AsArray.Add(JSON.Parse("{\"key\":\"DailyLoginSavedDayNumber\",\"value\":\"" + (int)GlobalVars.Instance.DailyLoginDayNumber + "\"}"));
-        change?.Invoke(save);
-        account.Save = save.ToString();
-        Assert.True(run.StartAndLoad(beforeFirstFrame));
-        run.RunFrames(5);
-    }
-
     private static JSONNode Saved(GameRun run)
     {
         return JSON.Parse(run.Server.Accounts.Values.Single().Save);
@@ -47,7 +33,7 @@ public class ShopTests
     {
         using (var run = new GameRun())
         {
-            StartReturning(run, save => save["studio"]["popcorn"] = new JSONData("100"));
+            run.StartReturning(save => save["studio"]["popcorn"] = new JSONData("100"));
             GlobalVars g = GlobalVars.Instance;
             int movieMagicBefore = g.movieMagic;
             PopUpBuyPopcorn buy = OpenMoneyShop(run);
@@ -79,7 +65,7 @@ public class ShopTests
     {
         using (var run = new GameRun())
         {
-            StartReturning(run, save =>
+            run.StartReturning(save =>
             {
                 save["studio"]["popcorn"] = new JSONData("100");
                 save["shop"]["secondsUntillNewDeal"] = new JSONData("500");
@@ -121,7 +107,7 @@ public class ShopTests
     {
         using (var run = new GameRun())
         {
-            StartReturning(run);
+            run.StartReturning();
             GlobalVars g = GlobalVars.Instance;
             string player = run.Server.Accounts.Values.Single().Username;
             PopUpBuyPopcornPlane plane = OpenMoneyShop(run).PlanesList[1];
@@ -153,7 +139,7 @@ public class ShopTests
     {
         using (var run = new GameRun())
         {
-            StartReturning(run);
+            run.StartReturning();
             GlobalVars g = GlobalVars.Instance;
             string player = run.Server.Accounts.Values.Single().Username;
             PopUpSaleActionsList offers = g.popUpSaleActionsList;
@@ -199,7 +185,7 @@ public class ShopTests
     {
         using (var run = new GameRun())
         {
-            StartReturning(run);
+            run.StartReturning();
             GlobalVars g = GlobalVars.Instance;
             string player = run.Server.Accounts.Values.Single().Username;
             SubscriptionPopcornAction offer = g.popUpSaleActionsList.SubscriptionPopcornAction;
@@ -238,7 +224,7 @@ public class ShopTests
     {
         using (var run = new GameRun())
         {
-            StartReturning(run);
+            run.StartReturning();
             GlobalVars g = GlobalVars.Instance;
             FreePopcornAction icon = g.popUpSaleActionsList.FreePopcornAction;
             Assert.True(icon.gameObject.activeInHierarchy);
@@ -283,7 +269,7 @@ public class ShopTests
     {
         using (var run = new GameRun())
         {
-            StartReturning(run, save => save["studio"]["level"] = new JSONData("2"));
+            run.StartReturning(save => save["studio"]["level"] = new JSONData("2"));
             GlobalVars g = GlobalVars.Instance;
             GameObject man = PopcornMan();
             Assert.True(run.RunUntil(() => man.GetComponent<BoxCollider>().enabled));
@@ -316,7 +302,7 @@ public class ShopTests
             Application.isMobilePlatform = true;
             try
             {
-                StartReturning(run, save =>
+                run.StartReturning(save =>
                 {
                     save["studio"]["level"] = new JSONData("2");
                     save["popcornMan"]["freeAttempts"] = JSON.Parse("[80000,80000,80000,80000,80000]");
@@ -355,7 +341,7 @@ public class ShopTests
     {
         using (var run = new GameRun())
         {
-            StartReturning(run);
+            run.StartReturning();
             GlobalVars g = GlobalVars.Instance;
             SettingsManager.Instance.ShowMoneyWindow = true;
             OpenMoneyShop(run);
@@ -390,7 +376,7 @@ public class ShopTests
     {
         using (var run = new GameRun())
         {
-            StartReturning(run);
+            run.StartReturning();
             GlobalVars g = GlobalVars.Instance;
             int movieMagic = g.movieMagic;
             PopUpBuyPopcorn buy = OpenMoneyShop(run);
@@ -419,7 +405,7 @@ public class ShopTests
     {
         using (var run = new GameRun())
         {
-            StartReturning(run, save => save["studio"]["money"] = new JSONData("300"));
+            run.StartReturning(save => save["studio"]["money"] = new JSONData("300"));
             GlobalVars g = GlobalVars.Instance;
             Tap(g.menuController.buttonBuildWeb);
             run.RunFrames(5);
@@ -446,7 +432,7 @@ public class ShopTests
     {
         using (var run = new GameRun())
         {
-            StartReturning(run);
+            run.StartReturning();
             GlobalVars g = GlobalVars.Instance;
             var guest = DispatchProxy.Create<ISocialNetworkConnector, GuestConnector>();
             ((GuestConnector)(object)guest).Connector = g.SocialNetworkConnector;
@@ -496,7 +482,7 @@ public class ShopTests
     {
         using (var run = new GameRun())
         {
-            StartReturning(run);
+            run.StartReturning();
             OpenMoneyShop(run);
             DailyDealInfo[] deals = GlobalVars.Instance.popUpShop.DailyDealCards.Select(t => t.CurrentDailyDealInfo).ToArray();
             Assert.DoesNotContain(deals, t => t.DealType == DailyDealType.None);
