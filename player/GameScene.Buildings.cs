@@ -124,9 +124,9 @@ namespace Player
             }
         }
 
-        // What placing and moving a building needs: its collider tagged "building", its slot and its
-        // upgrade arrow; its building site, check mark and timer hidden; the parts of its components kept
-        // inside it, as the prefab holds them, so that each copy of the prefab has its own.
+        // What placing and moving a building needs: its collider tagged "building", its levels' colliders, its
+        // slot and its upgrade arrow; its building site, check mark and timer hidden; the parts of its
+        // components kept inside it, as the prefab holds them, so that each copy of the prefab has its own.
         private static void Placeable(GameObject building)
         {
             if (building.GetComponents<BoxCollider>().Length > 0)
@@ -139,7 +139,14 @@ namespace Player
                 part.SetActive(false);
             }
             building.tag = "building";
-            building.AddComponent<BoxCollider>().size = new Vector3(BuildingWidth, 600f, 1000f);
+            // The footprint that placing checks stands behind the level's picture, which takes the taps.
+            BoxCollider footprint = building.AddComponent<BoxCollider>();
+            footprint.size = new Vector3(BuildingWidth, 600f, 1000f);
+            footprint.center = new Vector3(0f, 0f, 501f);
+            foreach (GameObject level in construct.buildingLvls)
+            {
+                level.AddComponent<BoxCollider>().size = new Vector3(BuildingWidth, 600f, 1f);
+            }
             Slot(building);
             // The arrow over the building that shows when its next level can be built.
             GameObject arrow = Child(building, "Upgrade arrow");

@@ -19,7 +19,7 @@ namespace Player
             typeof(AchievementsManager), typeof(DemandManager), typeof(NotificationManager),
             typeof(LocalNotificationsManager), typeof(FinishScenarioOrFilmManager), typeof(AntiSpeedHack),
             typeof(AntiInjection), typeof(ExitGameButtonComponent), typeof(ReloadManager), typeof(UserActivityCheckComponent),
-            typeof(UnityLogMessagesSaver), typeof(SaveManagerJSON)
+            typeof(UnityLogMessagesSaver), typeof(TouchInput), typeof(SaveManagerJSON)
         };
 
         // Sets up a fresh scene that talks to the server at serverUrl and keeps its files in dataPath. As

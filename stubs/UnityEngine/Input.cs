@@ -1,6 +1,6 @@
-// Stand-in for the Unity engine's Input (UnityEngine): no touch input reaches the game here (taps arrive
-// as messages instead); the mouse and a released key are what the player's window feeds in with
-// PressMouse, ReleaseMouse and ReleaseKey, seen by the game on the next frame.
+// Stand-in for the Unity engine's Input (UnityEngine): no touches, only the mouse (which the game's touch
+// input turns into taps) and a released key, which the player's window feeds in with PressMouse,
+// ReleaseMouse and ReleaseKey, seen by the game on the next frame.
 using System;
 
 namespace UnityEngine
