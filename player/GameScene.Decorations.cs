@@ -1,7 +1,7 @@
 // The decorations' screens as their prefabs hold them: the catalogue row's own parts and genre fits,
 // the craft dialog's first grid page, buttons and four slots with no part held, the parts' tag, the
-// part window's rows, the studio decorations' buttons and cards, and the casting screen's setting
-// filter.
+// part windows' rows (a decoration's and the general parts'), the studio decorations' buttons and
+// cards, and the casting screen's setting filter.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -71,6 +71,15 @@ namespace Player
             set.buttonsBuyParts = Parts<Transform>(set, "Buy", 4).Select(t => t.gameObject).ToArray();
             set.buyMeshes = set.buttonsBuyParts.Select(t => Child(t, "Price").GetComponent<tk2dTextMesh>()).ToArray();
             set.countMeshes = Parts<tk2dTextMesh>(set, "Count", 4);
+
+            // The general parts' window: a part of each rarity, each with its count, sell and buy button.
+            PopUpCraftGeneralSet general = vars.popUpCraftGeneralSet;
+            general.CraftPartsList = Parts<CraftDecorationPart>(general, "Part", 3).ToList();
+            general.ButtonsSellPartsList = Parts<Transform>(general, "Sell", 3).Select(t => t.gameObject).ToList();
+            general.SellMeshesTextList = general.ButtonsSellPartsList.Select(t => Child(t, "Price").GetComponent<tk2dTextMesh>()).ToList();
+            general.ButtonsBuyPartsList = Parts<Transform>(general, "Buy", 3).Select(t => t.gameObject).ToList();
+            general.BuyMeshesTextList = general.ButtonsBuyPartsList.Select(t => Child(t, "Price").GetComponent<tk2dTextMesh>()).ToList();
+            general.CountMeshesTextList = Parts<tk2dTextMesh>(general, "Count", 3).ToList();
 
             // The achievements' studio decorations: a button per part of the studio, and the
             // lottery's and the choice's cards, each with its own pick button.

@@ -1,7 +1,8 @@
 // The crew's parts that the scene and its prefabs hold: the person prefab with its staff card, the
-// shop's résumé cards and head-hunter filter, the crew menu's profession tabs, and the academy and the
-// actors' trailer that the buildings buffer hands out. What a tap reaches, or what the game looks a
-// component up on (a tapped object's parent), is a plain object here, as in the prefab files.
+// shop's résumé cards and head-hunter filter, the crew menu's profession tabs, the academy and the
+// actors' trailer that the buildings buffer hands out, and the premium staff's looks. What a tap
+// reaches, or what the game looks a component up on (a tapped object's parent), is a plain object
+// here, as in the prefab files.
 using System;
 using System.Reflection;
 using Assets.Game.scripts;
@@ -14,6 +15,8 @@ namespace Player
     {
         private const int StaffShopCardsCount = 5;
         private const int StaffTrailerPlanesCount = 4;
+        // The balance's premium staff rows (characters_premium), ids 1 to 15.
+        private const int StaffPremiumCount = 15;
 
         static void SetUpStaffPrefabs(GlobalVars vars)
         {
@@ -26,6 +29,15 @@ namespace Player
             Construct trailer = StaffBuilding(buffer, "Trailer", BuildingType.trailer, 4, level => level.AddComponent<TrailerController>());
             StaffTrailerMenu(trailer.buildingLvls[0].GetComponent<TrailerController>().popUpTrailerMenu);
             StaffSettleMenu(vars.popUpSettleStaffToTrailer);
+
+            // A premium person's looks, premiumStaffPrefabs[id - 1], showing its own picture.
+            vars.premiumStaffPrefabs = new GameObject[StaffPremiumCount];
+            for (int i = 0; i < StaffPremiumCount; i++)
+            {
+                tk2dSprite looks = Prefab<tk2dSprite>("Premium staff " + (i + 1));
+                looks.SetSprite(looks.name);
+                vars.premiumStaffPrefabs[i] = looks.gameObject;
+            }
         }
 
         // A person, hidden until hired or loaded, with its two main skills: its card (FilmStaff.icon) is

@@ -114,6 +114,7 @@ public class CreateNewGuildComponent : MonoBehaviour
       if (Utils.MoneyCheckHaveEnoughAndShowBuyMenuIfNot((int)GlobalVars.Instance.globalVarsBalanceParams.GuildCreatePriceInDollars, CreateNewGuildButton))
       {
         Utils.ChangeMoney(-(int)GlobalVars.Instance.globalVarsBalanceParams.GuildCreatePriceInDollars);
+        NewSaveManager.SaveGameInfosByEvents();
         _processCreating = true;
         Coroutiner.StartCoroutine(SendCreateRequestToServer());
         // Clear also resets _nameApproved, so the button stays disabled until a name is approved

@@ -42,11 +42,16 @@ public class PopUpInfoAboutDailyRewards : MonoBehaviour
             go == gameObject)
         {
             Messenger<string>.Broadcast("Make a noise", "acceptButton");
-            // With the info or no-place view up, only the popup closes. Otherwise the global films
+            // With the info or no-place view up, only the popup closes, and when it was shown
+            // outside the chart (at the start) the camera is free again. Otherwise the global films
             // chart is closed as well.
             if (InfoMenu.activeInHierarchy || NoPlaceMenu.activeInHierarchy)
             {
                 gameObject.SetActive(false);
+                if (!GlobalVars.Instance.popUpGlobalFilmsChart.gameObject.activeSelf)
+                {
+                    GlobalVars.Instance.cameraStates = CameraStates.normal;
+                }
             }
             else
             {

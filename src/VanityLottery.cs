@@ -111,7 +111,9 @@ public class VanityLottery : PopUpBase
             var comedyBackground = GlobalVars.Instance.StudioDecorationBalances.FirstOrDefault(d => d.Genre == FilmGenres.None && d.Type == StudioDecorationType.Background);
             GlobalVars.Instance.VanityStudioDecorationIds.Add(comedyBackground.Id);
         }
-        do
+        // No more cards than there are decorations of the offices' genres left to draw.
+        freeDecorationsCount = Math.Min(freeDecorationsCount, decorationsAdded + allAvailableDecorations.Count);
+        while (decorationsAdded < freeDecorationsCount)
         {
             var random = Helper.Random.Next(0, allAvailableDecorations.Count);
             if (!GlobalVars.Instance.VanityStudioDecorationIds.Contains(allAvailableDecorations[random]))
@@ -119,7 +121,7 @@ public class VanityLottery : PopUpBase
                 decorationsAdded++;
                 GlobalVars.Instance.VanityStudioDecorationIds.Add(allAvailableDecorations[random]);
             }
-        } while (decorationsAdded < freeDecorationsCount);
+        }
     }
 
     private void ShowPickVanityPanel()

@@ -212,6 +212,33 @@ public class DecorationTests
     }
 
     [Fact]
+    public void ATappedGeneralPartIsSoldFromTheGeneralPartsWindow()
+    {
+        using (var run = new GameRun())
+        {
+            CraftOfficeStage office = StudioWithCraftOffice(run, save =>
+            {
+                AddPart(save, 3, PartType.general, 0, 0);
+                AddPart(save, 3, PartType.general, 2, 0);
+            });
+            CraftDialog craft = OpenCraft(run, office);
+            PopUpCraftGeneralSet set = GlobalVars.Instance.popUpCraftGeneralSet;
+            int money = GlobalVars.Instance.money;
+            Tap(run, Part(3, PartType.general).gameObject);
+            Assert.True(set.gameObject.activeSelf);
+            Assert.Equal(new[] { "2", "0", "0" }, set.CountMeshesTextList.Select(t => t.text));
+            Assert.True(set.ButtonsSellPartsList[0].activeSelf);
+            Assert.Equal("100", set.SellMeshesTextList[0].text);
+
+            Tap(run, set.ButtonsSellPartsList[0]);
+            Assert.Equal(money + 100, (int)GlobalVars.Instance.money);
+            Assert.Equal("1", set.CountMeshesTextList[0].text);
+            Assert.Single(craft.grid.gridPages[0].objects);
+            Assert.True(run.RunUntil(() => SavedGame(run).CraftParts.Count == 1));
+        }
+    }
+
+    [Fact]
     public void AUsedDecorationIsBoughtBackWithStarsFromTheCatalogue()
     {
         using (var run = new GameRun())
@@ -387,6 +414,27 @@ public class DecorationTests
             Assert.True(panel.VanityLottery.NotActiveVanity.activeSelf);
             Assert.False(panel.VanityLottery.ActiveVanity.activeSelf);
             Assert.Equal("2 / 3", panel.VanityLottery.ProgressBarText.text);
+        }
+    }
+
+    [Fact]
+    public void WhenFewerThanThreeDecorationsFitTheOfficesTheLotteryOffersThoseThereAre()
+    {
+        using (var run = new GameRun())
+        {
+            StudioWithCraftOffice(run, save =>
+            {
+                Vanity(save, 16);
+                save.OpenedStudioDecorations.AddRange(new[] { 1, 3 });
+            });
+            DecorationsPanel panel = OpenStudioDecorations(run);
+            VanityLottery lottery = panel.VanityLottery;
+            Tap(run, panel.LotteryButton);
+            Assert.True(lottery.ActiveVanity.activeSelf);
+
+            Tap(run, lottery.ActivateVanityButton);
+            VanityCard[] cards = lottery.VanityInProccess.GetComponentsInChildren<VanityCard>();
+            Assert.Equal(new[] { 8, 9 }, cards.Select(t => (int)t.StudioDecoration.Id).OrderBy(t => t));
         }
     }
 

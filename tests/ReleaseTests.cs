@@ -321,24 +321,30 @@ public class ReleaseTests
         }
     }
 
+    // Yesterday the player came second in the first league: the next start shows the league reward.
+    private static GameSaveData StartWithADueLeagueReward(GameRun run)
+    {
+        Assert.True(run.StartAndLoad());
+        GameUIManager.tutorialController.CompleteHangarContractsTutorial();
+        Assert.True(run.RunUntil(() => ServerSave(run).TutorialInfo.CurrentTutorial == Tutorials.TutorialCompleted));
+        Rival(run, "Red Fox Films", 777);
+        DateTime yesterday = DateTime.UtcNow.Date.AddDays(-1);
+        run.Server.Chart.Add(new ChartEntry { Username = "rival", Points = 90, Day = yesterday });
+        run.Server.Chart.Add(new ChartEntry { Username = GameSessionController.Login, Points = 40, Day = yesterday });
+        GameSaveData saved = ServerSave(run);
+
+        Assert.True(run.StartAndLoad());
+        Assert.True(run.RunUntil(() => GlobalVars.Instance.popUpInfoAboutDailyRewards.gameObject.activeSelf));
+        return saved;
+    }
+
     [Fact]
     public void ADueDailyLeagueRewardIsPostedToTheMailboxAndShownOnce()
     {
         using (var run = new GameRun())
         {
-            Assert.True(run.StartAndLoad());
-            GameUIManager.tutorialController.CompleteHangarContractsTutorial();
-            Assert.True(run.RunUntil(() => ServerSave(run).TutorialInfo.CurrentTutorial == Tutorials.TutorialCompleted));
-            // Yesterday the player came second in the first league.
-            Rival(run, "Red Fox Films", 777);
-            DateTime yesterday = DateTime.UtcNow.Date.AddDays(-1);
-            run.Server.Chart.Add(new ChartEntry { Username = "rival", Points = 90, Day = yesterday });
-            run.Server.Chart.Add(new ChartEntry { Username = GameSessionController.Login, Points = 40, Day = yesterday });
-            GameSaveData saved = ServerSave(run);
-
-            Assert.True(run.StartAndLoad());
+            GameSaveData saved = StartWithADueLeagueReward(run);
             PopUpInfoAboutDailyRewards popUp = GlobalVars.Instance.popUpInfoAboutDailyRewards;
-            Assert.True(run.RunUntil(() => popUp.gameObject.activeSelf));
 
             // Places 2 to 3 of the first league: 2000 dollars, 20 movie magic and 4 popcorn, sent to the
             // mailbox, whose Claim gives them; until then the studio's money is as it was.
@@ -356,6 +362,20 @@ public class ReleaseTests
             Assert.False(GlobalVars.Instance.popUpInfoAboutDailyRewards.gameObject.activeSelf);
             Assert.Single(run.Server.Accounts[GameSessionController.Login].Bonuses);
             Assert.Equal(saved.Studio.Money, (int)GlobalVars.Instance.money);
+        }
+    }
+
+    [Fact]
+    public void AfterTheLeagueRewardShownAtTheStartIsClosedTheMenuButtonsAnswer()
+    {
+        using (var run = new GameRun())
+        {
+            StartWithADueLeagueReward(run);
+            Tap(GlobalVars.Instance.popUpInfoAboutDailyRewards.ExitButton);
+            Tap(GlobalVars.Instance.menuController.buttonGlobalChartMenuWeb);
+            run.RunFrames(2);
+
+            Assert.True(GlobalVars.Instance.popUpGlobalFilmsChart.gameObject.activeSelf);
         }
     }
 

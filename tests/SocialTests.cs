@@ -213,6 +213,31 @@ public class SocialTests
     }
 
     [Fact]
+    public void OnVkTheWebStartSignsInAsThePagesViewerAndSendsTheirAppFriends()
+    {
+        using (new SignedIn("1001", "Ann Lee"))
+        using (var run = new GameRun())
+        {
+            Environment.SetEnvironmentVariable("GAME_SOCIAL_FRIENDS", "2002 Bob Stone");
+            try
+            {
+                Assert.True(StartAndLoad(run, SocNetType.Vk));
+                Assert.Equal("Ann Lee", VKCommunicatorManager.Instance.PlayerName);
+                Assert.Equal("1001", GameSessionController.VkId);
+                Account ann = run.Server.Accounts.Values.Single();
+                Assert.Equal("1001", ann.NetworkId);
+                Assert.True(run.RunUntil(() => VKCommunicatorManager.Instance.PlayerFriendsCount == 1));
+                Assert.Equal("Bob Stone", VKCommunicatorManager.Instance.PlayerFriendsInfoList[0].Name);
+                Assert.Equal(new List<string> { "2002" }, ann.Friends);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("GAME_SOCIAL_FRIENDS", null);
+            }
+        }
+    }
+
+    [Fact]
     public void OnMobileGooglePlaySignInBindsItsIdAndAnotherPlayerOnTheDeviceStartsAfresh()
     {
         using (var player = new SignedIn("g-77", "Eve Park"))
@@ -308,6 +333,24 @@ public class SocialTests
             {
                 Environment.SetEnvironmentVariable("GAME_SOCIAL_FRIENDS", null);
             }
+        }
+    }
+
+    [Fact]
+    public void TappingYourOwnChartRowAsksForNoVisit()
+    {
+        using (new SignedIn("1001", "Ann Lee"))
+        using (var run = new GameRun())
+        {
+            StartReturning(run);
+            run.Server.Chart.Add(new ChartEntry { Username = GameSessionController.Login, Points = 40, Day = DateTime.UtcNow.Date });
+            PopUpGlobalFilmsChart chart = GlobalVars.Instance.popUpGlobalFilmsChart;
+            TapMenuButton(run, GlobalVars.Instance.menuController.buttonGlobalChartMenuWeb);
+            Assert.True(run.RunUntil(() => !chart.WaitingSpenner.activeSelf));
+
+            Tap(chart.DailyChartItemsScrollParent.GetComponentsInChildren<DailyChartPlane>().Single().gameObject);
+            run.RunFrames(2);
+            Assert.False(GlobalVars.Instance.popUpMessage.gameObject.activeSelf);
         }
     }
 
@@ -430,12 +473,13 @@ public class SocialTests
             Assert.Empty(run.Server.Guilds);
             Assert.Equal(money, (int)GlobalVars.Instance.money);
             GlobalVars.Instance.popUpNeedMoreMoney.CloseMenu();
-            Assets.Game.scripts.Utils.ChangeMoney(10000);
+            Assets.Game.scripts.Utils.ChangeMoney(15000);
             money = GlobalVars.Instance.money;
             Tap(create.CreateNewGuildButton);
             InfoAboutGuildComponent info = guilds.InfoAboutGuildComponent;
             Assert.True(run.RunUntil(() => info.gameObject.activeSelf && info.GuildNameText.text == "Golden Geese" && info.EditGuildButton.activeSelf));
             Assert.Equal(money - 10000, (int)GlobalVars.Instance.money);
+            Assert.True(run.RunUntil(() => ServerSave(run, GameSessionController.Login).Studio.Money == money - 10000));
             Guild guild = Assert.Single(run.Server.Guilds);
             Assert.Equal(new[] { GameSessionController.Login }, guild.Members);
             Assert.Equal(("We shoot comedies", 1), (guild.Description, guild.Type));
@@ -698,6 +742,25 @@ public class SocialTests
             Assert.Equal(magic + 7, (int)GlobalVars.Instance.movieMagic);
             Assert.True(mailBox.InboxPanel.EmptyText.gameObject.activeSelf);
             Assert.True(run.RunUntil(() => run.Server.Accounts[GameSessionController.Login].Bonuses.All(b => b.Accepted)));
+        }
+    }
+
+    [Fact]
+    public void AGiftOfAPremiumStaffMemberIsListedAndClaimHiresThem()
+    {
+        using (var run = new GameRun())
+        {
+            StartReturning(run, null, () => run.Server.Accounts[GameSessionController.Login].Bonuses.Add(
+                new Bonus { Id = 1, Title = "A star", Body = "Joins you", Inner = "[{\"type\":\"characterPremium\",\"value\":3,\"count\":1}]" }));
+            PopUpMailBox mailBox = OpenMailBox(run);
+            Tap(mailBox.InboxButton.gameObject);
+            Assert.True(run.RunUntil(() => GiftRows(mailBox).Count == 1));
+            Assert.Equal("Vera Lunina", GiftRows(mailBox)[0].RewardsContainer.GetComponentInChildren<StaffReward>().NameText.text);
+
+            Tap(GiftRows(mailBox)[0].ClaimButton);
+            run.RunFrames(2);
+            Assert.Contains(GlobalVars.Instance.allStaff, p => p.isPremium && p.name == "Vera Lunina");
+            Assert.True(run.RunUntil(() => run.Server.Accounts[GameSessionController.Login].Bonuses[0].Accepted));
         }
     }
 

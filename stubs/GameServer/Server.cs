@@ -549,10 +549,10 @@ namespace GameServer
                 .ToList();
         }
 
-        // A chart row; a player is known in the charts (and visited) by the account's name.
+        // A chart row; a player is known in the charts (and visited) by the id others know the player by.
         private static object Row(Account account, int points)
         {
-            return new { userId = account.Username, points, title = (string)null, logoId = (string)null, facebookId = (string)null, studioName = account.StudioName };
+            return new { userId = UserId(account), points, title = (string)null, logoId = (string)null, facebookId = (string)null, studioName = account.StudioName };
         }
 
         private static object Position(List<KeyValuePair<Account, int>> standing, Account player)

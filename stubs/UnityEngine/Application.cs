@@ -15,6 +15,9 @@ namespace UnityEngine
         // Raised by Quit, for whoever runs the frame loop.
         public static event Action quitting;
 
+        // Raised by ExternalEval with the script, for the stand-in of the page that a web player runs in.
+        public static event Action<string> externalScript;
+
         public static bool isEditor { get; set; }
         public static bool isWebPlayer { get; set; }
         public static bool isMobilePlatform { get; set; }
@@ -68,9 +71,13 @@ namespace UnityEngine
             Debug.Log("Application.LoadLevel: " + name);
         }
 
-        // There is no browser page to run script in.
+        // Only a web player has a browser page to run script in.
         public static void ExternalEval(string script)
         {
+            if (isWebPlayer && externalScript != null)
+            {
+                externalScript(script);
+            }
         }
 
         // A new run of the player starts with no log listeners.

@@ -225,6 +225,24 @@ namespace UnityEngine
             }
         }
 
+        // Calls the method of that name on each of the object's scripts that has it, private ones included,
+        // with the value when it takes one; a message that no script receives is logged as an error.
+        public void SendMessage(string methodName, object value)
+        {
+            bool received = false;
+            foreach (Component c in components.ToArray())
+            {
+                if (c is MonoBehaviour && !c.destroyed && LifeCycle.Send(c, methodName, value))
+                {
+                    received = true;
+                }
+            }
+            if (!received)
+            {
+                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+            }
+        }
+
         // An active object by name, or by a path "root/child/...".
         public static GameObject Find(string name)
         {

@@ -55,6 +55,35 @@ namespace UnityEngine
             }
         }
 
+        // Calls the method of that name taking the value, or else taking nothing; false when the class has
+        // neither. An exception is logged, as the engine does.
+        internal static bool Send(Component c, string message, object value)
+        {
+            for (Type t = c.GetType(); t != null && t != typeof(Object); t = t.BaseType)
+            {
+                MethodInfo m = t.GetMethod(message, Flags, null, new[] { value == null ? typeof(object) : value.GetType() }, null);
+                object[] args = { value };
+                if (m == null)
+                {
+                    m = t.GetMethod(message, Flags, null, Type.EmptyTypes, null);
+                    args = null;
+                }
+                if (m != null)
+                {
+                    try
+                    {
+                        m.Invoke(c, args);
+                    }
+                    catch (TargetInvocationException e)
+                    {
+                        Debug.LogException(e.InnerException ?? e);
+                    }
+                    return true;
+                }
+            }
+            return false;
+        }
+
         internal static void SendStart(MonoBehaviour mb)
         {
             mb.started = true;

@@ -1,5 +1,6 @@
-// Stand-in for the VK Unity SDK's API calls (namespace VK.VKApi): no network, so every call is logged and
-// answered at once with an error, in the XML form the page bridge (src/VK/Core/JSCore.cs) would send.
+// Stand-in for the VK Unity SDK's API calls (namespace VK.VKApi): every call is logged and asked of the page
+// through src/VK/Core/JSCore.cs, whose answer (XML) the page sends to VKRequests.OnApiAnswer on the
+// communicator's object. Outside a web player there is no page, and no answer.
 using System;
 using UnityEngine;
 
@@ -23,7 +24,7 @@ namespace VK.VKApi
     {
         public static void GetProfiles(string uids, UsrFields fields, NameCase nameCase, Action<string> callback)
         {
-            VKCall.Answer("users.get", "uids:" + uids + ";fields:" + fields + ";name_case:" + nameCase, callback);
+            VKCall.Send("users.get", "uids:" + uids + ";fields:" + fields + ";name_case:" + nameCase, callback);
         }
     }
 
@@ -31,7 +32,7 @@ namespace VK.VKApi
     {
         public static void GetAppUsers(Action<string> callback)
         {
-            VKCall.Answer("friends.getAppUsers", "", callback);
+            VKCall.Send("friends.getAppUsers", "", callback);
         }
     }
 
@@ -39,23 +40,35 @@ namespace VK.VKApi
     {
         public static void Post(string message, string attachments, Action<string> callback)
         {
-            VKCall.Answer("wall.post", "message:" + message + ";attachments:" + attachments, callback);
+            VKCall.Send("wall.post", "message:" + message + ";attachments:" + attachments, callback);
         }
 
         public static void IsGroupMember(string groupId, string userId, Action<string> callback)
         {
-            VKCall.Answer("groups.isMember", "gid:" + groupId + ";uid:" + userId, callback);
+            VKCall.Send("groups.isMember", "gid:" + groupId + ";uid:" + userId, callback);
         }
     }
 
     internal static class VKCall
     {
-        public static void Answer(string method, string parameters, Action<string> callback)
+        // The callback of the call being asked: the page answers before JSCore.Api returns.
+        private static Action<string> _callback;
+
+        public static void Send(string method, string parameters, Action<string> callback)
         {
             Debug.Log("VK.api " + method + " " + parameters);
+            _callback = callback;
+            VK.Core.JSCore.Api(method, parameters, "OnApiAnswer");
+            _callback = null;
+        }
+
+        internal static void Receive(string response)
+        {
+            Action<string> callback = _callback;
+            _callback = null;
             if (callback != null)
             {
-                callback("<error error_code=\"1\" error_msg=\"No network connection\" method=\"" + method + "\"/>");
+                callback(response);
             }
         }
     }

@@ -1,5 +1,6 @@
 // Stand-in for the VK SDK's request component (VKRequests): keeps the launch parameters that API calls
-// would be signed with. There is no network, so it sends nothing and raises no error.
+// would be signed with, and receives the page's answers to VK.api calls (VK.VKApi) on the communicator's
+// object. There is no network, so it sends nothing and raises no error.
 using System;
 using UnityEngine;
 
@@ -21,5 +22,10 @@ public class VKRequests : MonoBehaviour
         Viewer_id = viewerId;
         _secret = secret;
         _sid = sid;
+    }
+
+    private void OnApiAnswer(string response)
+    {
+        VK.VKApi.VKCall.Receive(response);
     }
 }
