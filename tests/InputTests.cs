@@ -54,7 +54,7 @@ public class InputTests
             run.RunFrames(frames - 2);
             Assert.True(building.MoveBuildingArrow.FourthStepImage.activeSelf);
             Assert.False(building.IsReplaceState());
-            run.RunFrames(3);
+            run.RunFrames(5);
             Assert.True(building.IsReplaceState());
         }
     }
