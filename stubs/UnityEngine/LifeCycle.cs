@@ -11,23 +11,26 @@ namespace UnityEngine
     internal static class LifeCycle
     {
         private const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-        private static readonly Dictionary<(Type, string), MethodInfo> Methods = new Dictionary<(Type, string), MethodInfo>();
+        private static readonly Dictionary<(Type, string, Type), MethodInfo> Methods = new Dictionary<(Type, string, Type), MethodInfo>();
 
-        internal static MethodInfo FindMethod(Type type, string name)
+        // The method of that name on the class or a base class, taking nothing or, when a parameter type
+        // is given, one value of that type.
+        internal static MethodInfo FindMethod(Type type, string name, Type parameter = null)
         {
-            if (Methods.TryGetValue((type, name), out MethodInfo found))
+            if (Methods.TryGetValue((type, name, parameter), out MethodInfo found))
             {
                 return found;
             }
+            Type[] parameters = parameter == null ? Type.EmptyTypes : new[] { parameter };
             for (Type t = type; t != null && t != typeof(Object); t = t.BaseType)
             {
-                found = t.GetMethod(name, Flags, null, Type.EmptyTypes, null);
+                found = t.GetMethod(name, Flags, null, parameters, null);
                 if (found != null)
                 {
                     break;
                 }
             }
-            Methods[(type, name)] = found;
+            Methods[(type, name, parameter)] = found;
             return found;
         }
 
@@ -36,52 +39,44 @@ namespace UnityEngine
             return FindMethod(c.GetType(), message) != null;
         }
 
-        // Calls the message if the component's class has it; an exception is logged, as the engine does.
+        // Calls the message if the component's class has it.
         internal static object Send(Component c, string message)
         {
             MethodInfo m = FindMethod(c.GetType(), message);
+            return m == null ? null : Invoke(c, m, null);
+        }
+
+        // Calls the method of that name taking the value, or else taking nothing; false when the class has
+        // neither.
+        internal static bool Send(Component c, string message, object value)
+        {
+            MethodInfo m = FindMethod(c.GetType(), message, value == null ? typeof(object) : value.GetType());
+            object[] args = { value };
             if (m == null)
             {
-                return null;
+                m = FindMethod(c.GetType(), message);
+                args = null;
             }
+            if (m == null)
+            {
+                return false;
+            }
+            Invoke(c, m, args);
+            return true;
+        }
+
+        // An exception thrown by the method is logged, as the engine does.
+        internal static object Invoke(Component c, MethodInfo m, object[] args)
+        {
             try
             {
-                return m.Invoke(c, null);
+                return m.Invoke(c, args);
             }
             catch (TargetInvocationException e)
             {
                 Debug.LogException(e.InnerException ?? e);
                 return null;
             }
-        }
-
-        // Calls the method of that name taking the value, or else taking nothing; false when the class has
-        // neither. An exception is logged, as the engine does.
-        internal static bool Send(Component c, string message, object value)
-        {
-            for (Type t = c.GetType(); t != null && t != typeof(Object); t = t.BaseType)
-            {
-                MethodInfo m = t.GetMethod(message, Flags, null, new[] { value == null ? typeof(object) : value.GetType() }, null);
-                object[] args = { value };
-                if (m == null)
-                {
-                    m = t.GetMethod(message, Flags, null, Type.EmptyTypes, null);
-                    args = null;
-                }
-                if (m != null)
-                {
-                    try
-                    {
-                        m.Invoke(c, args);
-                    }
-                    catch (TargetInvocationException e)
-                    {
-                        Debug.LogException(e.InnerException ?? e);
-                    }
-                    return true;
-                }
-            }
-            return false;
         }
 
         internal static void SendStart(MonoBehaviour mb)

@@ -13,7 +13,6 @@ namespace UnityEngine
         private static readonly string[] TriggerMessages = { "OnTriggerEnter", "OnTriggerStay", "OnTriggerExit" };
         // Pairs (collider whose object has a trigger script, collider it overlaps) as of the last frame.
         private static HashSet<(BoxCollider, BoxCollider)> _touching = new HashSet<(BoxCollider, BoxCollider)>();
-        private static readonly Dictionary<(System.Type, string), MethodInfo> Methods = new Dictionary<(System.Type, string), MethodInfo>();
 
         // The nearest enabled box collider of an active object on the mask's layers that the ray enters.
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
@@ -106,7 +105,7 @@ namespace UnityEngine
             {
                 foreach (string message in TriggerMessages)
                 {
-                    if (c is MonoBehaviour && FindTriggerMethod(c, message) != null)
+                    if (c is MonoBehaviour && LifeCycle.FindMethod(c.GetType(), message, typeof(Collider)) != null)
                     {
                         return true;
                     }
@@ -115,37 +114,14 @@ namespace UnityEngine
             return false;
         }
 
-        private static MethodInfo FindTriggerMethod(Component c, string message)
-        {
-            if (Methods.TryGetValue((c.GetType(), message), out MethodInfo found))
-            {
-                return found;
-            }
-            for (System.Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && found == null; t = t.BaseType)
-            {
-                found = t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly,
-                    null, new[] { typeof(Collider) }, null);
-            }
-            Methods[(c.GetType(), message)] = found;
-            return found;
-        }
-
         private static void Send(BoxCollider receiver, string message, Collider other)
         {
             foreach (Component c in receiver.go.components.ToArray())
             {
-                MethodInfo m = c is MonoBehaviour && !c.destroyed ? FindTriggerMethod(c, message) : null;
-                if (m == null)
+                MethodInfo m = c is MonoBehaviour && !c.destroyed ? LifeCycle.FindMethod(c.GetType(), message, typeof(Collider)) : null;
+                if (m != null)
                 {
-                    continue;
-                }
-                try
-                {
-                    m.Invoke(c, new object[] { other });
-                }
-                catch (TargetInvocationException e)
-                {
-                    Debug.LogException(e.InnerException ?? e);
+                    LifeCycle.Invoke(c, m, new object[] { other });
                 }
             }
         }
