@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Security;
 using System.Text;
 using UnityEngine;
 
@@ -124,18 +125,13 @@ namespace VK
                     // The people the page knows among the ids asked for ("uids:a,b" in the ';' pairs).
                     string uids = parameters.Split(';').Where(p => p.StartsWith("uids:")).Select(p => p.Substring(5)).FirstOrDefault() ?? "";
                     string users = string.Concat(uids.Split(',').Select(uid => people.FirstOrDefault(p => p[0] == uid)).Where(p => p != null)
-                        .Select((p, i) => "\r\n<" + i + " id=\"" + Escape(p[0]) + "\" first_name=\"" + Escape(p[1]) + "\" last_name=\"" + Escape(p[2]) + "\"/>"));
+                        .Select((p, i) => "\r\n<" + i + " id=\"" + SecurityElement.Escape(p[0]) + "\" first_name=\"" + SecurityElement.Escape(p[1]) + "\" last_name=\"" + SecurityElement.Escape(p[2]) + "\"/>"));
                     return users == "" ? "<response/>" : "<response>" + users + "\r\n</response>";
                 case "friends.getAppUsers":
-                    return "<response" + string.Concat(people.Skip(1).Select((p, i) => " " + i + "=\"" + Escape(p[0]) + "\"")) + "/>";
+                    return "<response" + string.Concat(people.Skip(1).Select((p, i) => " " + i + "=\"" + SecurityElement.Escape(p[0]) + "\"")) + "/>";
                 default:
                     return "<error error_code=\"1\" error_msg=\"No network connection\"/>";
             }
-        }
-
-        private static string Escape(string value)
-        {
-            return value.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;").Replace("'", "&apos;").Replace("\"", "&quot;");
         }
 
         // The viewer's friends that GAME_SOCIAL_FRIENDS names: "id First Last" entries split by ';'.
