@@ -1,8 +1,8 @@
 // The release's parts that the scene and its prefabs hold: the movie hub's film plane, the film result's
-// crew slots, the daily league reward's rows, the HUD's chart position with its league icons and the
-// weekly winner's airship (both shown), the camera that takes screenshots, the cinema mini-game's
-// phrases, a billboard of the studio's street, the charts' tabs, league icons and band divider row, and
-// the costumes that go with each set.
+// crew slots and newspaper, the daily league reward's rows, the HUD's chart position with its league
+// icons and the weekly winner's airship (both shown), the camera that takes screenshots, the cinema
+// mini-game's phrases, a billboard of the studio's street, the charts' tabs, league icons and band
+// divider row, and the costumes that go with each set.
 using System.Reflection;
 using UnityEngine;
 
@@ -25,6 +25,11 @@ namespace Player
             for (int i = result.PopUpFilmResultCharacterInfoList.Count; i < 4; i++)
             {
                 result.PopUpFilmResultCharacterInfoList.Add(Child(result.gameObject, "Crew " + i).AddComponent<PopUpFilmResultCharacterInfo>());
+            }
+            // The review's text key is named after the paper it is printed in: the scene holds one.
+            if (result.NewspapersParent.transform.childCount == 0)
+            {
+                Child(result.NewspapersParent, "Gazette");
             }
 
             // The chart position polls the server once the game data is loaded, which a fresh scene hasn't.
