@@ -402,8 +402,10 @@ public class FilmTests
                 run.RunFrames(1);
                 continue;
             }
-            Tap(run, viewer.PhraseText.transform.parent.gameObject);
+            // Checked before the frames run on: the rows may hand the freed viewer a new phrase at once.
+            Messenger<GameObject>.Broadcast("Tap on target", viewer.PhraseText.transform.parent.gameObject);
             Assert.False(viewer.PhraseText.gameObject.activeSelf);
+            run.RunFrames(3);
             tapped++;
         }
         return tapped;

@@ -533,11 +533,12 @@ public class SocialTests
             Assert.True(run.RunUntil(() => guild.Members.Contains("bob")));
             Tap(rows[2].CancelInviteButton);
             Assert.True(run.RunUntil(() => guild.Invites.Count == 0));
-            Assert.True(run.RunUntil(() => !guilds.WaitingSpiper.activeSelf && MemberRows(guilds).Count == 2));
+            // The approve's and the cancel's reloads overlap, so the names may follow the rows by a frame.
+            Assert.True(run.RunUntil(() => !guilds.WaitingSpiper.activeSelf && MemberRows(guilds).Count == 2
+                && MemberRows(guilds)[1].PlayerName.text == "Stone Age Films"));
 
             Tap(info.KickFromGuildButton);
             GuildMemberPlane member = MemberRows(guilds)[1];
-            Assert.Equal("Stone Age Films", member.PlayerName.text);
             Assert.True(member.KickButton.activeSelf);
             Assert.False(MemberRows(guilds)[0].KickButton.activeSelf);
             Tap(member.KickButton);
