@@ -524,7 +524,7 @@ public class SocialTests
 
             PopUpGuilds guilds = OpenGuilds(run);
             InfoAboutGuildComponent info = guilds.InfoAboutGuildComponent;
-            Assert.True(run.RunUntil(() => MemberRows(guilds).Count == 3));
+            Assert.True(run.RunUntil(() => !guilds.WaitingSpiper.activeSelf && MemberRows(guilds).Count == 3));
             List<GuildMemberPlane> rows = MemberRows(guilds);
             Assert.Equal(new[] { "Stone Age Films", "Fox Pictures" }, rows.Skip(1).Select(r => r.PlayerName.text));
             Assert.True(rows[1].ApproveInviteButton.activeSelf && rows[2].CancelInviteButton.activeSelf);
