@@ -33,6 +33,10 @@ public class StaffTests
                 int money = g.money;
                 Assert.Equal(Utils.ToNumberWithSpaces(price.ToString()), card.priceMesh.text);
                 Assert.Equal(candidate.name, card.nameMesh.text);
+                string[] names = candidate.name.Split(' ');
+                Assert.Equal(2, names.Length);
+                Assert.Contains(names[0], candidate.pc.Gender == 0 ? Textes.namesMale : Textes.namesFemale);
+                Assert.Contains(names[1], Textes.lastNames);
 
                 Tap(run, card.buttonBuy);
 

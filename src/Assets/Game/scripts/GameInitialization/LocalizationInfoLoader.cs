@@ -156,6 +156,9 @@ namespace Assets.Game.scripts.GameInitialization
             Textes.salesLocalization = _lines[(int)LocKits.sales];
             Textes.firstWordFilmName = TextsWithPrefix(LocKits.main, "movie_name_first_");
             Textes.secondWordFilmName = TextsWithPrefix(LocKits.main, "movie_name_second_");
+            Textes.namesMale = TextsWithPrefix(LocKits.main, "name_male_");
+            Textes.namesFemale = TextsWithPrefix(LocKits.main, "name_female_");
+            Textes.lastNames = TextsWithPrefix(LocKits.main, "name_last_");
             Textes.timeLoc = new TimeLocalization(
                 GetText(LocKits.main, "time_days") ?? "d",
                 GetText(LocKits.main, "time_hours") ?? "h",
