@@ -1737,7 +1737,10 @@ public class CraftDialog : PopUpBase
             if (slots[i].craftPart != null)
             {
                 slots[i].previewIcon.gameObject.SetActive(false);
-                slots[i].slotCaption.text = Utils.FindDecorPartNameInLocKit("d" + slots[i].craftPart.decor_id + "_" + ((int)slots[i].craftPart.typePart + 1));
+                if (slots[i].craftPart.typePart != PartType.general)
+                    slots[i].slotCaption.text = Utils.FindDecorPartNameInLocKit("d" + slots[i].craftPart.decor_id + "_" + ((int)slots[i].craftPart.typePart + 1));
+                else
+                    slots[i].slotCaption.text = Utils.FindTextInDecorationsLocKit("gp" + ((int)slots[i].craftPart.rarity + 1));
             }
             else if (slots[i].craftPart == null)
             {
