@@ -29,6 +29,8 @@ namespace Player
         {
             EngineLoop.Reset();
             Application.persistentDataPath = dataPath;
+            // A program's start begins at the player's own studio: a visit lasts only until the game is started again.
+            GameSessionController.DeleteUserIdToVisit();
             var scene = new GameObject("Scene");
             scene.SetActive(false);
             // The settings wake first: the startup driver reads them in its Awake.

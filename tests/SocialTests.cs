@@ -328,6 +328,11 @@ public class SocialTests
                 Tap(rows[0].gameObject);
                 ConfirmVisit(run, "2002");
                 Assert.Equal("Stone Age Films", NewSaveManager.SaveData.Studio.Name);
+
+                // The next start of the game is at one's own studio again.
+                Assert.True(run.StartAndLoad());
+                Assert.False(GameSessionController.IsVisitingAnotherStudio());
+                Assert.NotEqual("Stone Age Films", NewSaveManager.SaveData.Studio.Name);
             }
             finally
             {
