@@ -58,6 +58,11 @@ public class Academy : MonoBehaviour
 		Messenger<GameObject, int>.RemoveListener("Long tap on target part", CheckLongTap);
 	}
 
+	void OnDestroy()
+	{
+		Messenger<GameObject>.RemoveListener("Tap on target", CheckTap);
+	}
+
     private void CheckLongTap(GameObject go)
     {
         // The same guard is in every tap handler: input is ignored while a building is being
