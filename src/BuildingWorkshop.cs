@@ -233,6 +233,11 @@ public class BuildingWorkshop : MonoBehaviour
    /// </summary>
    private void OnStandartOrderFinish()
    {
+		if (this == null)
+		{
+			return;
+		}
+
 		Destroy(_progressBar.gameObject);
 
 		// _speededUp is cleared so the next delivery is not finished early by a leftover flag.
