@@ -24,6 +24,7 @@ public class Contracter : MonoBehaviour
 
     float time;
     bool _isContractInProcess = false;
+    bool _isHidden = false;
 
     float animYebanayaTimer1 = 0;
     float animYebanayaTimer2 = 0;
@@ -121,6 +122,7 @@ public class Contracter : MonoBehaviour
     {
         bodyAnim.Play("happy");
         headAnim.Play("happy");
+        _isHidden = true;
         gameObject.GetComponent<BoxCollider>().enabled = false;        
 
         // The item id and part type are passed only when a drop was rolled; otherwise 0 and
@@ -178,7 +180,7 @@ public class Contracter : MonoBehaviour
     {
         if (QuestManager.Instance.CanDoContracts())
         {
-            if (!GetComponent<BoxCollider>().enabled)
+            if (!GetComponent<BoxCollider>().enabled && !_isHidden)
             {
                 MeshRenderer[] mr = transform.GetComponentsInChildren<MeshRenderer>(true);
                 foreach (var i in mr)
@@ -328,6 +330,10 @@ public class Contracter : MonoBehaviour
     public void CalculateNewContract() //Рандомим новый контракт
     {
 		HangarContractParams cParams = GlobalVars.Instance.hangarContractsParams.Find(t => t.mainOfficeLevel == GlobalVars.Instance.MainOfficeLevel);
+		if (cParams == null)
+		{
+			cParams = GlobalVars.Instance.hangarContractsParams[0];
+		}
 		currContract = new HangarContractParamsData(cParams);
         currContract.isComplete = false;
         currContract.id = NewSaveManager.GetId();
@@ -481,6 +487,7 @@ public class Contracter : MonoBehaviour
     void ShowContracter()
     {
         Utils.ShowHideObjectChilds(gameObject, true);
+        _isHidden = false;
         gameObject.GetComponent<BoxCollider>().enabled = true;
         StartCoroutine(ShowContracterAnimation());
     }

@@ -528,6 +528,8 @@ public class FilmTests
             // This contract's roll drops a part, as it does at the balance's item chance.
             contract.NeedDropItem = true;
             Tap(run, contracter.gameObject);
+            // Paid and gone until its next contract: it takes no tap meanwhile.
+            Assert.False(contracter.IsContracterFree());
             run.RunFrames(300);
 
             Assert.Equal(money + (int)contract.rewardHardCurrency, (int)vars.money);
