@@ -551,6 +551,7 @@ public class CraftDialog : PopUpBase
             if (IsObjInSlots(movingObj) && DistanceBroken() == false)
             {
                 movingObj.transform.localPosition = homePos;
+                movingObj = null;
 
                 return;
             }
