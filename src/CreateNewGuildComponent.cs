@@ -151,12 +151,22 @@ public class CreateNewGuildComponent : MonoBehaviour
       result = answer;
     }, paramsDictionary));
 
-    var data = JSONNode.Parse(result);
-    GlobalVars.Instance.popUpGuilds.ShowInfoAboutGuildMenu(data["guildId"].AsInt);
-    GlobalVars.Instance.popUpGuilds.CheckGuild();
-    GlobalVars.Instance.popUpGuilds.ShowMyGuildButton();
-
-    _processCreating = false;
+    try
+    {
+      var data = JSONNode.Parse(result);
+      if (data == null)
+      {
+        LogError(result);
+        yield break;
+      }
+      GlobalVars.Instance.popUpGuilds.ShowInfoAboutGuildMenu(data["guildId"].AsInt);
+      GlobalVars.Instance.popUpGuilds.CheckGuild();
+      GlobalVars.Instance.popUpGuilds.ShowMyGuildButton();
+    }
+    finally
+    {
+      _processCreating = false;
+    }
   }
   /// <summary>
   /// Wraps in both directions. With 5 logos, -1 becomes 4 and 5 becomes 0.
