@@ -313,6 +313,12 @@ public static class GameSessionController
 			result = answer;
 		}, null, null));
 		JSONNode node = JSON.Parse(result);
+		if (node == null)
+		{
+			Debug.LogErrorFormat("Unexpected response('{0}') from server while trying to CreateGameAccount.", result);
+			GlobalVars.Instance.popUpSystemMessages.Show(true);
+			yield break;
+		}
 		PlayerPrefs.SetString(playerNameField, node["username"]);
 		// Same reason as in SaveLoginAndPassword: a leftover plain password would overwrite the
 		// new one on the next read.
@@ -342,6 +348,12 @@ public static class GameSessionController
 			result = answer;
 		}, paramsDictionary, null));
 		JSONNode node = JSON.Parse(result);
+		if (node == null)
+		{
+			Debug.LogErrorFormat("Unexpected response('{0}') from server while trying to CreateSession.", result);
+			GlobalVars.Instance.popUpSystemMessages.Show(true);
+			yield break;
+		}
 		_sessionId = node["id"];
 		StudioName = node["studioName"].Value;
 		GlobalVars.Instance.TimeToEndOfDay = node["endOfDay"].AsInt;
