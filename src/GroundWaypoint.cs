@@ -24,6 +24,8 @@ public class GroundWaypoint : MonoBehaviour {
             // The 65-unit limit is inclusive and this waypoint itself is skipped.
             if (Vector3.Distance(groundWaypint.transform.position, transform.position) <= 65 && groundWaypint != this)
             {
+                if (i == closestWaypoints.Length)
+                    System.Array.Resize(ref closestWaypoints, closestWaypoints.Length * 2);
                 closestWaypoints[i] = groundWaypint;
                 i++;
             }
