@@ -12,7 +12,7 @@ public class GuildOffice : MonoBehaviour {
 //-----------------------------------------------
 
 	void Awake( ){
-		// Subscribed in Awake with no matching removal, so taps are still handled while the object
+		// Subscribed in Awake and removed in OnDestroy, so taps are still handled while the object
 		// is disabled; long taps are tied to OnEnable/OnDisable instead.
 		Messenger<GameObject>.AddListener( "Tap on target", CheckTap );
 		_newBuildingRibbon = transform.FindChild( "NewRibbon" ).gameObject;
@@ -24,6 +24,10 @@ public class GuildOffice : MonoBehaviour {
 
 	// update is called once per frame
 	void Update( ) {
+	}
+
+	void OnDestroy( ) {
+		Messenger<GameObject>.RemoveListener( "Tap on target", CheckTap );
 	}
 
 	/// <summary>
