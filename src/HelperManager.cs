@@ -150,6 +150,12 @@ internal class HelperManager : MonoBehaviour
         bool waiting = false;
         while (true)
         {
+            if (usedDecorationsInfo == null)
+            {
+                _decorationInfoInProcess = false;
+                yield break;
+            }
+
             if (timeToEnd <= 0 && !waiting)
             {
                 waiting = true;
