@@ -266,19 +266,19 @@ public class HireCrewCard : MonoBehaviour
                 // two never match.
                 if (avaliableGenres.Count == 2)
                 {
-                    var firstGenre = (FilmGenres)UnityEngine.Random.Range(0, avaliableGenres.Count);
+                    var firstGenre = avaliableGenres[UnityEngine.Random.Range(0, avaliableGenres.Count)];
                     fs.mainSkill[0].genre = firstGenre;
                     fs.mainSkill[1].genre = avaliableGenres.First(t => t != firstGenre);
                 }
                 else
                 {
-                    fs.mainSkill[0].genre = (FilmGenres)UnityEngine.Random.Range(0, avaliableGenres.Count);
-                    fs.mainSkill[1].genre = (FilmGenres)UnityEngine.Random.Range(0, avaliableGenres.Count);
+                    fs.mainSkill[0].genre = avaliableGenres[UnityEngine.Random.Range(0, avaliableGenres.Count)];
+                    fs.mainSkill[1].genre = avaliableGenres[UnityEngine.Random.Range(0, avaliableGenres.Count)];
                     // Rerolls until the genres differ. This ends only if the range has at least
                     // two values.
                     while (fs.mainSkill[1].genre == fs.mainSkill[0].genre)
                     {
-                        fs.mainSkill[1].genre = (FilmGenres)UnityEngine.Random.Range(0, avaliableGenres.Count);
+                        fs.mainSkill[1].genre = avaliableGenres[UnityEngine.Random.Range(0, avaliableGenres.Count)];
                     }
                 }
 
