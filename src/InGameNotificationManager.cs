@@ -14,6 +14,12 @@ public class InGameNotificationManager : MonoBehaviour
     void OnEnable()
     {
         Messenger<string>.AddListener("Send notification", AddNotification);
+        // Entries left from before the object was disabled are drained again.
+        if (notifications != null && notifications.Count > 0)
+        {
+            timer = Time.time + 5.0f;
+            StartCoroutine(NotificationsRoutine());
+        }
 
     }
 
