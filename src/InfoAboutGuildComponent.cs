@@ -365,7 +365,7 @@ public class InfoAboutGuildComponent : MonoBehaviour
         JoinGuildButton.SetActive(false);
         // The refresh is started without waiting, so the guild check and the my-guild button run
         // before it finishes.
-        Coroutiner.StartCoroutine(SendGetInfoAboutGuildRequestToServer(guildId));
+        Coroutiner.StartCoroutine(LoadData(guildId));
         GlobalVars.Instance.popUpGuilds.CheckGuild();
         //if type 1 show  my guild
         if (_guildType == 1)

@@ -407,6 +407,8 @@ public class SocialTests
             Assert.False(info.LeaveGuildButton.activeSelf);
 
             Tap(info.JoinGuildButton);
+            // The pop-up shows the roster with the player in it, and the leave button.
+            Assert.True(run.RunUntil(() => info.LeaveGuildButton.activeSelf && MemberRows(guilds).Count == 2));
             Assert.True(run.RunUntil(() => guilds.GuildsShowMyGuildButton.gameObject.activeSelf && guilds.HasGuild()));
             Assert.Equal(new[] { "bob", GameSessionController.Login }, lions.Members);
             Tap(guilds.GuildsShowMyGuildButton.gameObject);
