@@ -27,7 +27,8 @@ public class LoginComponent : MonoBehaviour
             if (Application.isMobilePlatform)
             {
                 GlobalVars.Instance.WasSwitchedToExternalGameWindow = true;
-                // Each tap adds a subscription. FbLogin removes one per completed login.
+                // Each tap keeps a single subscription, which FbLogin removes once the login completes.
+                AndroidCommunicatorManager.Instance.OnFbLoggedIn -= FbLogin;
                 AndroidCommunicatorManager.Instance.OnFbLoggedIn += FbLogin;
                 AndroidCommunicatorManager.Instance.FbLogIn();
             }
