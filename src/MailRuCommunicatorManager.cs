@@ -86,7 +86,7 @@ class MailRuCommunicatorManager : MonoBehaviour, ISocialNetworkConnector
         Debug.Log("GENDER=" + _playerSex);
         _playerId = GetValue(response, "uid");
         // Expects "day.month.year"; "15.04.1990" gives 1990. Any other number of parts gives 0.
-        List<string> playerBirthday = GetValue(response, "birthday").Split('.').ToList();
+        List<string> playerBirthday = (GetValue(response, "birthday") ?? string.Empty).Split('.').ToList();
         if (playerBirthday.Count() == 3)
             _playerBirthday = Convert.ToInt32(playerBirthday[2]);
         else
@@ -270,7 +270,10 @@ class MailRuCommunicatorManager : MonoBehaviour, ISocialNetworkConnector
                     Name = (string)friendJsonNode["first_name"] + " " + (string)friendJsonNode["last_name"]
                 };
 
-                _friendsInfoList.Add(friend);
+                if (!_friendsInfoList.Any(t => t.FacebookId == friend.FacebookId))
+                {
+                    _friendsInfoList.Add(friend);
+                }
 
                 string photoPath = friendJsonNode["pic_50"].Value;
                 if (!photoPath.Contains(".gif"))
@@ -280,6 +283,7 @@ class MailRuCommunicatorManager : MonoBehaviour, ISocialNetworkConnector
 
         } while (friendJsonNode != null);
 
+        _tempUsersIdsList.Clear();
         _tempUsersIdsList.AddRange(_friendsInfoList.Select(t => t.FacebookId));
 
         Coroutiner.StartCoroutine(SendUserFriendsInfo());
