@@ -161,6 +161,7 @@ public class MapCameraMove : MonoBehaviour
                         }
                     }
                     cam.orthographicSize = tempCamSize;
+                    pos = Vector3.zero;
                 }
                 else if (Input.touchCount == 1 && Input.GetTouch(0).phase == TouchPhase.Moved)
                 {
