@@ -55,7 +55,7 @@ public class MenuController : MonoBehaviour
         if (SettingsManager.Instance.ShowRecreatePlayerDataButton)
         {
             restoreButton.SetActive(true);
-            acceptRestoreButton.SetActive(true);
+            acceptRestoreButton.SetActive(false);
         }
         else
         {
