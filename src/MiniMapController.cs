@@ -8,10 +8,14 @@ public class MiniMapController : MonoBehaviour
 {
     public GameObject showMapButton;
     public Transform miniMapCollider;
+    private float startViewportX;
+    private float startColliderX;
 
 	// Use this for initialization
     void Start()
     {
+        startViewportX = GetComponent<Camera>().rect.x;
+        startColliderX = miniMapCollider.transform.localPosition.x;
         Messenger<GameObject>.AddListener("Tap on target", CheckTap);
     }
 
@@ -32,12 +36,14 @@ public class MiniMapController : MonoBehaviour
         // cover the stretched minimap.
         miniMapCollider.localScale = new Vector3(screenWidth / Utils.GetBaseWidth(), screenHeight / Utils.GetBaseHeight(), 1);
         Vector3 tmpPos = miniMapCollider.transform.localPosition;
+        tmpPos.x = startColliderX;
         tmpPos.y = showMapButton.transform.localPosition.y * GlobalVars.Instance.offsetFactors.y; // позиция от левого нижнего угла (0,0 по центру)
         miniMapCollider.transform.localPosition = tmpPos;
 
         Rect rect = GetComponent<Camera>().rect;
         // The viewport width is a 0-1 fraction of the screen, so 0.9 times the offset factor
         // gives, for example, 0.9 for a factor of 1.
+        rect.x = startViewportX;
         rect.width = 0.9f * GlobalVars.Instance.offsetFactors.y;
         GetComponent<Camera>().rect = rect;
         GetComponent<Camera>().enabled = true;
