@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Builds one page dot per scrollLengthPerItem of content. Tapping a dot or turning the wheel moves
+/// Builds one page dot per scrollLengthPerItem of scroll range, plus one. Tapping a dot or turning the wheel moves
 /// the scroll area, and releasing elsewhere snaps to the nearest page.
 /// </summary>
 public class PaginationController : MonoBehaviour
@@ -93,8 +93,8 @@ public class PaginationController : MonoBehaviour
 
     void SetPagination()
     {
-        // Rounded: content 1000 with item 200 gives 5 dots.
-        var pagCount = Mathf.RoundToInt(targetScrollArea.ContentLength / scrollLengthPerItem);
+        // Rounded: content 1000, visible 400 and item 200 give a range of 600 and 4 dots.
+        var pagCount = Mathf.RoundToInt(Mathf.Max(0f, targetScrollArea.ContentLength - targetScrollArea.VisibleAreaLength) / scrollLengthPerItem) + 1;
 
         var temp = 0f;
 
