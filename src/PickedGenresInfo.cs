@@ -11,6 +11,7 @@ public class PickedGenresInfo : MonoBehaviour {
 	public List<GameObject> GenreImagesList;
 
 	private Coroutine _coroutine;
+	private int _switchVersion;
 
 
 
@@ -27,6 +28,7 @@ public class PickedGenresInfo : MonoBehaviour {
 			{
 				StopCoroutine(_coroutine);
 			}
+			_switchVersion++;
 			_coroutine = Coroutiner.StartCoroutine(SwitchGenres());
 		}
 		else
@@ -82,10 +84,16 @@ public class PickedGenresInfo : MonoBehaviour {
 	{
 		float timeToSwitch = 0f;
 		bool firstGenre = true;
+		int version = _switchVersion;
 		SetGenreInfo(true);
 
 		while (true)
 		{
+			if (version != _switchVersion)
+			{
+				yield break;
+			}
+
 			if (timeToSwitch > 3f)
 			{
 				// If a later SetParams call changed the count, the loop ends here, at the next
