@@ -67,6 +67,8 @@ public class PopUpApplyVfx : PopUpBase
     /// </summary>
     private ObscuredInt _time;
     private ObscuredInt _refreshTrendsPriceInDollars;
+    private Vector3? _charactersStartPos;
+    private Vector3? _advancedCgiStartPos;
 
     protected override void CheckTap(GameObject go)
     {
@@ -213,14 +215,19 @@ public class PopUpApplyVfx : PopUpBase
         gameObject.SetActive(true);
 
         _specialistsDictionary.Clear();
-        // Mode is still whatever the last opening left, so a prior contract opening makes this
-        // return 1 here; _mode is set to common only further down.
+        // Mode is set to common first so the slot count follows the office level, not a prior
+        // contract opening.
+        _mode = Mode.common;
         _specialEffectsCount = GetSpecialEffectsCount();
         SetSpecialEffectText();
         ActivateVfxPlane(BasicEffects);
         BasicEffects.SetActive(true);
         Characters.SetActive(true);
         AdvancedCgi.SetActive(true);
+        if (_charactersStartPos.HasValue)
+            Characters.transform.localPosition = _charactersStartPos.Value;
+        if (_advancedCgiStartPos.HasValue)
+            AdvancedCgi.transform.localPosition = _advancedCgiStartPos.Value;
         // Cards are built once and reused; they must exist before genres are applied to them
         // below.
         CreateVfxPlanesIfNeed();
@@ -232,7 +239,6 @@ public class PopUpApplyVfx : PopUpBase
         _refreshTrendsPriceInDollars = GlobalVars.Instance.globalVarsBalanceParams.VfxRefreshTrendsCostInDollars;
         ButtonChangeTrendsText.text = Helper.GetCostView(_refreshTrendsPriceInDollars);
         _cardsList.Clear();
-        _mode = Mode.common;
         AcceptButton.SetActive(false);
         ButtonChangeTrends.SetActive(true);
         BackButton.SetActive(true);
@@ -281,6 +287,8 @@ public class PopUpApplyVfx : PopUpBase
         else if (_cardNumber <= 6)
         {
             ActivateVfxPlane(Characters);
+            if (!_charactersStartPos.HasValue)
+                _charactersStartPos = Characters.transform.localPosition;
             Characters.transform.localPosition = new Vector3(Characters.transform.localPosition.x, BasicEffects.transform.localPosition.y, Characters.transform.localPosition.z);
             BasicEffects.SetActive(false);
             AdvancedCgi.SetActive(false);
@@ -288,6 +296,8 @@ public class PopUpApplyVfx : PopUpBase
         else
         {
             ActivateVfxPlane(AdvancedCgi);
+            if (!_advancedCgiStartPos.HasValue)
+                _advancedCgiStartPos = AdvancedCgi.transform.localPosition;
             AdvancedCgi.transform.localPosition = new Vector3(AdvancedCgi.transform.localPosition.x, BasicEffects.transform.localPosition.y, AdvancedCgi.transform.localPosition.z);
             Characters.SetActive(false);
             BasicEffects.SetActive(false);
@@ -471,8 +481,8 @@ public class PopUpApplyVfx : PopUpBase
             _specialistsDictionary.Remove(cardInfo.CardId);
             _specialistsDictionary.Add(cardInfo.CardId, filmStaff);
         }
-        // A refilled card is added again without being removed from _cardsList first.
-        _cardsList.Add(cardInfo);
+        if (!_cardsList.Contains(cardInfo))
+            _cardsList.Add(cardInfo);
         if (_film != null)
             _budget = _budget + (filmStaff.icon.GetComponent<CharInfo>().GetVFXPrice(_film.FilmTier));
         _time = _time + minutes;
