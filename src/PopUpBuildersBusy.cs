@@ -69,7 +69,8 @@ public class PopUpBuildersBusy : PopUpBase
             Messenger<string>.Broadcast("Make a noise", "acceptButton");
 
             // If the player lacks popcorn, the buy menu is shown instead, and this popup is
-            // deactivated either way.
+            // closed either way. It is closed first so the buy menu sees the restored camera state.
+            CloseMenu();
             if (Utils.StarsCheckHaveEnoughAndShowBuyMenuIfNot(_premPrice, OkButton))
             {
                 Utils.ChangeStars(-_premPrice);
