@@ -136,8 +136,7 @@ public class PopUpCraftDecorationsInfo : PopUpBase
         scrollArea.Value = 0;
         currentSettingsIndex = 0;
 
-        CheckSwitchSettingButtons();
-        CreateDecorations();
+        ShowScrollElement(currentSettingsIndex);
     }
 
     /// <summary>
