@@ -277,6 +277,7 @@ public class PopUpFinishScript : PopUpBase
 
             Story.SetStars((int)(multiplier * scenario.story), true);
             ScriptNameText.text = scenario.name;
+            ScriptNameTextInput.Text = scenario.name;
 
             // If experience was already added, the gain animation is skipped and the buttons are
             // enabled now.
