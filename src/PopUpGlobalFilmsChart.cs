@@ -447,6 +447,7 @@ public class PopUpGlobalFilmsChart : PopUpBase
 		// _myLeagueLevel.
 		yield return Coroutiner.StartCoroutine(GetDailyWinnersChartInfo());
 		yield return Coroutiner.StartCoroutine(GetWeeklyWinnerChartInfo());
+		yield return Coroutiner.StartCoroutine(GetGlobalChartInfo());
 		yield return Coroutiner.StartCoroutine(GetMyLeagueChartInfo());
 		yield return Coroutiner.StartCoroutine(GetTodayDailyChartInfo());
 		yield return Coroutiner.StartCoroutine(GetWeeklyChartInfo());

@@ -286,6 +286,10 @@ public class ReleaseTests
             Assert.Equal("2500", divider.MoneyCountText.text);
             Assert.False(chart.NoFilmsInDailyChart.gameObject.activeSelf);
             Assert.True(chart.DailyChartBlockParent.activeSelf);
+            // The global chart: every result so far, most first.
+            List<GlobalChartPlane> global = chart.GlobalChartItemsScrollParent.GetComponentsInChildren<GlobalChartPlane>(true).OrderBy(r => r.name).ToList();
+            Assert.Equal(new[] { "rival", GameSessionController.Login }, global.Select(r => r.SocNetId));
+            Assert.Equal(new[] { "1", "2" }, global.Select(r => r.PlayerNumber.text));
 
             // The weekly tab: the week's results so far, and the player's own place below them.
             Tap(chart.WeeklyChartOffButton.gameObject);

@@ -315,6 +315,15 @@ namespace GameServer
                 case "/chart/daily":
                     // Yesterday's winner of each league.
                     return Json(Standing(Today.AddDays(-1), Today, null).GroupBy(r => r.Key.League).Select(g => Row(g.First().Key, g.First().Value)));
+                case "/chart/global":
+                    // All results so far: the player's row, the friends' rows and every player's, each with its place.
+                    var global = Standing(DateTime.MinValue, DateTime.MaxValue, null);
+                    return Json(new
+                    {
+                        player = global.Where(r => r.Key == player).Select(r => Ranked(global, r)),
+                        friends = global.Where(r => player.Friends.Select(FindUser).Contains(r.Key)).Select(r => Ranked(global, r)),
+                        top = global.Select(r => Ranked(global, r))
+                    });
                 case "/chart/weekly":
                     return Json(Standing(WeekStart.AddDays(-7), WeekStart, null).Take(1).Select(r => Row(r.Key, r.Value)));
                 case "/league/my":
@@ -553,6 +562,11 @@ namespace GameServer
         private static object Row(Account account, int points)
         {
             return new { userId = UserId(account), points, title = (string)null, logoId = (string)null, facebookId = (string)null, studioName = account.StudioName };
+        }
+
+        private static object Ranked(List<KeyValuePair<Account, int>> standing, KeyValuePair<Account, int> row)
+        {
+            return new { position = standing.IndexOf(row) + 1, userId = UserId(row.Key), points = row.Value, title = (string)null, logoId = (string)null, facebookId = (string)null, studioName = row.Key.StudioName };
         }
 
         private static object Position(List<KeyValuePair<Account, int>> standing, Account player)
