@@ -58,7 +58,6 @@ public class PopUpSelectFilmForVfx : PopUpBase {
         if (go == VfxActionButton) {
             Messenger<string>.Broadcast("Make a noise", "acceptButton");
             SelectAction.SetActive(false);
-            SelectFilm.SetActive(true);
             if (HasFilm()) {
                 SelectFilm.SetActive(true);
             } else {
