@@ -430,7 +430,7 @@ public class PopUpShootNewFilmMenu : PopUpBase
 
         if (index >= 2)
         {
-            var removeCount = index - 1;
+            var removeCount = _actors.Count - (index - 2);
 
             for (int i = 0; i < removeCount; i++)
             {
