@@ -280,7 +280,7 @@ public class PopUpVfx : PopUpBase
                     _cardsList.Select(t => t.GetCardEffect()).ToList(), _time*60, _time, true, _contractExp,
                     _vfxContract);
 
-                CloseMenu();
+                base.CloseMenu();
             }
         }
             // смена трендов жанров на карточках за деньги
@@ -542,7 +542,8 @@ public class PopUpVfx : PopUpBase
             _specialistsDictionary.Add(cardInfo.CardId, filmStaff);
         }
 
-        _cardsList.Add(cardInfo);
+        if (!_cardsList.Contains(cardInfo))
+            _cardsList.Add(cardInfo);
         if (_film != null)
             _budget += filmStaff.icon.GetComponent<CharInfo>().GetVFXPrice(_film.FilmTier);
         _time += minutes;
@@ -730,6 +731,7 @@ public class PopUpVfx : PopUpBase
         _specialEffectsCount++;
 
         _specialistsDictionary.Remove(cardInfo.CardId);
+        _cardsList.Remove(cardInfo);
 
         cardInfo.AssignButton.SetActive(true);
         cardInfo.StaffPlane.gameObject.SetActive(false);
