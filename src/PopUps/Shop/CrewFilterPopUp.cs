@@ -133,6 +133,7 @@ namespace PopUps.Shop {
             }
             else if (go == CancelButton || go==ChosenGenrePlaceholder)
             {
+                this.ChosenGenrePlaceholder.SetActive(false);
                 this.ClosePopup();
             }
            
