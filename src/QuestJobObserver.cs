@@ -122,12 +122,13 @@ public class QuestJobObserver : MonoBehaviour
         switch (_questJob.JobType)
         {
             case QuestJobType.Research:
-                // There is no reset here, so calling this again on the same observer adds to
-                // _count a second time for Research and OpenRegion.
+                // The reset stops a repeated load check from counting the same cards twice.
+                _count = 0;
                 foreach (var researchCard in GlobalVars.Instance.researchedCardIdsDictionary)
                     ObserveResearch(researchCard.Key);
                 break;
             case QuestJobType.OpenRegion:
+                _count = 0;
                 foreach (var mapRegion in GlobalVars.Instance.MapMenu.MapRegions.Where(t => t.IsOpen))
                 {
                     ObserveOpenRegion(mapRegion.Name);
