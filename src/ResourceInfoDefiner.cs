@@ -148,7 +148,7 @@ static class ResourceInfoDefiner
         _nameDictionary.Add("part1decorId11", "1parts_11_adv_rare");
         _nameDictionary.Add("part1decorId12", "1parts_12_space_comm");
         _nameDictionary.Add("part1decorId13", "1parts_13_space_rare");
-        _nameDictionary.Add("part1decorId14", "1parts_15_space_uniq");
+        _nameDictionary.Add("part1decorId14", "1parts_14_space_uniq");
         _nameDictionary.Add("part1decorId15", "1parts_15_space_uniq");
         _nameDictionary.Add("part1decorId16", "1parts_16_fan_rare");
         _nameDictionary.Add("part1decorId17", "1parts_17_fan_unique");
