@@ -601,6 +601,11 @@ public class SaveManagerJSON : MonoBehaviour
         var node = SimpleJSON.JSON.Parse(result);
         Debug.Log("LoadBuyItemsBalance: " + result);
 
+        if (node == null)
+        {
+            yield break;
+        }
+
         foreach (SimpleJSON.JSONNode item in node.AsArray)
         {
             // Stops at five shop entries; the list is never cleared, so a second load adds nothing
@@ -629,6 +634,11 @@ public class SaveManagerJSON : MonoBehaviour
         yield return Coroutiner.StartCoroutine(Utils.SendGetRequest(Constants.RequestsParts.LoadSaleActionsRequest, true, answer => { result = answer; }));
 
         var node = SimpleJSON.JSON.Parse(result);
+
+        if (node == null)
+        {
+            yield break;
+        }
 
         foreach (SimpleJSON.JSONNode saleAction in node.AsArray)
         {
