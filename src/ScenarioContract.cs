@@ -159,7 +159,7 @@ public class ScenarioContract : MonoBehaviour
 		// makes IsContracterFree false.
 		if (QuestManager.Instance.CanDoContracts())
 		{
-			if (!GetComponent<BoxCollider>().enabled)
+			if (!GetComponent<BoxCollider>().enabled && ScenarioContractData != null)
 			{
 				MeshRenderer[] componentsInChildren = transform.GetComponentsInChildren<MeshRenderer>(true);
 				foreach (MeshRenderer meshRenderer in componentsInChildren)

@@ -320,6 +320,8 @@ public class ScriptTests
             Assert.Equal(studioExp + Utils.GetExpForAnyAction(offer.TimeInSeconds), (int)g.exp);
             Assert.False(contracter.IsContractCompleted);
             Assert.Null(contracter.ScenarioContractData);
+            // Paid and gone until its next offer: it takes no tap meanwhile.
+            Assert.False(contracter.IsContracterFree());
             Assert.True(run.RunUntil(() => Save(run).Contains("\"money\":\"" + (money + dollars) + "\"")));
 
             // A new offer comes ten seconds later.
