@@ -89,7 +89,7 @@ class ScreenshotTaker : MonoBehaviour
 
         var node = SimpleJSON.JSON.Parse(result);
 
-        var screenShotUrl = node["result"]["fileUrl"].Value;
+        var screenShotUrl = node != null ? node["result"]["fileUrl"].Value : string.Empty;
 
         Debug.Log("SendScreenshotToServer screenShotUrl: " + screenShotUrl);
 
