@@ -15,8 +15,6 @@ public class TutorialArrow : MonoBehaviour
 	void OnEnable()
 	{
 		Messenger<GameObject>.AddListener("Tap on target", CheckTap);
-		// Any enabled arrow starts hidden.
-		gameObject.SetActive(false);
 	}
 	
 	void OnDisable()
