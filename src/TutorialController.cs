@@ -124,10 +124,10 @@ public class TutorialController : MonoBehaviour
 		if (questName == "Quest And Hiring Tutorial Quest" || questName == "Scripting Tutorial Quest")
 			GlobalVars.Instance.popUpQuestList.CheckForTutorial();
 
-		// The name check runs before any visible state changes. An unknown or empty name returns
-		// here, and so does the default call, since no quest is named "". Cameras and the current
-		// quest stay untouched.
-		if (!tutorialQuests.Exists(t => t.name == questName))
+		// The name check runs before any visible state changes. An unknown name returns here,
+		// while the default empty name goes on to start the head of the list. Cameras and the
+		// current quest stay untouched.
+		if (questName != string.Empty && !tutorialQuests.Exists(t => t.name == questName))
 			return;
 
 		// The quest shown before is hidden before the new one starts, so two tutorial overlays are
