@@ -593,6 +593,7 @@ public class VKCommunicatorManager : MonoBehaviour, ISocialNetworkConnector
     private void OnGetUserFriendsList(string result)
     {
         Debug.Log("FRIENDS=" + result);
+        _tempUsersIdsList.Clear();
         _tempUsersIdsList.AddRange(GetUserVkFriendsIds(result));
         Coroutiner.StartCoroutine(SendUserFriendsInfo());
     }
@@ -774,7 +775,10 @@ public class VKCommunicatorManager : MonoBehaviour, ISocialNetworkConnector
                 FriendInfo friendInfo = new FriendInfo();
                 friendInfo.FacebookId = GetValue(response, "id", index, true);
                 friendInfo.Name = GetValue(response, "first_name", index, true) + " " + GetValue(response, "last_name", index, true);
-                _friendsInfoList.Add(friendInfo);
+                if (!_friendsInfoList.Any(t => t.FacebookId == friendInfo.FacebookId))
+                {
+                    _friendsInfoList.Add(friendInfo);
+                }
                 string playerImageUrl = GetValue(response, "photo_50", index, true);
                 if (!playerImageUrl.Contains(".gif"))
                 {
