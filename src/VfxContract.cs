@@ -140,7 +140,7 @@ public class VfxContract : MonoBehaviour
         // differs from the collider's, so renderers are not toggled every frame.
         if (QuestManager.Instance.CanDoContracts())
         {
-            if (!GetComponent<BoxCollider>().enabled)
+            if (!GetComponent<BoxCollider>().enabled && _vfxContractsData != null)
             {
                 var allMeshRenderers = transform.GetComponentsInChildren<MeshRenderer>(true);
                 foreach (var mr in allMeshRenderers)

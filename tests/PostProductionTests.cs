@@ -254,6 +254,7 @@ public class PostProductionTests
             Assert.Equal(movieMagic + (int)contract.RewardMovieMagicTotal, (int)g.movieMagic);
             Assert.True(g.exp == studioExp + Utils.GetExpForAnyAction(seconds) || g.studioLvl > studioLevel);
             Assert.Null(client.VfxContractData);
+            Assert.False(client.IsContracterFree());
             SavedStudio(run, s => (string)s["studio"]["money"] == ((int)g.money).ToString() && (string)s["studio"]["movieMagic"] == ((int)g.movieMagic).ToString());
         }
     }
