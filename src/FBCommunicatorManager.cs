@@ -279,7 +279,7 @@ class FBCommunicatorManager : MonoBehaviour, ISocialNetworkConnector
         do
         {
             jsonFriend = jsonNode["data"][i];
-            if (jsonFriend != null)
+            if (jsonFriend != null && !_friendsInfoList.Any(t => t.FacebookId == jsonFriend["id"].Value))
             {
                 _friendsInfoList.Add(new FriendInfo()
                 {
@@ -291,6 +291,7 @@ class FBCommunicatorManager : MonoBehaviour, ISocialNetworkConnector
         }
         while (jsonFriend != null);
 
+        _tempUsersIdsList.Clear();
         _tempUsersIdsList.AddRange(_friendsInfoList.Select(t => t.FacebookId));
         //LOAD FRIENDS AVATARS
         foreach (var friendId in _tempUsersIdsList)
@@ -318,8 +319,7 @@ class FBCommunicatorManager : MonoBehaviour, ISocialNetworkConnector
     {
         Debug.Log("Send friends info");
         JSONArray friendsIdsJsonArray = new JSONArray();
-        // Sends every id gathered so far; _tempUsersIdsList is never cleared, so later calls send
-        // earlier ids again.
+        // Sends the ids of the last friends update.
         foreach (var friendId in _tempUsersIdsList)
         {
             friendsIdsJsonArray.Add(new JSONValue(friendId));
