@@ -26,9 +26,9 @@ public class Contracter : MonoBehaviour
     bool _isContractInProcess = false;
     bool _isHidden = false;
 
-    float animYebanayaTimer1 = 0;
-    float animYebanayaTimer2 = 0;
-    int yebanaiaAnimCounter = 0;
+    float nextIdle2Time = 0;
+    float nextIdle3Time = 0;
+    int idle2ReplayCount = 0;
     float timeToChangeDirection = 0;
     Vector3 movement;
 
@@ -219,30 +219,30 @@ public class Contracter : MonoBehaviour
                 CalculateNewContract();
             }
 
-            // yebanaiaAnimCounter limits idle2 restarts to 5 until the next timer reset below.
+            // idle2ReplayCount limits idle2 restarts to 5 until the next timer reset below.
             if (!currContract.isComplete && !(bodyAnim.IsPlaying("idle2")) && !bodyAnim.IsPlaying("idle")
-				&& !_isContractInProcess && yebanaiaAnimCounter < 5)
+				&& !_isContractInProcess && idle2ReplayCount < 5)
             {
-                yebanaiaAnimCounter++;
+                idle2ReplayCount++;
                 bodyAnim.Play("idle2");
                 headAnim.Play("idle2");
             }
 
-            if (!currContract.isComplete && animYebanayaTimer1 < Time.time && !_isContractInProcess)
+            if (!currContract.isComplete && nextIdle2Time < Time.time && !_isContractInProcess)
             {
-                yebanaiaAnimCounter = 0;
+                idle2ReplayCount = 0;
                 bodyAnim.Play("idle2");
                 headAnim.Play("idle2");
                 // Integer range: the next reset comes 9, 10 or 11 seconds later.
-                animYebanayaTimer1 = Time.time + UnityEngine.Random.Range(9, 12);
+                nextIdle2Time = Time.time + UnityEngine.Random.Range(9, 12);
             }
 
             // idle3 plays at most every 20 seconds and never cuts into idle2.
-            if (!currContract.isComplete && animYebanayaTimer2 < Time.time && !bodyAnim.IsPlaying("idle2") && !_isContractInProcess)
+            if (!currContract.isComplete && nextIdle3Time < Time.time && !bodyAnim.IsPlaying("idle2") && !_isContractInProcess)
             {
                 bodyAnim.Play("idle3");
                 headAnim.Play("idle3");
-                animYebanayaTimer2 = Time.time + 20;
+                nextIdle3Time = Time.time + 20;
             }
 
             if (currContract.isComplete)

@@ -33,11 +33,11 @@ public class ScenarioContract : MonoBehaviour
 
 	private ObscuredInt _id;
 
-	private float animYebanayaTimer1;
+	private float nextIdle2Time;
 
-	private float animYebanayaTimer2;
+	private float nextIdle3Time;
 
-	private int yebanaiaAnimCounter;
+	private int idle2ReplayCount;
 
 	private bool _isContractCompleted = false;
 
@@ -204,24 +204,24 @@ public class ScenarioContract : MonoBehaviour
 			}
 			// Replays idle2 back to back at most 5 times; the timer below resets the counter every
 			// 9 to 11 seconds.
-			if (!_isContractCompleted && !BodyAnim.IsPlaying("idle2") && !BodyAnim.IsPlaying("idle") && !_isContractInProcess && yebanaiaAnimCounter < 5)
+			if (!_isContractCompleted && !BodyAnim.IsPlaying("idle2") && !BodyAnim.IsPlaying("idle") && !_isContractInProcess && idle2ReplayCount < 5)
 			{
-				yebanaiaAnimCounter++;
+				idle2ReplayCount++;
 				BodyAnim.Play("idle2");
 				HeadAnim.Play("idle2");
 			}
-			if (!_isContractCompleted && animYebanayaTimer1 < Time.time && !_isContractInProcess)
+			if (!_isContractCompleted && nextIdle2Time < Time.time && !_isContractInProcess)
 			{
-				yebanaiaAnimCounter = 0;
+				idle2ReplayCount = 0;
 				BodyAnim.Play("idle2");
 				HeadAnim.Play("idle2");
-				animYebanayaTimer1 = Time.time + (float)UnityEngine.Random.Range(9, 12);
+				nextIdle2Time = Time.time + (float)UnityEngine.Random.Range(9, 12);
 			}
-			if (!_isContractCompleted && animYebanayaTimer2 < Time.time && !BodyAnim.IsPlaying("idle2") && !_isContractInProcess)
+			if (!_isContractCompleted && nextIdle3Time < Time.time && !BodyAnim.IsPlaying("idle2") && !_isContractInProcess)
 			{
 				BodyAnim.Play("idle3");
 				HeadAnim.Play("idle3");
-				animYebanayaTimer2 = Time.time + 20f;
+				nextIdle3Time = Time.time + 20f;
 			}
 			if (_isContractCompleted && !BodyAnim.IsPlaying("happy"))
 			{

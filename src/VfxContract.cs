@@ -205,28 +205,28 @@ public class VfxContract : MonoBehaviour
             {
                 // Limits the back-to-back idle2 replays to five before the timer below resets the
                 // counter.
-                if (yebanaiaAnimCounter < 5)
+                if (idle2ReplayCount < 5)
                 {
-                    yebanaiaAnimCounter++;
+                    idle2ReplayCount++;
                     BodyAnim.Play("idle2");
                     HeadAnim.Play("idle2");
                 }
             }
 
-            if (!_isContractCompleted && animYebanayaTimer1 < Time.time && !_isContractInProcess)
+            if (!_isContractCompleted && nextIdle2Time < Time.time && !_isContractInProcess)
             {
-                yebanaiaAnimCounter = 0;
+                idle2ReplayCount = 0;
                 BodyAnim.Play("idle2");
                 HeadAnim.Play("idle2");
                 // Random.Range with ints gives 9, 10 or 11 seconds until the next forced idle2.
-                animYebanayaTimer1 = Time.time + UnityEngine.Random.Range(9, 12);
+                nextIdle2Time = Time.time + UnityEngine.Random.Range(9, 12);
             }
 
-            if (!_isContractCompleted && animYebanayaTimer2 < Time.time && !BodyAnim.IsPlaying("idle2") && !_isContractInProcess)
+            if (!_isContractCompleted && nextIdle3Time < Time.time && !BodyAnim.IsPlaying("idle2") && !_isContractInProcess)
             {
                 BodyAnim.Play("idle3");
                 HeadAnim.Play("idle3");
-                animYebanayaTimer2 = Time.time + 20f;
+                nextIdle3Time = Time.time + 20f;
             }
 
             if (_isContractCompleted && !BodyAnim.IsPlaying("happy"))
@@ -245,9 +245,9 @@ public class VfxContract : MonoBehaviour
         ChangeDirection();
     }
 
-    private float animYebanayaTimer1 = 0.0f;
-    private float animYebanayaTimer2 = 0.0f;
-    private int yebanaiaAnimCounter = 0;
+    private float nextIdle2Time = 0.0f;
+    private float nextIdle3Time = 0.0f;
+    private int idle2ReplayCount = 0;
 
 
     private float timeToChangeDirection = 0.0f;
