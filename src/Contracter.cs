@@ -584,8 +584,7 @@ public class Contracter : MonoBehaviour
     public float GetTime()
     {
         // This becomes negative once the contract timer has passed.
-        float t = time - Time.time;
-        return t;
+        return time - Time.time;
     }
 
 

@@ -36,7 +36,7 @@ public class DailyQuestAction : MonoBehaviour
 	{
 		if (GlobalVars.Instance.TimeToEndOfDay > 0)
 		{
-			TimerText.text = Utils.FormatIntToUsualTimeString((int)GlobalVars.Instance.TimeToEndOfDay, 2);
+			TimerText.text = Utils.FormatIntToUsualTimeString(GlobalVars.Instance.TimeToEndOfDay, 2);
 		}
 		else
 		{

@@ -416,14 +416,14 @@ class DecorationInfo : MonoBehaviour
         if (_costumesDecorId == decId)
             return;
         _costumesDecorId = decId;
-        foreach (var costumeseses in GlobalVars.Instance.costumes)
+        foreach (var costumeSet in GlobalVars.Instance.costumes)
         {
-            if (costumeseses.decor_id == decId)
+            if (costumeSet.decor_id == decId)
             {
                 var costumesObj = new List<GameObject>();
                 costumesList.Clear();
-                costumesObj.AddRange(costumeseses.female);
-                costumesObj.AddRange(costumeseses.male);
+                costumesObj.AddRange(costumeSet.female);
+                costumesObj.AddRange(costumeSet.male);
                 for (int i = 0; i < costumesParent.transform.childCount; i++)
             {
                 Destroy(costumesParent.transform.GetChild(i).gameObject);

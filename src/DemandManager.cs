@@ -140,8 +140,7 @@ internal class DemandManager : MonoBehaviour
     public int GetDemandValueForMultigenres(List<FilmGenres> multigenres)
     {
         // Integer average that truncates: 200 and 85 give 142.
-        int demand = (GetDemandValue(multigenres[0]) + GetDemandValue(multigenres[1])) / 2;
-        return demand;
+        return (GetDemandValue(multigenres[0]) + GetDemandValue(multigenres[1])) / 2;
     }
 
     public void IncreaseDemand(FilmGenres filmGenre)

@@ -14,88 +14,88 @@ using UnityEngine;
         /// </summary>
         public static int GetFilmBudgetToTakeWithoutScripter(List<FilmStaff> actors, FilmStaff director, FilmStaff cameraman, FilmGenres genre)
         {
-            var perbuy = 0;
-            var minbuy = 0;
+            var priceLevel = 0;
+            var minBudget = 0;
             foreach (var actor in actors)
             {
-                perbuy = 0;
+                priceLevel = 0;
                 // The price level is the skill in the genre. If that is missing or 0, it is half
                 // the best skill, using integer division, so 7 gives 3. If that is still 0, the
                 // level is 1.
                 if (actor.mainSkill.Exists(t => t.genre == genre))
                 {
-                    perbuy = actor.mainSkill.Find(t => t.genre == genre).skill;
+                    priceLevel = actor.mainSkill.Find(t => t.genre == genre).skill;
                 }
 
 
-                if (perbuy == 0)
+                if (priceLevel == 0)
                 {
                     for (int i = 0; i < actor.mainSkill.Count; i++)
                     {
-                        if (perbuy < actor.mainSkill[i].skill/2)
+                        if (priceLevel < actor.mainSkill[i].skill/2)
                         {
-                            perbuy = actor.mainSkill[i].skill/2;
+                            priceLevel = actor.mainSkill[i].skill/2;
                         }
                     }
                 }
-                if (perbuy == 0)
+                if (priceLevel == 0)
                 {
-                    perbuy = 1;
+                    priceLevel = 1;
                 }
 
                 // Row n-1 holds the price for level n. Skill 4 reads row 3. A level beyond the
                 // table throws.
-                minbuy = minbuy + GlobalVars.Instance.revenueBalanceParams[perbuy - 1].ActorPrice;
+                minBudget = minBudget + GlobalVars.Instance.revenueBalanceParams[priceLevel - 1].ActorPrice;
             
             }
 
             {
-                perbuy = 0;
+                priceLevel = 0;
                 if (cameraman.mainSkill.Exists(t => t.genre == genre))
                 {
-                    perbuy = cameraman.mainSkill.Find(t => t.genre == genre).skill;
+                    priceLevel = cameraman.mainSkill.Find(t => t.genre == genre).skill;
                 }
 
-                if (perbuy == 0)
+                if (priceLevel == 0)
                 {
                     for (int i = 0; i < cameraman.mainSkill.Count; i++)
                     {
-                        if (perbuy < cameraman.mainSkill[i].skill/2)
+                        if (priceLevel < cameraman.mainSkill[i].skill/2)
                         {
-                            perbuy = cameraman.mainSkill[i].skill/2;
+                            priceLevel = cameraman.mainSkill[i].skill/2;
                         }
                     }
                     // The same fallback as for actors, nested here. Both forms give the same
                     // level.
-                    if (perbuy == 0)
+                    if (priceLevel == 0)
                     {
-                        perbuy = 1;
+                        priceLevel = 1;
                     }
                 }
-                minbuy = minbuy + GlobalVars.Instance.revenueBalanceParams[perbuy - 1].CameraPrice;
+                minBudget = minBudget + GlobalVars.Instance.revenueBalanceParams[priceLevel - 1].CameraPrice;
 
-                perbuy = 0;
+                priceLevel = 0;
                 if (director.mainSkill.Exists(t => t.genre == genre))
                 {
-                    perbuy = director.mainSkill.Find(t => t.genre == genre).skill;
+                    priceLevel = director.mainSkill.Find(t => t.genre == genre).skill;
                 }
-                if (perbuy == 0)
+                if (priceLevel == 0)
                 {
                     for (int i = 0; i < director.mainSkill.Count; i++)
                     {
-                        if (perbuy < director.mainSkill[i].skill/2)
+                        if (priceLevel < director.mainSkill[i].skill/2)
                         {
-                            perbuy = director.mainSkill[i].skill/2;
+                            priceLevel = director.mainSkill[i].skill/2;
                         }
                     }
-                    if (perbuy == 0)
+                    if (priceLevel == 0)
                     {
-                        perbuy = 1;
+                        priceLevel = 1;
                     }
                 }
-                minbuy = minbuy + GlobalVars.Instance.revenueBalanceParams[perbuy - 1].DirectorPrice;
+                minBudget = minBudget + GlobalVars.Instance.revenueBalanceParams[priceLevel - 1].DirectorPrice;
 
-                return minbuy;
+                return minBudget;
                 
             }
 

@@ -18,26 +18,26 @@ public class GenerateStaff : MonoBehaviour
 	
 	public void SetParamsAndStart(CharacterType type, bool isPremium)
 	{
-		List<AvailableGenre> agenres = new List<AvailableGenre>();
+		List<AvailableGenre> availableGenres = new List<AvailableGenre>();
 
 		// A type not listed here leaves the genre list empty, so the staff get no main skills.
 		switch (type)
 		{
 		case CharacterType.actor:
-			agenres = GlobalVars.Instance.actorsGenres;
+			availableGenres = GlobalVars.Instance.actorsGenres;
 			break;
 		case CharacterType.cameraman:
-			agenres = GlobalVars.Instance.cameramansGenres;
+			availableGenres = GlobalVars.Instance.cameramansGenres;
 			break;
 		case CharacterType.director:
-			agenres = GlobalVars.Instance.directorsGenres;
+			availableGenres = GlobalVars.Instance.directorsGenres;
 			break;
 		case CharacterType.scripter:
-			agenres = GlobalVars.Instance.scriptersGenres;
+			availableGenres = GlobalVars.Instance.scriptersGenres;
 			break;
 		}
 
-		List<FilmStaff> animas = new List<FilmStaff>();	
+		List<FilmStaff> generatedStaff = new List<FilmStaff>();	
 		
 		// The first person gets the smaller offsets 8/16, and the other two get 16/20. x positions
 		// are -220, 200 and 620.
@@ -45,15 +45,15 @@ public class GenerateStaff : MonoBehaviour
 		{
 			if (i == 0)
 			{
-				GameObject gg = null;
-                SetParamsForStaff(type, agenres, out gg, isPremium, 8, 16, new Vector3(-220 + i * 420, 0, 0));
-				animas.Add(gg.GetComponent<FilmStaff>());
+				GameObject person = null;
+                SetParamsForStaff(type, availableGenres, out person, isPremium, 8, 16, new Vector3(-220 + i * 420, 0, 0));
+				generatedStaff.Add(person.GetComponent<FilmStaff>());
 			}
 			else
 			{
-				GameObject gg = null;
-                SetParamsForStaff(type, agenres, out gg, isPremium, 16, 20, new Vector3(-220 + i * 420, 0, 0));
-				animas.Add(gg.GetComponent<FilmStaff>());
+				GameObject person = null;
+                SetParamsForStaff(type, availableGenres, out person, isPremium, 16, 20, new Vector3(-220 + i * 420, 0, 0));
+				generatedStaff.Add(person.GetComponent<FilmStaff>());
 			}
 		}
 	}
@@ -82,38 +82,38 @@ public class GenerateStaff : MonoBehaviour
 		
 		if (temp.Count > 0)
 		{
-			int will = Random.Range(0, temp.Count);
+			int pickedIndex = Random.Range(0, temp.Count);
 			
 			StaffSkills mainSkill = new StaffSkills();
-			mainSkill.genre = temp[will].genre;
+			mainSkill.genre = temp[pickedIndex].genre;
 			// Skill is the genre's max minus the offset. Example: max 50 with first = 8 gives 42.
-			mainSkill.skill = temp[will].max - first;
+			mainSkill.skill = temp[pickedIndex].max - first;
 			fs.mainSkill.Add(mainSkill);
-			foreach (FilmSkills temp_g in fs.skills)
+			foreach (FilmSkills skill in fs.skills)
 			{
-				if (temp_g.genre == fs.mainSkill[0].genre)
+				if (skill.genre == fs.mainSkill[0].genre)
 				{
-					temp_g.skill = temp[will].max - first;
+					skill.skill = temp[pickedIndex].max - first;
 				}
 			}
 			
 			// Removing the first genre means the second pick is always a different genre.
-			temp.Remove(temp[will]);
+			temp.Remove(temp[pickedIndex]);
 		}
 		
 		if (temp.Count > 0) 
 		{
-			int will = Random.Range(0, temp.Count);
+			int pickedIndex = Random.Range(0, temp.Count);
 			
 			StaffSkills mainSkill = new StaffSkills();
-			mainSkill.genre = temp[will].genre;
-			mainSkill.skill = temp[will].max - first;
+			mainSkill.genre = temp[pickedIndex].genre;
+			mainSkill.skill = temp[pickedIndex].max - first;
 			fs.mainSkill.Add(mainSkill);
-			foreach (FilmSkills temp_g in fs.skills)
+			foreach (FilmSkills skill in fs.skills)
 			{
-				if (temp_g.genre == fs.mainSkill[1].genre)
+				if (skill.genre == fs.mainSkill[1].genre)
 				{
-					temp_g.skill = temp[will].max - second;
+					skill.skill = temp[pickedIndex].max - second;
 				}
 			}
 		}

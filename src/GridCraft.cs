@@ -242,14 +242,14 @@ public class GridCraft : MonoBehaviour
     public void RemoveObject(GridObject obj)
     {
         if (obj == null) return;
-        for (var yyika = 0; yyika < gridPages.Count; yyika++)
+        for (var page = 0; page < gridPages.Count; page++)
         {
-            for (int i = 0; i < gridPages[yyika].objects.Count; i++)
+            for (int i = 0; i < gridPages[page].objects.Count; i++)
             {
-                if (gridPages[yyika].objects[i] == obj)
+                if (gridPages[page].objects[i] == obj)
                 {
-                    gridPages[yyika].objects.Remove(obj);
-                    Take(obj, yyika);
+                    gridPages[page].objects.Remove(obj);
+                    Take(obj, page);
                     break;
                 }
             }

@@ -85,7 +85,7 @@ public class InboxItem : MonoBehaviour
                     break;
                 case "dollar":
                     // Count is truncated to int for money.
-                    Utils.ChangeMoney((int)bi.Count);
+                    Utils.ChangeMoney(bi.Count);
                     GlobalVars.Instance.popUpRewardItem.SetMoney(bi.Count);
                     break;
                 case "marketingCard":

@@ -77,18 +77,18 @@ public class PopUpAssingToVfxCard : MonoBehaviour
         _cardInfo = cardInfo;
 
         // Очищение старых плашек в сетке
-        List<Transform> pkation = new List<Transform>();
+        List<Transform> oldPlanes = new List<Transform>();
 
         for (int i = 0; i < StaffPlaneParent.transform.childCount; i++)
         {
-            Transform pkInst = StaffPlaneParent.transform.GetChild(i);
+            Transform child = StaffPlaneParent.transform.GetChild(i);
             // Children whose name contains "bricks" are kept. Only the worker planes are rebuilt.
-            if (pkInst.name.Contains("bricks")) continue;
-            pkation.Add(StaffPlaneParent.transform.GetChild(i));
+            if (child.name.Contains("bricks")) continue;
+            oldPlanes.Add(StaffPlaneParent.transform.GetChild(i));
         }
         // Destroy takes effect at the end of the frame, so the old planes stay children while the
         // new ones are added.
-        pkation.ForEach(t =>
+        oldPlanes.ForEach(t =>
         {
             Destroy(t.gameObject);
         });

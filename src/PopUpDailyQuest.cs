@@ -168,8 +168,7 @@ public class PopUpDailyQuest : PopUpBase
 
         foreach (var crate in DailyQuestCrateList)
         {
-            var stateh = dailyQuestInfo.CratesOpenedList[DailyQuestCrateList.IndexOf(crate)];
-            crate.LoadRewardState(stateh);
+            crate.LoadRewardState(dailyQuestInfo.CratesOpenedList[DailyQuestCrateList.IndexOf(crate)]);
         }
 
         foreach (var job in jobList)

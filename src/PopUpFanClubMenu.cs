@@ -193,7 +193,7 @@ public class PopUpFanClubMenu : MonoBehaviour
 				UpgradeInfoTextMesh.text = (_fanClub.FanClubLevel == 1) ? Utils.FindTextInLocKit("menu_research_id39") : Utils.FindTextInLocKit("menu_research_id41");
 				UpgradeDescriptionInfoTextMesh.text = Utils.FindTextInLocKit("map_boost_fanclub");
 				UpgradeDescriptionInfoTextMesh.text = UpgradeDescriptionInfoTextMesh.text.Replace("%moviemagicboost%", "+" + (int)_fanClub.NextLevelMovieMagicBoost);
-				Messenger<string, int>.Broadcast("upgradeTown", "FanClub", (int)_fanClub.FanClubLevel);
+				Messenger<string, int>.Broadcast("upgradeTown", "FanClub", _fanClub.FanClubLevel);
 				EnableInfoUpgradeMenu();
 				UpdateTopBuildingImage();
 				NewSaveManager.SaveGameInfosByEvents();

@@ -189,10 +189,10 @@ public class PopUpFinishFilm : PopUpBase
 			multiplier = 0.5f;
 		}
 
-		Story.SetStars((int) ((float) multiplier * (int) film.story), true);
-		Acting.SetStars((int) ((float) multiplier * (int) film.acting), true);
-		Direction.SetStars((int) ((float) multiplier * (int) film.direction), true);
-		Camera.SetStars((int) ((float) multiplier * (int) film.cinematography), true);
+		Story.SetStars((int) (multiplier * (int) film.story), true);
+		Acting.SetStars((int) (multiplier * (int) film.acting), true);
+		Direction.SetStars((int) (multiplier * (int) film.direction), true);
+		Camera.SetStars((int) (multiplier * (int) film.cinematography), true);
 
 		CreateCrewPlanes(hangar, _film);
         CreateDecorationsPlanes(_film);

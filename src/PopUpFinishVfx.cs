@@ -282,14 +282,13 @@ public class PopUpFinishVfx : PopUpBase
 
     private void CreateVfxPlanes(PostProdOfficeStage office)
     {
-        List<Transform> pkation = new List<Transform>();
+        List<Transform> oldPlanes = new List<Transform>();
 
         for (int i = 0; i < VfxCardScrollParent.transform.childCount; i++)
         {
-            Transform pkInst = VfxCardScrollParent.transform.GetChild(i);
-            pkation.Add(pkInst);
+            oldPlanes.Add(VfxCardScrollParent.transform.GetChild(i));
         }
-        pkation.ForEach(t =>
+        oldPlanes.ForEach(t =>
         {
             Destroy(t.gameObject);
         });
@@ -326,14 +325,13 @@ public class PopUpFinishVfx : PopUpBase
 
     private void CreateCrewPlanes(PostProdOfficeStage office, FilmItem film)
     {
-        List<Transform> pkation = new List<Transform>();
+        List<Transform> oldPlanes = new List<Transform>();
 
         for (int i = 0; i < CrewScrollParent.transform.childCount; i++)
         {
-            Transform pkInst = CrewScrollParent.transform.GetChild(i);
-            pkation.Add(pkInst);
+            oldPlanes.Add(CrewScrollParent.transform.GetChild(i));
         }
-        pkation.ForEach(t =>
+        oldPlanes.ForEach(t =>
         {
             Destroy(t.gameObject);
         });

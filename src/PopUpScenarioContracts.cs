@@ -336,7 +336,7 @@ public class PopUpScenarioContracts : PopUpBase
                 }
                 // Hangar offers show their lifetime with precision -1, while script and VFX offers
                 // use 2.
-                ExpiresTimeText.text = Utils.FormatIntToUsualTimeString((int)Mathf.RoundToInt(hangarParams.GetTime()), -1);
+                ExpiresTimeText.text = Utils.FormatIntToUsualTimeString(Mathf.RoundToInt(hangarParams.GetTime()), -1);
                 SpeedUpCostText.text = Utils.CalculateSpeedUpPrice((int)hangarParams.GetTime()).ToString();
 
                 restTime = (int)hangarParams.hangar.time;

@@ -22,17 +22,17 @@ public class RubricatorController : MonoBehaviour
     private void OnEnable()
     {
         Messenger<GameObject>.AddListener("Tap on target", CheckTap);
-        Messenger<Setting>.AddListener("Set new setting", Foo);
+        Messenger<Setting>.AddListener("Set new setting", OnNewSettingSet);
         SetFirstAvailableSetting();
     }
 
     private void OnDisable()
     {
         Messenger<GameObject>.RemoveListener("Tap on target", CheckTap);
-        Messenger<Setting>.RemoveListener("Set new setting", Foo);
+        Messenger<Setting>.RemoveListener("Set new setting", OnNewSettingSet);
     }
 
-    private void Foo(Setting s)
+    private void OnNewSettingSet(Setting s)
     {
         
     }

@@ -545,7 +545,7 @@ public class ScenarioContract : MonoBehaviour
 			return;
 		}
 		// Target z is 100, so the contractor also moves in depth at the same speed.
-		base.transform.position = Vector3.MoveTowards(base.transform.position, _movement, Time.deltaTime * 120f);
+		base.transform.position = Vector3.MoveTowards(base.transform.position, _movement, Time.deltaTime * Speed);
 	}
 
 	private void ChangeMoveDir()

@@ -778,7 +778,7 @@ namespace Assets.Game.scripts
 
         public static bool CheckIsFilmGenreAvailableAtOffice(FilmGenres genre, ScriptersOfficeStage office)
         {
-            return GetAvailableGenres((int)office.officeLvl).Contains(genre);
+            return GetAvailableGenres(office.officeLvl).Contains(genre);
         }
 
         private static int GetHighestBuildingLevel(BuildingType type)
