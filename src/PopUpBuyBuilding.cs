@@ -221,8 +221,8 @@ public class PopUpBuyBuilding : MonoBehaviour
 			// hidden.
 			StoreBuyWorkshopButton.SetActive(true);
 
-			Coroutiner.StartCoroutine(Utils.Animation1(StoreInfoText.transform, new Vector3(434, StoreInfoText.transform.localPosition.y, -40), 0, -350, -350, .2f, .1f, null));
-			Coroutiner.StartCoroutine(Utils.Animation111(StoreBuyWorkshopButton.transform, new Vector3(-434, StoreBuyWorkshopButton.transform.localPosition.y, -40), 350, 0, 0, .2f, .1f, null));
+			Coroutiner.StartCoroutine(Utils.SlideX(StoreInfoText.transform, new Vector3(434, StoreInfoText.transform.localPosition.y, -40), 0, -350, -350, .2f, .1f, null));
+			Coroutiner.StartCoroutine(Utils.SlideX(StoreBuyWorkshopButton.transform, new Vector3(-434, StoreBuyWorkshopButton.transform.localPosition.y, -40), 350, 0, 0, .2f, .1f, null));
 		}
 	}
 	private void EnableInfoStoreMenu()
@@ -246,8 +246,8 @@ public class PopUpBuyBuilding : MonoBehaviour
 
 			// OnStoreAnimationEnd is passed to the tween, so the buy button is deactivated when
 			// its tween ends rather than here. It stays visible while it moves.
-			Coroutiner.StartCoroutine(Utils.Animation1(StoreBuyWorkshopButton.transform, new Vector3(-434, StoreBuyWorkshopButton.transform.localPosition.y, -40), 0, 350, 350, .2f, .1f, null, OnStoreAnimationEnd));
-			Coroutiner.StartCoroutine(Utils.Animation111(StoreInfoText.transform, new Vector3(434, StoreInfoText.transform.localPosition.y, -40), -350, 0, 0, .2f, .1f, null));
+			Coroutiner.StartCoroutine(Utils.SlideX(StoreBuyWorkshopButton.transform, new Vector3(-434, StoreBuyWorkshopButton.transform.localPosition.y, -40), 0, 350, 350, .2f, .1f, null, OnStoreAnimationEnd));
+			Coroutiner.StartCoroutine(Utils.SlideX(StoreInfoText.transform, new Vector3(434, StoreInfoText.transform.localPosition.y, -40), -350, 0, 0, .2f, .1f, null));
 		}
 	}
 	private void OnStoreAnimationEnd()
@@ -266,8 +266,8 @@ public class PopUpBuyBuilding : MonoBehaviour
 			WorkshopBuyState.SetActive(true);
 			WorkshopBuyWorkshopButton.SetActive(true);
 			
-			Coroutiner.StartCoroutine(Utils.Animation1(WorkshopInfoText.transform, new Vector3(434, WorkshopInfoText.transform.localPosition.y, -40), 0, -350, -350, .2f, .1f, null));
-			Coroutiner.StartCoroutine(Utils.Animation111(WorkshopBuyWorkshopButton.transform, new Vector3(-434, WorkshopBuyWorkshopButton.transform.localPosition.y, -40), 350, 0, 0, .2f, .1f, null));
+			Coroutiner.StartCoroutine(Utils.SlideX(WorkshopInfoText.transform, new Vector3(434, WorkshopInfoText.transform.localPosition.y, -40), 0, -350, -350, .2f, .1f, null));
+			Coroutiner.StartCoroutine(Utils.SlideX(WorkshopBuyWorkshopButton.transform, new Vector3(-434, WorkshopBuyWorkshopButton.transform.localPosition.y, -40), 350, 0, 0, .2f, .1f, null));
 		}
 	}
 	private void EnableInfoWorkshopMenu()
@@ -286,8 +286,8 @@ public class PopUpBuyBuilding : MonoBehaviour
 			WorkshopInfoState.SetActive(true);
 			WorkshopBuyState.SetActive(false);
 			
-			Coroutiner.StartCoroutine(Utils.Animation1(WorkshopBuyWorkshopButton.transform, new Vector3(-434, WorkshopBuyWorkshopButton.transform.localPosition.y, -40), 0, 350, 350, .2f, .1f, null, OnWorkshopAnimationEnd));
-			Coroutiner.StartCoroutine(Utils.Animation111(WorkshopInfoText.transform, new Vector3(434, WorkshopInfoText.transform.localPosition.y, -40), -350, 0, 0, .2f, .1f, null));
+			Coroutiner.StartCoroutine(Utils.SlideX(WorkshopBuyWorkshopButton.transform, new Vector3(-434, WorkshopBuyWorkshopButton.transform.localPosition.y, -40), 0, 350, 350, .2f, .1f, null, OnWorkshopAnimationEnd));
+			Coroutiner.StartCoroutine(Utils.SlideX(WorkshopInfoText.transform, new Vector3(434, WorkshopInfoText.transform.localPosition.y, -40), -350, 0, 0, .2f, .1f, null));
 		}
 	}
 	private void OnWorkshopAnimationEnd()
@@ -306,8 +306,8 @@ public class PopUpBuyBuilding : MonoBehaviour
 			FanClubBuyState.SetActive(true);
 			FanClubBuyWorkshopButton.SetActive(true);
 
-			Coroutiner.StartCoroutine(Utils.Animation1(FanClubInfoText.transform, new Vector3(434, FanClubInfoText.transform.localPosition.y, -40), 0, -350, -350, .2f, .1f, null));
-			Coroutiner.StartCoroutine(Utils.Animation111(FanClubBuyWorkshopButton.transform, new Vector3(-434, FanClubBuyWorkshopButton.transform.localPosition.y, -40), 350, 0, 0, .2f, .1f, null));
+			Coroutiner.StartCoroutine(Utils.SlideX(FanClubInfoText.transform, new Vector3(434, FanClubInfoText.transform.localPosition.y, -40), 0, -350, -350, .2f, .1f, null));
+			Coroutiner.StartCoroutine(Utils.SlideX(FanClubBuyWorkshopButton.transform, new Vector3(-434, FanClubBuyWorkshopButton.transform.localPosition.y, -40), 350, 0, 0, .2f, .1f, null));
 		}
 	}
 	private void EnableInfoFanClubMenu()
@@ -326,8 +326,8 @@ public class PopUpBuyBuilding : MonoBehaviour
 			FanClubInfoState.SetActive(true);
 			FanClubBuyState.SetActive(false);
 			
-			Coroutiner.StartCoroutine(Utils.Animation1(FanClubBuyWorkshopButton.transform, new Vector3(-434, FanClubBuyWorkshopButton.transform.localPosition.y, -40), 0, 350, 350, .2f, .1f, null, OnFanClubAnimationEnd));
-			Coroutiner.StartCoroutine(Utils.Animation111(FanClubInfoText.transform, new Vector3(434, FanClubInfoText.transform.localPosition.y, -40), -350, 0, 0, .2f, .1f, null));
+			Coroutiner.StartCoroutine(Utils.SlideX(FanClubBuyWorkshopButton.transform, new Vector3(-434, FanClubBuyWorkshopButton.transform.localPosition.y, -40), 0, 350, 350, .2f, .1f, null, OnFanClubAnimationEnd));
+			Coroutiner.StartCoroutine(Utils.SlideX(FanClubInfoText.transform, new Vector3(434, FanClubInfoText.transform.localPosition.y, -40), -350, 0, 0, .2f, .1f, null));
 		}
 	}
 	private void OnFanClubAnimationEnd()

@@ -247,8 +247,8 @@ public class PopUpFanClubMenu : MonoBehaviour
 			CostText.text = Helper.GetCostView(_fanClub.UpgradeCost);
 			UpgradeBuyButton.SetActive(true);
 			
-			Coroutiner.StartCoroutine(Utils.Animation1(UpgradeInfoText.transform, new Vector3(434, UpgradeInfoText.transform.localPosition.y, -40), 0, -350, -350, .2f, .1f, null));
-			Coroutiner.StartCoroutine(Utils.Animation111(UpgradeBuyButton.transform, new Vector3(-434, UpgradeBuyButton.transform.localPosition.y, -40), 350, 0, 0, .2f, .1f, null));
+			Coroutiner.StartCoroutine(Utils.SlideX(UpgradeInfoText.transform, new Vector3(434, UpgradeInfoText.transform.localPosition.y, -40), 0, -350, -350, .2f, .1f, null));
+			Coroutiner.StartCoroutine(Utils.SlideX(UpgradeBuyButton.transform, new Vector3(-434, UpgradeBuyButton.transform.localPosition.y, -40), 350, 0, 0, .2f, .1f, null));
 		}
 	}
 	private void EnableInfoUpgradeMenu()
@@ -307,8 +307,8 @@ public class PopUpFanClubMenu : MonoBehaviour
 				PlusImage.SetActive(true);
 			}
 			
-			Coroutiner.StartCoroutine(Utils.Animation1(UpgradeBuyButton.transform, new Vector3(-434, UpgradeBuyButton.transform.localPosition.y, -40), 0, 350, 350, .2f, .1f, null, OnInfoAnimationEnd));
-			Coroutiner.StartCoroutine(Utils.Animation111(UpgradeInfoText.transform, new Vector3(434, UpgradeInfoText.transform.localPosition.y, -40), -350, 0, 0, .2f, .1f, null));
+			Coroutiner.StartCoroutine(Utils.SlideX(UpgradeBuyButton.transform, new Vector3(-434, UpgradeBuyButton.transform.localPosition.y, -40), 0, 350, 350, .2f, .1f, null, OnInfoAnimationEnd));
+			Coroutiner.StartCoroutine(Utils.SlideX(UpgradeInfoText.transform, new Vector3(434, UpgradeInfoText.transform.localPosition.y, -40), -350, 0, 0, .2f, .1f, null));
 		}
 	}
 	private void OnInfoAnimationEnd()

@@ -89,15 +89,15 @@ public class PopUpHireStaff : PopUpBase
         // No type given means the tab view opens. A type skips straight to that crew list.
         if (characterType == null)
         {
-            Coroutiner.StartCoroutine(Utils.Animation1(parentTabs, new Vector3(-338, 0, -30), -850, -338, -338, 0.2f, 0.1f));
-            Coroutiner.StartCoroutine(Utils.Animation1(helperAvatar, new Vector3(-434, 0, -10), 530, -490, -434, 0.2f, 0.1f));
+            Coroutiner.StartCoroutine(Utils.SlideX(parentTabs, new Vector3(-338, 0, -30), -850, -338, -338, 0.2f, 0.1f));
+            Coroutiner.StartCoroutine(Utils.SlideX(helperAvatar, new Vector3(-434, 0, -10), 530, -490, -434, 0.2f, 0.1f));
             staffScroll.transform.localPosition = new Vector3(530, 0, 0);
         }
         else
         {
             if (withAnimation)
             {
-                Coroutiner.StartCoroutine(Utils.Animation1(helperAvatar, new Vector3(-434, 0, -10), 530, -490, -434, 0.1f, 0.2f));
+                Coroutiner.StartCoroutine(Utils.SlideX(helperAvatar, new Vector3(-434, 0, -10), 530, -490, -434, 0.1f, 0.2f));
                 SwitchState((CharacterType)characterType);
             }
             else
@@ -136,37 +136,37 @@ public class PopUpHireStaff : PopUpBase
         {
             case CharacterType.actor:
                 {
-                    Coroutiner.StartCoroutine(Utils.Animation1(parentTabs, new Vector3(-338, 0, -30), -338, -338, -850, 0.2f, 0.1f));
-                    Coroutiner.StartCoroutine(Utils.Animation1(helperAvatar, new Vector3(-434, 0, -10), -434, -490, 530, 0.1f, 0.2f, staffScroll.transform));
+                    Coroutiner.StartCoroutine(Utils.SlideX(parentTabs, new Vector3(-338, 0, -30), -338, -338, -850, 0.2f, 0.1f));
+                    Coroutiner.StartCoroutine(Utils.SlideX(helperAvatar, new Vector3(-434, 0, -10), -434, -490, 530, 0.1f, 0.2f, staffScroll.transform));
                     FillStaffList("actor");
                     break;
                 }
             case CharacterType.cameraman:
                 {
-                    Coroutiner.StartCoroutine(Utils.Animation1(parentTabs, new Vector3(-338, 0, -30), -338, -338, -850, 0.2f, 0.1f));
-                    Coroutiner.StartCoroutine(Utils.Animation1(helperAvatar, new Vector3(-434, 0, -10), -434, -490, 530, 0.1f, 0.2f, staffScroll.transform));
+                    Coroutiner.StartCoroutine(Utils.SlideX(parentTabs, new Vector3(-338, 0, -30), -338, -338, -850, 0.2f, 0.1f));
+                    Coroutiner.StartCoroutine(Utils.SlideX(helperAvatar, new Vector3(-434, 0, -10), -434, -490, 530, 0.1f, 0.2f, staffScroll.transform));
                     FillStaffList("cameraman");
                     break;
                 }
             case CharacterType.director:
                 {
-                    Coroutiner.StartCoroutine(Utils.Animation1(parentTabs, new Vector3(-338, 0, -30), -338, -338, -850, 0.2f, 0.1f));
-                    Coroutiner.StartCoroutine(Utils.Animation1(helperAvatar, new Vector3(-434, 0, -10), -434, -490, 530, 0.1f, 0.2f, staffScroll.transform));
+                    Coroutiner.StartCoroutine(Utils.SlideX(parentTabs, new Vector3(-338, 0, -30), -338, -338, -850, 0.2f, 0.1f));
+                    Coroutiner.StartCoroutine(Utils.SlideX(helperAvatar, new Vector3(-434, 0, -10), -434, -490, 530, 0.1f, 0.2f, staffScroll.transform));
                     FillStaffList("director");
                    
                     break;
                 }
             case CharacterType.postProdWorker:
                 {
-                    Coroutiner.StartCoroutine(Utils.Animation1(parentTabs, new Vector3(-338, 0, -30), -338, -338, -850, 0.2f, 0.1f));
-                    Coroutiner.StartCoroutine(Utils.Animation1(helperAvatar, new Vector3(-434, 0, -10), -434, -490, 530, 0.1f, 0.2f, staffScroll.transform));
+                    Coroutiner.StartCoroutine(Utils.SlideX(parentTabs, new Vector3(-338, 0, -30), -338, -338, -850, 0.2f, 0.1f));
+                    Coroutiner.StartCoroutine(Utils.SlideX(helperAvatar, new Vector3(-434, 0, -10), -434, -490, 530, 0.1f, 0.2f, staffScroll.transform));
                     FillStaffList("postProdWorker");
                     break;
                 }
             case CharacterType.scripter:
                 {
-                    Coroutiner.StartCoroutine(Utils.Animation1(parentTabs, new Vector3(-338, 0, 0), -338, -338, -850, 0.2f, 0.1f));
-                    Coroutiner.StartCoroutine(Utils.Animation1(helperAvatar, new Vector3(-434, 0, -10), -434, -490, 530, 0.1f, 0.2f, staffScroll.transform));
+                    Coroutiner.StartCoroutine(Utils.SlideX(parentTabs, new Vector3(-338, 0, 0), -338, -338, -850, 0.2f, 0.1f));
+                    Coroutiner.StartCoroutine(Utils.SlideX(helperAvatar, new Vector3(-434, 0, -10), -434, -490, 530, 0.1f, 0.2f, staffScroll.transform));
                     FillStaffList("scripter");
                     break;
                 }
@@ -174,8 +174,8 @@ public class PopUpHireStaff : PopUpBase
             // on close.
             case CharacterType.worker:
                 {
-                    Coroutiner.StartCoroutine(Utils.Animation1(staffScroll.transform, new Vector3(-434, 0, -15), -434, -490, 530, 0.1f, 0.2f, helperAvatar));
-                    Coroutiner.StartCoroutine(Utils.Animation1(parentTabs, new Vector3(-338, 0, -30), -850, -338, -338, 0.2f, 0.1f));
+                    Coroutiner.StartCoroutine(Utils.SlideX(staffScroll.transform, new Vector3(-434, 0, -15), -434, -490, 530, 0.1f, 0.2f, helperAvatar));
+                    Coroutiner.StartCoroutine(Utils.SlideX(parentTabs, new Vector3(-338, 0, -30), -850, -338, -338, 0.2f, 0.1f));
 
 					StaffManagment.CharInfoToParent(staff);
 					staff.Clear();

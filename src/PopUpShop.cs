@@ -179,8 +179,8 @@ public class PopUpShop : PopUpBase
 		{
 			buttonBack.SetActive(false);
 			Messenger<string>.Broadcast("Make a noise", "acceptButton");
-			Coroutiner.StartCoroutine(Utils.Animation1(tempSubMenu.transform, new Vector3(-434f, 0f, 0f), -434f, -434f, 250f, 0.1f, 0.2f, buyMarketingCards.transform, null));
-			Coroutiner.StartCoroutine(Utils.Animation1(parentTabs.transform, new Vector3(-338f, 0f, 0f), -850f, -332.7f, -332.7f, 0.2f, 0.1f, null, null));
+			Coroutiner.StartCoroutine(Utils.SlideX(tempSubMenu.transform, new Vector3(-434f, 0f, 0f), -434f, -434f, 250f, 0.1f, 0.2f, buyMarketingCards.transform, null));
+			Coroutiner.StartCoroutine(Utils.SlideX(parentTabs.transform, new Vector3(-338f, 0f, 0f), -850f, -332.7f, -332.7f, 0.2f, 0.1f, null, null));
 			headerMesh.text = Utils.FindTextInLocKit("main_store", 0);
 		}
 		// This runs for every tap, including the tab buttons above, so go must have a parent
@@ -271,8 +271,8 @@ public class PopUpShop : PopUpBase
 		buttonBack.SetActive(false);
 		headerMesh.text = Utils.FindTextInLocKit("main_store", 0);
 		HideAllMenus();
-		Coroutiner.StartCoroutine(Utils.Animation1(parentTabs.transform, new Vector3(-338f, 0f, 0f), -850f, -332.7f, -332.7f, 0.2f, 0.1f, null, null));
-		Coroutiner.StartCoroutine(Utils.Animation1(buyMarketingCards.transform, new Vector3(-434f, 0f, 0f), 250f, -434f, -434f, 0.2f, 0.1f, null, null));
+		Coroutiner.StartCoroutine(Utils.SlideX(parentTabs.transform, new Vector3(-338f, 0f, 0f), -850f, -332.7f, -332.7f, 0.2f, 0.1f, null, null));
+		Coroutiner.StartCoroutine(Utils.SlideX(buyMarketingCards.transform, new Vector3(-434f, 0f, 0f), 250f, -434f, -434f, 0.2f, 0.1f, null, null));
 	}
 
 	public override void CloseMenu()
@@ -326,7 +326,7 @@ public class PopUpShop : PopUpBase
 		gameObject.SetActive(true);
 		GlobalVars.Instance.cameraStates = CameraStates.menu;
 		HideAllMenus();
-		Coroutiner.StartCoroutine(Utils.Animation1(crewTabWindow.gameObject.transform, new Vector3(-434f, 0f, 0f), 250f, -434f, -434f, 0.2f, 0.1f, null, null));
+		Coroutiner.StartCoroutine(Utils.SlideX(crewTabWindow.gameObject.transform, new Vector3(-434f, 0f, 0f), 250f, -434f, -434f, 0.2f, 0.1f, null, null));
 		buyMarketingCards.transform.localPosition = new Vector3(300f, 0f, 0f);
 		parentTabs.transform.localPosition = new Vector3(-880f, 0f, 0f);
 		headerMesh.text = Utils.FindTextInLocKit("menu_store_resumes", 0);
@@ -363,7 +363,7 @@ public class PopUpShop : PopUpBase
 		gameObject.SetActive(true);
 		GlobalVars.Instance.cameraStates = CameraStates.menu;
 		HideAllMenus();
-		Coroutiner.StartCoroutine(Utils.Animation1(subMenuBuild.transform, new Vector3(-434f, 0f, 0f), 250f, -434f, -434f, 0.2f, 0.1f, null, null));
+		Coroutiner.StartCoroutine(Utils.SlideX(subMenuBuild.transform, new Vector3(-434f, 0f, 0f), 250f, -434f, -434f, 0.2f, 0.1f, null, null));
 		buyMarketingCards.transform.localPosition = new Vector3(300f, 0f, 0f);
 		parentTabs.transform.localPosition = new Vector3(-880f, 0f, 0f);
 		headerMesh.text = Utils.FindTextInLocKit("menu_store_buildings", 0);
@@ -468,7 +468,7 @@ public class PopUpShop : PopUpBase
 		headerMesh.text = Utils.FindTextInLocKit("main_store", 0);
 		HideAllMenus();
 		subMenuMoney.GetComponent<PopUpBuyPopcorn>().ShowPopcornMenu();
-		Coroutiner.StartCoroutine(Utils.Animation1(subMenuMoney.transform, new Vector3(-434f, 0f, 0f), 250f, -434f, -434f, 0.2f, 0.1f, null, null));
+		Coroutiner.StartCoroutine(Utils.SlideX(subMenuMoney.transform, new Vector3(-434f, 0f, 0f), 250f, -434f, -434f, 0.2f, 0.1f, null, null));
 		buyMarketingCards.transform.localPosition = new Vector3(300f, 0f, 0f);
 		parentTabs.transform.localPosition = new Vector3(-880f, 0f, 0f);
 		headerMesh.text = Utils.FindTextInLocKit("menu_store_money", 0);
@@ -500,8 +500,8 @@ public class PopUpShop : PopUpBase
 				{
 					// Each tab's X position below is 340 times its rank: rank 0 at 0, rank 2 at
 					// 680.
-					Coroutiner.StartCoroutine(Utils.Animation1(parentTabs.transform, new Vector3(-338f, 0f, 0f), -332.7f, -332.7f, -850f, 0.1f, 0.2f, null, null));
-					Coroutiner.StartCoroutine(Utils.Animation1(buyMarketingCards.transform, new Vector3(-434f, 0f, 1f), -434f, -434f, 250f, 0.1f, 0.2f, subMenuBuild.transform, null));
+					Coroutiner.StartCoroutine(Utils.SlideX(parentTabs.transform, new Vector3(-338f, 0f, 0f), -332.7f, -332.7f, -850f, 0.1f, 0.2f, null, null));
+					Coroutiner.StartCoroutine(Utils.SlideX(buyMarketingCards.transform, new Vector3(-434f, 0f, 1f), -434f, -434f, 250f, 0.1f, 0.2f, subMenuBuild.transform, null));
 					headerMesh.text = Utils.FindTextInLocKit("menu_store_buildings", 0);
 					tempSubMenu = subMenuBuild;
 					SortBuildCards();
@@ -511,24 +511,24 @@ public class PopUpShop : PopUpBase
 				{
 					helperTrigger.SetActive(false);
 					RefreshStaffCards();
-					Coroutiner.StartCoroutine(Utils.Animation1(parentTabs.transform, new Vector3(-338f, 0f, 0f), -332.7f, -332.7f, -850f, 0.1f, 0.2f, null, null));
-					Coroutiner.StartCoroutine(Utils.Animation1(buyMarketingCards.transform, new Vector3(-434f, 0f, 0f), -434f, -434f, 250f, 0.1f, 0.2f, crewTabWindow.gameObject.transform, null));
+					Coroutiner.StartCoroutine(Utils.SlideX(parentTabs.transform, new Vector3(-338f, 0f, 0f), -332.7f, -332.7f, -850f, 0.1f, 0.2f, null, null));
+					Coroutiner.StartCoroutine(Utils.SlideX(buyMarketingCards.transform, new Vector3(-434f, 0f, 0f), -434f, -434f, 250f, 0.1f, 0.2f, crewTabWindow.gameObject.transform, null));
 					headerMesh.text = Utils.FindTextInLocKit("menu_store_resumes", 0);
 					tempSubMenu = crewTabWindow.gameObject;
 					break;
 				}
 			case PopUpShopStates.money:
 				{
-					Coroutiner.StartCoroutine(Utils.Animation1(parentTabs.transform, new Vector3(-338f, 0f, 0f), -332.7f, -332.7f, -850f, 0.1f, 0.2f, null, null));
-					Coroutiner.StartCoroutine(Utils.Animation1(buyMarketingCards.transform, new Vector3(-434f, 0f, 1f), -434f, -434f, 250f, 0.1f, 0.2f, subMenuMoney.transform, null));
+					Coroutiner.StartCoroutine(Utils.SlideX(parentTabs.transform, new Vector3(-338f, 0f, 0f), -332.7f, -332.7f, -850f, 0.1f, 0.2f, null, null));
+					Coroutiner.StartCoroutine(Utils.SlideX(buyMarketingCards.transform, new Vector3(-434f, 0f, 1f), -434f, -434f, 250f, 0.1f, 0.2f, subMenuMoney.transform, null));
 					headerMesh.text = Utils.FindTextInLocKit("menu_store_money", 0);
 					tempSubMenu = subMenuMoney;
 					break;
 				}
 			case PopUpShopStates.cheatsMoney:
 				{
-					Coroutiner.StartCoroutine(Utils.Animation1(parentTabs.transform, new Vector3(-338f, 0f, 0f), -332.7f, -332.7f, -850f, 0.1f, 0.2f, null, null));
-					Coroutiner.StartCoroutine(Utils.Animation1(buyMarketingCards.transform, new Vector3(-434f, 0f, 1f), -434f, -434f, 250f, 0.1f, 0.2f, subMenuCheatsMoney.transform, null));
+					Coroutiner.StartCoroutine(Utils.SlideX(parentTabs.transform, new Vector3(-338f, 0f, 0f), -332.7f, -332.7f, -850f, 0.1f, 0.2f, null, null));
+					Coroutiner.StartCoroutine(Utils.SlideX(buyMarketingCards.transform, new Vector3(-434f, 0f, 1f), -434f, -434f, 250f, 0.1f, 0.2f, subMenuCheatsMoney.transform, null));
 					headerMesh.text = "CHEATS";
 					tempSubMenu = subMenuCheatsMoney;
 					break;

@@ -269,8 +269,8 @@ public class PopUpStoreMenu : MonoBehaviour
             CostText.text = Helper.GetCostView(_store.UpgradeCost);
             UpgradeBuyButton.SetActive(true);
             // The info text slides out while the buy button slides in.
-            Coroutiner.StartCoroutine(Utils.Animation1(UpgradeInfoText.transform, new Vector3(434f, UpgradeInfoText.transform.localPosition.y, -40f), 0f, -350f, -350f, 0.2f, 0.1f));
-            Coroutiner.StartCoroutine(Utils.Animation111(UpgradeBuyButton.transform, new Vector3(-434f, UpgradeBuyButton.transform.localPosition.y, -40f), 350f, 0f, 0f, 0.2f, 0.1f));
+            Coroutiner.StartCoroutine(Utils.SlideX(UpgradeInfoText.transform, new Vector3(434f, UpgradeInfoText.transform.localPosition.y, -40f), 0f, -350f, -350f, 0.2f, 0.1f));
+            Coroutiner.StartCoroutine(Utils.SlideX(UpgradeBuyButton.transform, new Vector3(-434f, UpgradeBuyButton.transform.localPosition.y, -40f), 350f, 0f, 0f, 0.2f, 0.1f));
         }
     }
 
@@ -337,8 +337,8 @@ public class PopUpStoreMenu : MonoBehaviour
 
             System.Action callback = OnInfoAnimationEnd;
             // The callback deactivates the buy button once it has slid away.
-            Coroutiner.StartCoroutine(Utils.Animation1(UpgradeBuyButton.transform, new Vector3(-434f, UpgradeBuyButton.transform.localPosition.y, -40f), 0f, 350f, 350f, 0.2f, 0.1f, null, callback));
-            Coroutiner.StartCoroutine(Utils.Animation111(UpgradeInfoText.transform, new Vector3(434f, UpgradeInfoText.transform.localPosition.y, -40f), -350f, 0f, 0f, 0.2f, 0.1f));
+            Coroutiner.StartCoroutine(Utils.SlideX(UpgradeBuyButton.transform, new Vector3(-434f, UpgradeBuyButton.transform.localPosition.y, -40f), 0f, 350f, 350f, 0.2f, 0.1f, null, callback));
+            Coroutiner.StartCoroutine(Utils.SlideX(UpgradeInfoText.transform, new Vector3(434f, UpgradeInfoText.transform.localPosition.y, -40f), -350f, 0f, 0f, 0.2f, 0.1f));
         }
     }
 

@@ -1218,7 +1218,7 @@ namespace Assets.Game.scripts
         /// to endX in secondTime. Then next, if any, makes the same slide backwards. A hidden target is
         /// shown as it starts to slide (the shop's and crew menu's panels are hidden until then).
         /// </summary>
-        public static IEnumerator Animation1(Transform target, Vector3 position, float startX, float middleX, float endX, float firstTime, float secondTime,
+        public static IEnumerator SlideX(Transform target, Vector3 position, float startX, float middleX, float endX, float firstTime, float secondTime,
             Transform next = null, Action callback = null)
         {
             target.gameObject.SetActive(true);
@@ -1226,18 +1226,12 @@ namespace Assets.Game.scripts
             yield return MoveLocalPosition(target, WithX(position, middleX), WithX(position, endX), secondTime);
             if (next != null)
             {
-                yield return Animation1(next, next.localPosition, endX, middleX, startX, secondTime, firstTime);
+                yield return SlideX(next, next.localPosition, endX, middleX, startX, secondTime, firstTime);
             }
             if (callback != null)
             {
                 callback();
             }
-        }
-
-        public static IEnumerator Animation111(Transform target, Vector3 position, float startX, float middleX, float endX, float firstTime, float secondTime,
-            Transform next = null, Action callback = null)
-        {
-            return Animation1(target, position, startX, middleX, endX, firstTime, secondTime, next, callback);
         }
 
         public static IEnumerator MoveTransformTo(Transform target, Vector3 from, Vector3 to, float time, float delay, Action callback = null)
