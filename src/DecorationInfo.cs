@@ -197,7 +197,7 @@ class DecorationInfo : MonoBehaviour
     {
         // First throws if allConstructs holds no office. Ordering unlocks at office level 3.
         var gr = GlobalVars.Instance.allConstructs.First(c => c.type == BuildingType.office);
-        if (gr.buildingLvl >= 3)
+        if (gr.buildingLvl >= BuildingOfficeLevel.Level_3)
         {
             openGachaButton.SetActiveTo(true);
             openGachaButtonText.text = Utils.FindTextInLocKit("menu_catalogue_order_btn");

@@ -71,7 +71,7 @@ public class MenuController : MonoBehaviour
 
     private void OnUpgradeBuilding(Construct construct)
     {
-        if (construct.type == BuildingType.office && construct.buildingLvl == 3)
+        if (construct.type == BuildingType.office && construct.buildingLvl == BuildingOfficeLevel.Level_3)
         {
             buttonGuildsMenuWeb.SetActive(true);
         }
@@ -380,7 +380,7 @@ public class MenuController : MonoBehaviour
         }
         // Movie hub appears once a script office exists that is either not in the working state or
         // at level 1 or higher.
-        if (GlobalVars.Instance.allConstructs.Any(t => (t.type == BuildingType.scriptWrittersOffice && (t.state != BuildStates.working || t.buildingLvl >= 1))))
+        if (GlobalVars.Instance.allConstructs.Any(t => (t.type == BuildingType.scriptWrittersOffice && (t.state != BuildStates.working || t.buildingLvl >= BuildingLevel.First))))
         {
             buttonMovieHubWeb.SetActive(true);
         }
@@ -400,7 +400,7 @@ public class MenuController : MonoBehaviour
 
         // The daily quest is shown once per session, the first frame the main office reaches level
         // 3.
-        if (_needToShowDailyQuest && GlobalVars.Instance.MainOfficeLevel >= 3)
+        if (_needToShowDailyQuest && GlobalVars.Instance.MainOfficeLevel >= BuildingOfficeLevel.Level_3)
         {
             dailyQuestActionButton.Show();
             _needToShowDailyQuest = false;
@@ -408,7 +408,7 @@ public class MenuController : MonoBehaviour
 
         // The map button follows the same rule for research labs, overriding what
         // OnUpgradeBuilding set.
-        if (GlobalVars.Instance.allConstructs.Any(t => (t.type == BuildingType.researchLab && (t.state != BuildStates.working || t.buildingLvl >= 1))))
+        if (GlobalVars.Instance.allConstructs.Any(t => (t.type == BuildingType.researchLab && (t.state != BuildStates.working || t.buildingLvl >= BuildingLevel.First))))
         {
             buttonUSAMapWeb.SetActive(true);
         }

@@ -184,7 +184,7 @@ public class PopUpCraftSet : MonoBehaviour
                         // First throws if there is no office building. Below office level 3 the
                         // buy button is still shown, but its TapOnElement is set inactive.
                         var office = GlobalVars.Instance.allConstructs.First(c => c.type == BuildingType.office);
-                        if ((int)office.buildingLvl >= 3)
+                        if ((int)office.buildingLvl >= BuildingOfficeLevel.Level_3)
                         {
                             tapOnElement.SetActiveTo(true);
                         }

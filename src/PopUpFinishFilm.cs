@@ -148,7 +148,7 @@ public class PopUpFinishFilm : PopUpBase
 		
 		// Effects need a postproduction building that is either finished at level 1 or already
 		// upgraded past level 1, plus at least one postproduction worker.
-		bool vfxEnabled = GlobalVars.Instance.allConstructs.Any(t => t.type == BuildingType.postproduction && ((t.buildingLvl == 1 && t.state == Construct.States.builded) || t.buildingLvl > 1));
+		bool vfxEnabled = GlobalVars.Instance.allConstructs.Any(t => t.type == BuildingType.postproduction && ((t.buildingLvl == BuildingLevel.First && t.state == Construct.States.builded) || t.buildingLvl > BuildingLevel.First));
 		vfxEnabled = vfxEnabled && GlobalVars.Instance.allStaff.Any(t => t.type == CharacterType.postProdWorker);
 		VfxButton.GetComponent<TapOnElement>().SetActiveTo(vfxEnabled);
 		VfxButtonInactiveSprite.SetActive(!vfxEnabled);

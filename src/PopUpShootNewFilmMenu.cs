@@ -1309,7 +1309,7 @@ public class PopUpShootNewFilmMenu : PopUpBase
         NewSaveManager.SaveGameInfosByEvents(false);
         // After the tutorial, with the main office at level 3 or above, the director mini game
         // opens. Otherwise the camera moves to the hangar.
-        if (GameUIManager.tutorialController.currentTutorial == Tutorials.TutorialCompleted && GlobalVars.Instance.MainOfficeLevel >= 3)
+        if (GameUIManager.tutorialController.currentTutorial == Tutorials.TutorialCompleted && GlobalVars.Instance.MainOfficeLevel >= BuildingOfficeLevel.Level_3)
         {
             CloseMenu(false);
             GlobalVars.Instance.popUpMiniGameDirectorTest.ShowMenu(_hangar);
