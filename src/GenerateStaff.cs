@@ -45,13 +45,13 @@ public class GenerateStaff : MonoBehaviour
 		{
 			if (i == 0)
 			{
-				GameObject person = null;
+				GameObject person;
                 SetParamsForStaff(type, availableGenres, out person, isPremium, 8, 16, new Vector3(-220 + i * 420, 0, 0));
 				generatedStaff.Add(person.GetComponent<FilmStaff>());
 			}
 			else
 			{
-				GameObject person = null;
+				GameObject person;
                 SetParamsForStaff(type, availableGenres, out person, isPremium, 16, 20, new Vector3(-220 + i * 420, 0, 0));
 				generatedStaff.Add(person.GetComponent<FilmStaff>());
 			}
@@ -60,8 +60,6 @@ public class GenerateStaff : MonoBehaviour
 	
 	void SetParamsForStaff(CharacterType ct, List<AvailableGenre> ag, out GameObject go, bool isPremium, int first, int second, Vector3 pos)
 	{
-		go = null;
-
 		go = (GameObject)Instantiate(GlobalVars.Instance.commonPersonPrefab);
 		
 		go.tag = tag;
