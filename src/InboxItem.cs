@@ -46,6 +46,7 @@ public class InboxItem : MonoBehaviour
 
         // Rewards are granted before the server is contacted, whatever it answers. Inner types not
         // listed here are skipped, as they are in SetBonusInfo.
+        int cardRow = 0;
         foreach (BunusInnerItem bi in BonusItem.InnerItems)
         {
             switch (bi.Type)
@@ -89,9 +90,9 @@ public class InboxItem : MonoBehaviour
                     GlobalVars.Instance.popUpRewardItem.SetMoney(bi.Count);
                     break;
                 case "marketingCard":
-                    // Card id and type come from the MarketingReward row built in SetBonusInfo,
-                    // not from bi; GetComponentInChildren returns the first such row.
-                    var rewardItem = this.gameObject.GetComponentInChildren<MarketingReward>();
+                    // Card id and type come from this entry's MarketingReward row built in
+                    // SetBonusInfo, not from bi; the rows stand in the order of their entries.
+                    var rewardItem = this.gameObject.GetComponentsInChildren<MarketingReward>()[cardRow++];
                     var newCard = GlobalVars.Instance.popUpCardDeck.AddNewCard(rewardItem.MarketingCard.CardId, rewardItem.MarketingCard.CardType);
                     GlobalVars.Instance.popUpRewardItem.SetMarketingCard(newCard.CardId, newCard.CardGenresList);
                     break;

@@ -722,7 +722,7 @@ public class SocialTests
             {
                 List<Bonus> bonuses = run.Server.Accounts[GameSessionController.Login].Bonuses;
                 bonuses.Add(new Bonus { Id = 1, Title = "A gift", Body = "For you", Inner = "[{\"type\":\"dollar\",\"value\":1,\"count\":500},{\"type\":\"popcorn\",\"count\":5},{\"type\":\"decoration\",\"value\":3,\"count\":1}]" });
-                bonuses.Add(new Bonus { Id = 2, Title = "More magic", Body = "Enjoy", Inner = "[{\"type\":\"movieMagic\",\"count\":7}]" });
+                bonuses.Add(new Bonus { Id = 2, Title = "More magic", Body = "Enjoy", Inner = "[{\"type\":\"movieMagic\",\"count\":7}" + string.Concat(Enumerable.Repeat(",{\"type\":\"marketingCard\",\"count\":1}", 3)) + "]" });
             });
             PopUpMailBox mailBox = OpenMailBox(run);
             Tap(mailBox.InboxButton.gameObject);
@@ -744,10 +744,16 @@ public class SocialTests
             Assert.True(run.RunUntil(() => run.Server.Accounts[GameSessionController.Login].Bonuses[0].Accepted));
             Assert.True(run.RunUntil(() => ServerSave(run, GameSessionController.Login).Studio.Money == money + 500));
 
+            // Each card row shows a card of its own drawing, and the claim gives the deck those cards.
             int magic = GlobalVars.Instance.movieMagic;
+            int[] shownCards = GiftRows(mailBox)[0].RewardsContainer.GetComponentsInChildren<MarketingReward>().Select(r => (int)r.MarketingCard.CardId).ToArray();
+            IEnumerable<int> DeckCards() => GlobalVars.Instance.popUpCardDeck.MarketingCardsParent.GetComponentsInChildren<MarketingCardInfo>(true).Select(c => (int)c.CardId);
+            List<int> deck = DeckCards().ToList();
             Tap(GiftRows(mailBox)[0].ClaimButton);
             run.RunFrames(2);
             Assert.Equal(magic + 7, (int)GlobalVars.Instance.movieMagic);
+            Assert.Equal(3, shownCards.Length);
+            Assert.Equal(deck.Concat(shownCards).OrderBy(t => t), DeckCards().OrderBy(t => t));
             Assert.True(mailBox.InboxPanel.EmptyText.gameObject.activeSelf);
             Assert.True(run.RunUntil(() => run.Server.Accounts[GameSessionController.Login].Bonuses.All(b => b.Accepted)));
         }
