@@ -738,7 +738,7 @@ public class PopUpScenarioContracts : PopUpBase
         objectsToDelete.ForEach(Destroy);
 
         // Create icon for item reward
-        if ((int)VfxContract.VfxContractData.VfxId != 0)
+        if ((int)VfxContract.VfxContractData.ItemId != 0)
         {
             GameObject reward = CreateReward(RewardsItem, 1);
             reward.name = "rewardObject";
