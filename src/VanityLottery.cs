@@ -51,14 +51,14 @@ public class VanityLottery : PopUpBase
         int balanceIndex = 0;
         int smallerSteps = 0;
         int biggerSteps = (int) GlobalVars.Instance.VanityLotteryBalances[balanceIndex].StarsCount;
-        // Each balance entry's StarsCount is the size of one tier. The loop moves up while the
-        // stars above the previous threshold still fill the current tier, and stops at the last
-        // tier. Example with tiers 5 and 10 and 7 stars: balanceIndex becomes 1, and the bar shows
-        // 2 / 10.
+        // Each balance entry's StarsCount is the size of one tier, and smallerSteps the running
+        // total of the tiers passed. The loop moves up while the stars above that total still fill
+        // the current tier, and stops at the last tier. Example with tiers 5 and 10 and 7 stars:
+        // balanceIndex becomes 1, and the bar shows 2 / 10.
         while (balanceIndex < GlobalVars.Instance.VanityLotteryBalances.Count - 1 && (achievementsUnlocked - smallerSteps) >= (int) GlobalVars.Instance.VanityLotteryBalances[balanceIndex].StarsCount)
         {
             balanceIndex++;
-            smallerSteps = (int) GlobalVars.Instance.VanityLotteryBalances[balanceIndex - 1].StarsCount;
+            smallerSteps += (int) GlobalVars.Instance.VanityLotteryBalances[balanceIndex - 1].StarsCount;
             biggerSteps = (int) GlobalVars.Instance.VanityLotteryBalances[balanceIndex].StarsCount;
         }
         ProgressBar.Value = 1.0f*((achievementsUnlocked - smallerSteps))/(biggerSteps);

@@ -424,13 +424,15 @@ public class DecorationTests
         {
             StudioWithCraftOffice(run, save =>
             {
-                Vanity(save, 16);
+                Vanity(save, 19);
                 save.OpenedStudioDecorations.AddRange(new[] { 1, 3 });
             });
             DecorationsPanel panel = OpenStudioDecorations(run);
             VanityLottery lottery = panel.VanityLottery;
             Tap(run, panel.LotteryButton);
             Assert.True(lottery.ActiveVanity.activeSelf);
+            // Tiers of 3, 6 and 10 stars are passed with 19: the bar starts the last tier, of 15.
+            Assert.Equal("0 / 15", lottery.ProgressBarText.text);
 
             Tap(run, lottery.ActivateVanityButton);
             VanityCard[] cards = lottery.VanityInProccess.GetComponentsInChildren<VanityCard>();
