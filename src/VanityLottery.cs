@@ -34,9 +34,10 @@ public class VanityLottery : PopUpBase
             Messenger<string>.Broadcast("Make a noise", "acceptButton");
             var vanityCard = _vanityCards.First(v => v.PickButton == go);
             // Clearing the offer lets the next lottery draw new cards. Only the chosen id becomes
-            // opened.
+            // opened, and the first open is over: later offers no longer lead with the background.
             GlobalVars.Instance.VanityStudioDecorationIds.Clear();
             GlobalVars.Instance.OpenedStudioDecorations.Add(vanityCard.StudioDecoration.Id);
+            GameUIManager.tutorialController.VanityFirstOpenShowed = true;
             GlobalVars.Instance.popUpAchievements.ShowDecorationsMenu();
 
             NewSaveManager.SaveGameInfosByEvents(false);
@@ -149,8 +150,8 @@ public class VanityLottery : PopUpBase
             _vanityCards.Add(vanityCard);
         }
         // The tutorial highlights the first card, the one added for the tutorial in
-        // CreateRandomDecorations.
-        if (!GameUIManager.tutorialController.VanityFirstOpenShowed)
+        // CreateRandomDecorations; an empty offer has none.
+        if (!GameUIManager.tutorialController.VanityFirstOpenShowed && _vanityCards.Count > 0)
         {
             GameUIManager.tutorialController.SetStudioDecorationVanityObject(_vanityCards[0].PickButton);
         }

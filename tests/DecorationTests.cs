@@ -440,6 +440,34 @@ public class DecorationTests
         }
     }
 
+    [Fact]
+    public void TheFirstLotteryLeadsWithTheBackgroundAndTheNextOffersItNoMore()
+    {
+        using (var run = new GameRun())
+        {
+            StudioWithCraftOffice(run, save =>
+            {
+                Vanity(save, 9);
+                save.TutorialInfo.ShownTriggers.Remove("VanityFirstOpenShowed");
+            });
+            DecorationsPanel panel = OpenStudioDecorations(run);
+            VanityLottery lottery = panel.VanityLottery;
+            Tap(run, panel.LotteryButton);
+            Tap(run, lottery.ActivateVanityButton);
+            VanityCard[] cards = lottery.VanityInProccess.GetComponentsInChildren<VanityCard>();
+            Assert.Equal(2, (int)cards[0].StudioDecoration.Id);
+            Tap(run, cards[0].PickButton);
+
+            // Two lotteries are due with 9 stars; the second draws from the offices' genres alone.
+            Tap(run, panel.LotteryButton);
+            Assert.True(lottery.ActiveVanity.activeSelf);
+            Tap(run, lottery.ActivateVanityButton);
+            cards = lottery.VanityInProccess.GetComponentsInChildren<VanityCard>();
+            Assert.Equal(3, cards.Length);
+            Assert.All(cards, t => Assert.Contains((int)t.StudioDecoration.Id, new[] { 1, 3, 8, 9 }));
+        }
+    }
+
     // Achievements whose stars were collected, and a script writers' office of the first two genres.
     private static void Vanity(GameSaveData save, int stars)
     {
